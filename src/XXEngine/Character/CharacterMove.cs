@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace XXEngine.Character
+{
+    public class CharacterMove : MonoBehaviour
+    {
+        public Transform TrTarget;
+
+        public float Speed;
+
+
+        public RoleTrigger Trigger;
+
+        private void Awake()
+        {
+            // Adds a new RoleTrigger on each Awake instead of reusing one already on the object.
+            Trigger = gameObject.AddComponent<RoleTrigger>();
+        }
+
+        private void Update()
+        {
+            // Nothing moves until a target is set.
+            if (TrTarget != null)
+            {
+                transform.Translate(TrTarget.position.normalized * Time.deltaTime * Speed);
+            }
+        }
+    }
+}
