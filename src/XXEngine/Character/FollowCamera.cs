@@ -6,6 +6,11 @@ namespace XXEngine.Character
     {
         public Transform TrTarget;
 
+        /// <summary>
+        /// The screen is grey (the player's hole is dead).
+        /// </summary>
+        public bool IsGrey;
+
 
         // Update is called once per frame
         void Update()
@@ -15,6 +20,20 @@ namespace XXEngine.Character
                 // An exact copy with no offset or smoothing.
                 transform.position = TrTarget.position;
             }
+        }
+
+        public void ActiveGrey(bool state)
+        {
+            IsGrey = state;
+        }
+
+        /// <summary>
+        /// Back to the menu's view: follows nothing, at its start pose.
+        /// </summary>
+        public void DefaultSetting()
+        {
+            TrTarget = null;
+            transform.localPosition = Vector3.zero;
         }
     }
 }

@@ -1,0 +1,64 @@
+// What a map scene must hold for the game (SceneMgr finds it on every scene load):
+//   one object with SceneTools, with the children
+//     "SphereBoundary"      centre of the round border of the Haidao map (BasePlayer.MoveLimit)
+//     "Light" (optional)    the scene's light, off at the low graphics setting (SceneMgr.ActiveLight)
+//     "Shadows" (optional)  groups of shadow objects, each named by a hole level N: shown until the
+//                           player's hole reaches level N (OffShadowCast)
+//   and the map's buildings, cars and people: tag "building", a name starting with its 4-digit ScoreConfig
+//   key, BoxCollider, kinematic Rigidbody, BaseBuilding, layer 8 (CarActor / PersonActor /
+//   DinosaurTrigger / ShipTrigger as they move).
+using UnityEngine;
+
+namespace BlackHole
+{
+    /// <summary>
+    /// The scene's own fixtures: the border centre, the light and the shadows.
+    /// </summary>
+    public class SceneTools : MonoBehaviour
+    {
+        public Transform SphereBoundary;
+        public GameObject SceneLight;
+        public Transform Shadows;
+
+        void Awake()
+        {
+            SphereBoundary = transform.Find("SphereBoundary");
+            Transform sceneLight = transform.Find("Light");
+            SceneLight = sceneLight != null ? sceneLight.gameObject : null;
+            Shadows = transform.Find("Shadows");
+            if (SphereBoundary == null)
+            {
+                SphereBoundary = transform;
+            }
+        }
+
+        /// <summary>
+        /// Switches off the shadows of the groups whose level the hole has reached (a bigger hole sees
+        /// more of the map, the small shadows go).
+        /// </summary>
+        public void OffShadowCast(int level)
+        {
+            if (Shadows == null)
+            {
+                return;
+            }
+            for (int i = 0; i < Shadows.childCount; i++)
+            {
+                Transform group = Shadows.GetChild(i);
+                int offLevel;
+                if (int.TryParse(group.name, out offLevel))
+                {
+                    group.gameObject.SetActive(level < offLevel);
+                }
+            }
+        }
+
+        public void ActiveLight(bool state)
+        {
+            if (SceneLight != null)
+            {
+                SceneLight.SetActive(state);
+            }
+        }
+    }
+}

@@ -1,0 +1,304 @@
+// Stand-in for the Unity engine's Resources folder and assets: views (plain prefab files), text assets, blank art placeholders.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] data;
+        readonly string str;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { str = text ?? ""; data = Encoding.UTF8.GetBytes(str); }
+        internal TextAsset(byte[] bytes, string text) { data = bytes; str = text; }
+        public string text => str;
+        public byte[] bytes => data;
+        public override string ToString() => str;
+    }
+
+    public class Sprite : Object
+    {
+        internal Sprite() { }
+        public Rect rect { get; internal set; } = new Rect(0f, 0f, 100f, 100f);
+        public Texture2D texture { get; internal set; }
+    }
+
+    public class Shader : Object
+    {
+        internal Shader() { }
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
+        public Material(Material source) { shader = source.shader; name = source.name; }
+        internal Material() { }
+        public Shader shader { get; set; }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; } = 100;
+        public virtual int height { get; set; } = 100;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class AudioClip : Object
+    {
+        internal AudioClip() { }
+        public float length { get; internal set; } = 1f;
+    }
+
+    public static class Resources
+    {
+        static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            var t = systemTypeInstance;
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                var go = LoadView(path);
+                return t == typeof(GameObject) ? go : go?.GetComponent(t);
+            }
+            if (t == typeof(TextAsset)) return LoadText(path);
+            if (t == typeof(Object)) return (Object)LoadView(path) ?? LoadText(path);
+            string key = t.Name + ":" + path;
+            if (assets.TryGetValue(key, out var a)) return a;
+            string n = path.Substring(path.LastIndexOf('/') + 1);
+            if (t == typeof(Sprite)) a = new Sprite { name = n, texture = new Texture2D(100, 100) { name = n } };
+            else if (t == typeof(Material)) a = new Material(new Shader { name = n }) { name = n };
+            else if (t == typeof(Shader)) a = new Shader { name = n };
+            else if (t == typeof(AudioClip)) a = new AudioClip { name = n };
+            else if (t == typeof(Texture2D) || t == typeof(Texture)) a = new Texture2D(100, 100) { name = n };
+            else return null;
+            return assets[key] = a;
+        }
+
+        internal static void ClearCache()
+        {
+            foreach (var p in prefabs.Values) if (p != null) MarkDestroyed(p.transform);
+            prefabs.Clear();
+        }
+        static void MarkDestroyed(Transform t)
+        {
+            t.go.destroyed = true;
+            foreach (var c in t.go.comps) c.destroyed = true;
+            foreach (var ch in t.children) MarkDestroyed(ch);
+        }
+
+        static string File_(string path, string ext) => Path.Combine(Application.dataPath, "Resources", path.Replace('\\', '/') + ext);
+
+        static TextAsset LoadText(string path)
+        {
+            foreach (var ext in new[] { ".csv", ".txt", ".json", ".bytes" })
+            {
+                var f = File_(path, ext);
+                if (!File.Exists(f)) continue;
+                var bytes = File.ReadAllBytes(f);
+                return new TextAsset(bytes, File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f) };
+            }
+            return null;
+        }
+
+        static GameObject LoadView(string path)
+        {
+            if (prefabs.TryGetValue(path, out var go) && Object.Alive(go)) return go;
+            var f = File_(path, ".view");
+            if (!File.Exists(f)) return null;
+            return prefabs[path] = ViewParser.Parse(f);
+        }
+
+        /// <summary>A component type by simple name: UnityEngine(.UI) first, then any loaded assembly's Component subclass.</summary>
+        internal static Type FindComponentType(string name)
+        {
+            if (types.TryGetValue(name, out var t)) return t;
+            foreach (var k in typeof(Component).Assembly.GetTypes())
+                if (k.Name == name && (k.Namespace == "UnityEngine" || k.Namespace == "UnityEngine.UI") && typeof(Component).IsAssignableFrom(k)) return types[name] = k;
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (asm.IsDynamic || asm == typeof(Component).Assembly) continue;
+                Type[] all;
+                try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types; }
+                foreach (var k in all)
+                    if (k != null && (k.Name == name || k.FullName == name) && !k.IsAbstract && !k.IsGenericTypeDefinition && typeof(Component).IsAssignableFrom(k)) return types[name] = k;
+            }
+            return null;
+        }
+    }
+
+    /// <summary>Reads the plain view format (see the contract): one object a line, two spaces of indent a level.</summary>
+    static class ViewParser
+    {
+        struct Ref { public Component comp; public MemberInfo member; public Type type; public string path; public int line; }
+
+        public static GameObject Parse(string file)
+        {
+            var lines = File.ReadAllLines(file);
+            var stack = new List<GameObject>();
+            var refs = new List<Ref>();
+            GameObject root = null;
+            EngineLoop.makingPrefab++;
+            try
+            {
+                for (int ln = 0; ln < lines.Length; ln++)
+                {
+                    var raw = lines[ln];
+                    var trimmed = raw.Trim();
+                    if (trimmed.Length == 0 || trimmed[0] == '#') continue;
+                    string where = file + ":" + (ln + 1);
+                    int depth = (raw.Length - raw.TrimStart(' ').Length) / 2;
+                    var toks = Tokenize(trimmed);
+                    var go = new GameObject(toks[0], typeof(RectTransform));
+                    if (depth == 0)
+                    {
+                        if (root != null) throw new FormatException(where + ": a view has one root");
+                        root = go;
+                    }
+                    else
+                    {
+                        if (depth > stack.Count) throw new FormatException(where + ": indentation skips a level");
+                        go.transform.SetParent(stack[depth - 1].transform, false);
+                    }
+                    if (stack.Count > depth) stack.RemoveRange(depth, stack.Count - depth);
+                    stack.Add(go);
+                    Component cur = null;
+                    for (int i = 1; i < toks.Count; i++)
+                    {
+                        var tok = toks[i];
+                        int eq = tok.IndexOf('=');
+                        if (eq < 0)
+                        {
+                            if (cur == null && tok == "inactive") go.active = false;
+                            else if (tok == "Transform" || tok == "RectTransform") cur = go.transform;
+                            else
+                            {
+                                var type = Resources.FindComponentType(tok) ?? throw new FormatException(where + ": no component type named " + tok);
+                                cur = go.AddComponent(type);
+                            }
+                            continue;
+                        }
+                        string key = tok.Substring(0, eq), val = Unquote(tok.Substring(eq + 1));
+                        if (cur == null)
+                        {
+                            switch (key)
+                            {
+                                case "layer": go.layer = int.Parse(val, CultureInfo.InvariantCulture); break;
+                                case "tag": go.tag = val; break;
+                                case "pos": go.transform.localPosition = Vec(val); break;
+                                case "rot": go.transform.localEulerAngles = Vec(val); break;
+                                case "scale": go.transform.localScale = Vec(val); break;
+                                default: throw new FormatException(where + ": unknown object attribute " + key);
+                            }
+                            continue;
+                        }
+                        const BindingFlags f = BindingFlags.Instance | BindingFlags.Public;
+                        MemberInfo m = (MemberInfo)cur.GetType().GetProperty(key, f) ?? cur.GetType().GetField(key, f);
+                        if (m == null || (m is PropertyInfo pi && !pi.CanWrite)) throw new FormatException(where + ": " + cur.GetType().Name + " has no settable member " + key);
+                        var mt = m is PropertyInfo p2 ? p2.PropertyType : ((FieldInfo)m).FieldType;
+                        if (val.StartsWith("@") && (mt == typeof(GameObject) || typeof(Component).IsAssignableFrom(mt)))
+                        {
+                            refs.Add(new Ref { comp = cur, member = m, type = mt, path = val.Substring(1), line = ln + 1 });
+                            continue;
+                        }
+                        try { Set(cur, m, Convert(mt, val)); }
+                        catch (Exception e) when (!(e is FormatException && e.Message.StartsWith(file))) { throw new FormatException(where + ": bad value for " + key + ": " + e.Message); }
+                    }
+                }
+                if (root == null) throw new FormatException(file + ": empty view");
+                foreach (var r in refs)
+                {
+                    var t = r.path == "." ? root.transform : root.transform.Find(r.path);
+                    if (t == null) throw new FormatException(file + ":" + r.line + ": no object at @" + r.path);
+                    object v = r.type == typeof(GameObject) ? t.gameObject : r.type.IsInstanceOfType(t) ? t : (object)t.gameObject.GetComponent(r.type);
+                    if (v == null) throw new FormatException(file + ":" + r.line + ": @" + r.path + " has no " + r.type.Name);
+                    Set(r.comp, r.member, v);
+                }
+            }
+            finally { EngineLoop.makingPrefab--; }
+            return root;
+        }
+
+        static void Set(Component c, MemberInfo m, object v)
+        {
+            if (m is PropertyInfo p) p.SetValue(c, v); else ((FieldInfo)m).SetValue(c, v);
+        }
+
+        static object Convert(Type t, string v)
+        {
+            var inv = CultureInfo.InvariantCulture;
+            if (t == typeof(string)) return v;
+            if (t == typeof(int)) return int.Parse(v, inv);
+            if (t == typeof(float)) return float.Parse(v, inv);
+            if (t == typeof(double)) return double.Parse(v, inv);
+            if (t == typeof(long)) return long.Parse(v, inv);
+            if (t == typeof(bool)) return bool.Parse(v);
+            if (t.IsEnum) return Enum.Parse(t, v, true);
+            if (t == typeof(Vector3)) return Vec(v);
+            if (t == typeof(Vector2)) { var x = Vec(v); return new Vector2(x.x, x.y); }
+            if (t == typeof(Color)) return Col(v);
+            if (typeof(Object).IsAssignableFrom(t) && t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
+                return Resources.Load(v, t) ?? throw new FormatException("no resource " + v);
+            throw new FormatException("cannot set a " + t.Name + " from a view");
+        }
+
+        static Vector3 Vec(string v)
+        {
+            var p = v.Split(',');
+            float F(int i) => i < p.Length ? float.Parse(p[i], CultureInfo.InvariantCulture) : 0f;
+            return new Vector3(F(0), F(1), F(2));
+        }
+
+        static Color Col(string v)
+        {
+            v = v.TrimStart('#');
+            if (v.Length != 6 && v.Length != 8) throw new FormatException("colour rrggbb or rrggbbaa: " + v);
+            float B(int i) => int.Parse(v.Substring(i, 2), NumberStyles.HexNumber) / 255f;
+            return new Color(B(0), B(2), B(4), v.Length == 8 ? B(6) : 1f);
+        }
+
+        static List<string> Tokenize(string s)
+        {
+            var l = new List<string>();
+            var sb = new StringBuilder();
+            bool q = false;
+            for (int i = 0; i < s.Length; i++)
+            {
+                char c = s[i];
+                if (q && c == '\\' && i + 1 < s.Length) { sb.Append(c).Append(s[++i]); continue; }
+                if (c == '"') q = !q;
+                if (!q && (c == ' ' || c == '\t')) { if (sb.Length > 0) { l.Add(sb.ToString()); sb.Clear(); } continue; }
+                sb.Append(c);
+            }
+            if (sb.Length > 0) l.Add(sb.ToString());
+            return l;
+        }
+
+        static string Unquote(string v)
+        {
+            if (v.Length < 2 || v[0] != '"' || v[v.Length - 1] != '"') return v;
+            var sb = new StringBuilder();
+            for (int i = 1; i < v.Length - 1; i++)
+            {
+                char c = v[i];
+                if (c == '\\' && i + 1 < v.Length - 1) { c = v[++i]; if (c == 'n') c = '\n'; }
+                sb.Append(c);
+            }
+            return sb.ToString();
+        }
+    }
+}

@@ -1,0 +1,141 @@
+// Stand-in for the Unity player: creates the first scene's object with the game's start class, runs the
+// frame loop of the engine stand-in and takes typed commands (click, input, key, stick, wait, screen, quit).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using BlackHole;
+using HedgehogTeam.EasyTouch;
+using SoulEngine.UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace UnityPlayer
+{
+    public class ConsolePlayer
+    {
+        /// <summary>
+        /// Starts the game as the player does: save folder, system language, the placeholder scenes, the first
+        /// scene's object with the start class, then one frame.
+        /// </summary>
+        public static ConsolePlayer Start(string dataDir, string lang)
+        {
+            Directory.CreateDirectory(dataDir);
+            Application.persistentDataPath = Path.GetFullPath(dataDir);
+            Application.systemLanguage = lang == "zh" ? SystemLanguage.Chinese : lang == "tw" ? SystemLanguage.ChineseTraditional : SystemLanguage.English;
+            SceneManager.BuildScene = PlaceholderMap.Build;
+            new GameObject("Main").AddComponent<GameLauncher>();
+            EngineLoop.Step();
+            return new ConsolePlayer();
+        }
+
+        /// <summary>Runs one command line and returns what it prints; null for quit.</summary>
+        public string Do(string line)
+        {
+            string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                return "";
+            }
+            string output = "";
+            switch (words[0])
+            {
+                case "click":
+                    Button button = FindActive<Button>(words[1]);
+                    if (button == null)
+                    {
+                        return "no active button " + words[1] + "\n";
+                    }
+                    button.SimulateClick();
+                    break;
+                case "input":
+                    InputField field = FindActive<InputField>(words[1]);
+                    if (field == null)
+                    {
+                        return "no active input " + words[1] + "\n";
+                    }
+                    field.text = words.Length > 2 ? words[2] : "";
+                    break;
+                case "key":
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                    break;
+                case "stick":
+                    string[] xy = (words[1] + " " + (words.Length > 2 ? words[2] : "0")).Split(' ');
+                    Joystick.Axis = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+                    break;
+                case "wait":
+                    EngineLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    break;
+                case "screen":
+                    output = Screen();
+                    break;
+                case "quit":
+                    return null;
+                default:
+                    return "unknown command " + words[0] + "\n";
+            }
+            EngineLoop.Step();
+            return output;
+        }
+
+        /// <summary>Each active panel with its active texts and buttons.</summary>
+        public static string Screen()
+        {
+            var sb = new StringBuilder();
+            foreach (UiPanel panel in UnityEngine.Object.FindObjectsOfType<UiPanel>())
+            {
+                if (panel.GetType() == typeof(UiPanel))
+                {
+                    continue;
+                }
+                var texts = Own<Text>(panel).Select(t => "  " + t.name + ": " + t.text.Replace("\n", " "))
+                    .Concat(Own<InputField>(panel).Select(f => "  " + f.name + ": " + f.text)).ToList();
+                var buttons = Own<Button>(panel).Select(b => b.name).ToList();
+                sb.Append('[').Append(panel.GetType().Name).Append("]\n");
+                texts.ForEach(t => sb.Append(t).Append('\n'));
+                if (buttons.Count > 0)
+                {
+                    sb.Append("  buttons: ").Append(string.Join(" ", buttons)).Append('\n');
+                }
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>The active components of this type whose nearest panel is this panel.</summary>
+        static IEnumerable<T> Own<T>(UiPanel panel) where T : Component
+        {
+            return panel.GetComponentsInChildren<T>().Where(c => c.gameObject.activeInHierarchy && c.GetComponentInParent<UiPanel>() == panel);
+        }
+
+        /// <summary>The topmost active component of that type with that name: the last one drawn.</summary>
+        public static T FindActive<T>(string name) where T : Component
+        {
+            return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(c => c.name == name && c.gameObject.activeInHierarchy);
+        }
+
+        public static void Main(string[] args)
+        {
+            string dataDir = "save", lang = "zh";
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                if (args[i] == "--data") dataDir = args[i + 1];
+                if (args[i] == "--lang") lang = args[i + 1];
+            }
+            ConsolePlayer player = Start(dataDir, lang);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string output = player.Do(line);
+                if (output == null)
+                {
+                    break;
+                }
+                Console.Out.Write(output);
+                Console.Out.Flush();
+            }
+        }
+    }
+}
