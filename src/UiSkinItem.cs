@@ -86,6 +86,7 @@ public class UiSkinItem : MonoBehaviour
     {
         Debug.LogError("  BtnSkin_Click ==== ");
         skinPanel.tempBuyItem = this;
+        SDKManager.Instance.Pay("helo3.");
     }
 
 
@@ -161,7 +162,7 @@ public class UiSkinItem : MonoBehaviour
         Obj_Xing.SetActive(false);
         Obj_Gold.SetActive(false);
         Obj_Vip.SetActive(false);
-        Btn_buyIt.gameObject.SetActive(false);
+        Btn_buyIt.gameObject.SetActive(id == 25 && !HoleDataMgr.UserData.IsGetSkin(id));
 
         string text1 = MultiLanguageMgr.GetText(51001);
         string text2 = MultiLanguageMgr.GetText(51002);

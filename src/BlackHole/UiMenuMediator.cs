@@ -569,7 +569,7 @@ namespace BlackHole
 
                 // Skins are cycled in id order and wrap at the min and max ids. Each switch clears
                 // the trial-skin flag and rebuilds the hole.
-                if (HoleDataMgr.UserData.CurSkin == minSkinId)
+                if (HoleDataMgr.UserData.CurSkin == minSkinId && HoleDataMgr.UserData.IsGetSkin(maxSkinId))
                 {
                     HoleDataMgr.UserData.CurSkin = maxSkinId;
                     clickSkinCount++;CommonData.IsTryUsingSkin = false;
@@ -596,7 +596,7 @@ namespace BlackHole
             }
             else
             {// 下一个
-                if (HoleDataMgr.UserData.CurSkin == maxSkinId)
+                if (HoleDataMgr.UserData.CurSkin == maxSkinId && HoleDataMgr.UserData.IsGetSkin(minSkinId))
                 {
                     HoleDataMgr.UserData.CurSkin = minSkinId;
                     clickSkinCount++;

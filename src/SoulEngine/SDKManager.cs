@@ -47,6 +47,18 @@ namespace SoulEngine
 
         }
 
+        /// <summary>
+        /// Billing stand-in: there is no store here, so a purchase is answered at once through the
+        /// "Pay" event (paid, product id), unpaid unless a test sets IsPaid.
+        /// </summary>
+        public static bool IsPaid = false;
+
+        public void Pay(string productId)
+        {
+            Log.Critical("Pay:" + productId + " paid:" + IsPaid);
+            EventControl.Dispatch<bool, string>(this, "Pay", IsPaid, productId);
+        }
+
 
         public void Vibrate(int time)
         {
