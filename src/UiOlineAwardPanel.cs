@@ -425,9 +425,23 @@ public class UiOlineAwardPanel : UiPanel
                 PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
                 return;
             }
-            // Every one of the three ad slots completes through OnlineAward3, which sets
-            // awardStep3 and pays 50.
-            AdManager.Instance.ShowAd("FullScreenVideo", OnlineAward3);
+            // Each ad slot sets its own flag: slot 1 awardStep2 (50, as slot 2), slot 2 goes through
+            // OnlineAward3 (awardStep3, 50) and slot 3 through OnlineAward4 (awardStep4, 80).
+            Action claim = OnlineAward3;
+            if (btn.name == "Btn_get1")
+            {
+                claim = () =>
+                {
+                    HoleDataMgr.UserData.awardStep2 = true;
+                    TimerCounts();
+                    CoinFlyEffect(50);
+                };
+            }
+            else if (btn.name == "Btn_get3")
+            {
+                claim = () => OnlineAward4(ADType.FullScreenVideo, true);
+            }
+            AdManager.Instance.ShowAd("FullScreenVideo", claim);
         }
         if (btn.name == "Btn_get4")
         {

@@ -62,11 +62,11 @@ public class UiUnlockMapPanel : SoulEngine.UI.UiPanel
         }
         if (btn.name == "Btn_Unlock")
         {
-            // Choosing the map does not run the callback, so the map queue stops there and nothing
-            // further is shown.
             BlackHole.HoleDataMgr.UserData.CurMapId = index;
             Close();
-            EventControl.Dispatch(this, "ChooseLevel", BlackHole.HoleDataMgr.UserData.CurMapId);
+            if (callback != null)
+                callback.Invoke();
+            EventControl.Dispatch(this, "ChooseLevel", BlackHole.HoleDataMgr.UserData.CurMapId, false);
         }
     }
 

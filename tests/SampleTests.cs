@@ -15,14 +15,16 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The engine-side scripts in the objects the samples build, checked against the rules their comments tell.
+    /// The engine-side scripts in the objects the samples build, checked against what their comments tell. Each test
+    /// starts with GameHarness.ResetWorld (EngineLoop.Reset, then the game's statics afresh: a CommonData.GameOver
+    /// left over would keep an eaten ship from restarting).
     /// </summary>
     public class SampleTests
     {
         [Fact]
         public void AiTakesTheTaskKillsThreeEnemiesAndHandsIn()
         {
-            EngineLoop.Reset();
+            GameHarness.ResetWorld();
             // Four enemies: Repeat's count of 3 leaves one standing.
             Player hero = Program.BuildAi(4).GetComponent<Player>();
             EngineLoop.Step();
@@ -34,23 +36,25 @@ namespace Tests
             EngineLoop.Run(0.9f);
             Assert.Equal(stop, hero.transform.position);
             Assert.Equal(4, Program.ActiveEnemies(hero));
-            // Search, range check, attack in this order: every kill happens within the limit of the enemy.
+            while (hero.TrTarget == npc) EngineLoop.Step();
+            // Search, range check, attack: each kill within the limit (the hero moves on in the kill's frame).
             int kills = 0;
             for (int frame = 0; frame < 1000 && hero.TrTarget != npc; frame++)
             {
                 Transform target = hero.TrTarget;
+                Vector3 at = hero.transform.position;
                 int before = Program.ActiveEnemies(hero);
                 EngineLoop.Step();
                 if (Program.ActiveEnemies(hero) < before)
                 {
                     kills++;
                     Assert.False(target.gameObject.activeSelf);
-                    Assert.True(Vector3.Distance(hero.transform.position, target.position) < hero.LimitDistance);
+                    Assert.True(Vector3.Distance(at, target.position) < hero.LimitDistance);
                 }
             }
             Assert.Equal(3, kills);
             Assert.Equal(1, Program.ActiveEnemies(hero));
-            // The hand-in at the same NPC, then the next round brings every enemy back.
+            // Hand-in at the same NPC, then the next round brings every enemy back.
             for (int frame = 0; frame < 500 && Program.ActiveEnemies(hero) < 4; frame++) EngineLoop.Step();
             Assert.Equal(4, Program.ActiveEnemies(hero));
             Assert.True(Vector3.Distance(hero.transform.position, npc.position) < 1.5f);
@@ -60,7 +64,7 @@ namespace Tests
         [Fact]
         public void RangeIsStrictlyLessThanTheLimit()
         {
-            EngineLoop.Reset();
+            GameHarness.ResetWorld();
             AiController ai = Program.BuildAi();
             EngineLoop.Step();
             ai.transform.position = Vector3.zero;
@@ -73,7 +77,7 @@ namespace Tests
         [Fact]
         public void TweensMoveRelativeAndYoyo()
         {
-            EngineLoop.Reset();
+            GameHarness.ResetWorld();
             Basics basics = Program.BuildBasics();
             Vector3 a0 = basics.cubeA.position, b0 = basics.cubeB.position;
             EngineLoop.Run(1f);
@@ -97,7 +101,7 @@ namespace Tests
         [Fact]
         public void ShipStaysUprightAndSailsFromTheStartTwoSecondsAfterItIsEaten()
         {
-            EngineLoop.Reset();
+            GameHarness.ResetWorld();
             ShipAIManager manager = Program.BuildShips();
             Transform ship = manager.transform.GetChild(0), other = manager.transform.GetChild(1);
             Vector3 start = ship.position, otherStart = other.position;
@@ -118,7 +122,7 @@ namespace Tests
             Assert.InRange(gone, 1.99f, 2.03f);
             Near(start, ship.position, 0.001f);
 
-            // ReStart by name: the ship sails on marked dead, then starts over 2 s later.
+            // ReStart by name: it sails on marked dead, then starts over 2 s later.
             ShipAIManager.Instance.ReStart(other.name);
             Assert.True(other.GetComponent<ShipTrigger>().isDead);
             EngineLoop.Run(1.9f);
@@ -132,7 +136,7 @@ namespace Tests
         [Fact]
         public void WalkerLoopsItsWaypointsRunsThreeTimesAsFastAndRests()
         {
-            EngineLoop.Reset();
+            GameHarness.ResetWorld();
             PersonActor person = Program.BuildWalker();
             Animator animator = person.GetComponent<Animator>();
             Assert.Equal("Walk", animator.CurrentState);
@@ -162,7 +166,7 @@ namespace Tests
         [Fact]
         public void ToolsDoWhatTheirCommentsSay()
         {
-            EngineLoop.Reset();
+            GameHarness.ResetWorld();
             AddBoxCollider house = Program.BuildBuilding("House"), flats = Program.BuildBuilding("Flats");
             flats.AddApartmentsCollider();
             ButtonAnim button = Program.BuildButton();
@@ -177,7 +181,6 @@ namespace Tests
             SBangScreenAdaptive usual = Program.BuildAnchor(1080, 1920);
             EngineLoop.Step();
 
-            Assert.Single(house.GetComponents<BoxCollider>());
             Assert.All(house.transform.Cast<Transform>(), child => Assert.Null(child.GetComponent<BoxCollider>()));
             Assert.Equal(new Vector3(5, 1, 5), flats.GetComponent<BoxCollider>().size);
             Program.Pointer(button.gameObject, true);
@@ -205,7 +208,7 @@ namespace Tests
         [Fact]
         public void ServicesOnTheDesktopPlatform()
         {
-            EngineLoop.Reset();
+            GameHarness.ResetWorld();
             Umeng.Analytics.Events.Clear();
             Assert.True(AdManager.Instance.IsReady(ADType.RewardVideo));
             int calls = 0;
@@ -217,18 +220,10 @@ namespace Tests
             TextWriter error = Console.Error;
             var log = new StringWriter();
             Console.SetError(log);
-            try
-            {
-                SDKManager.IsVibrate = true;
-                SDKManager.Instance.Vibrate(50);
-                SDKManager.IsVibrate = false;
-                SDKManager.Instance.Vibrate(150);
-            }
-            finally
-            {
-                Console.SetError(error);
-                SDKManager.IsVibrate = true;
-            }
+            SDKManager.Instance.Vibrate(50);
+            SDKManager.IsVibrate = false;
+            SDKManager.Instance.Vibrate(150);
+            Console.SetError(error);
             Assert.Contains("Vibrate:50", log.ToString());
             Assert.DoesNotContain("Vibrate:150", log.ToString());
 

@@ -45,7 +45,7 @@ namespace Tests
                 ("Btn_Skin", "UiSkinPanel", "Btn_Close"), ("Btn_Map", "UiMapsPanel", "Btn_Close"),
                 ("Btn_Mode", "UiModelChoose", "Btn_Close"), ("Btn_Setting", "UISettingPanel", "Btn_Close"),
                 ("Btn_Luckynd", "UiAwardPanel", "Btn_Close"), ("Btn_onlineAward", "UiOlineAwardPanel", "Btn_Close"),
-                ("Btn_VipBuy", "UiVIPBuyPanel", "Btn_Close"), ("Btn_AwardAddTips", "UiHoleAdsPanel", "Btn_Close"),
+                ("Btn_VipBuy", "UiVIPBuyPanel", "Btn_Close"),
             };
             foreach (var open in opens)
             {

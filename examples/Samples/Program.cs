@@ -187,7 +187,7 @@ namespace Samples
             Animator animator = person.GetComponent<Animator>();
             Vector3 last = person.transform.position;
             float walked = 0;
-            System.Action tick = () =>
+            Action tick = () =>
             {
                 walked += Vector3.Distance(last, person.transform.position);
                 last = person.transform.position;
@@ -318,8 +318,9 @@ namespace Samples
             EngineLoop.Step();
             Say("UiLanguage: key 10011 in " + Application.systemLanguage + " -> " + label.text);
 
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "samples-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Application.persistentDataPath);
+            string dir = Path.Combine(Path.GetTempPath(), "samples-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Application.persistentDataPath = dir;
             LocalDataMgr.JsonData = "{\"coin\":120,\"name\":\"Hole\"}";
             LocalDataMgr data = BuildLocalData();
             Say("LocalDataMgr wrote " + data.DataPath + ": " + File.ReadAllText(data.DataPath));
@@ -327,6 +328,7 @@ namespace Samples
             LocalDataMgr.JsonData = string.Empty;
             BuildLocalData();
             Say("LocalDataMgr read back: " + LocalDataMgr.JsonData);
+            Directory.Delete(dir, true);
 
             foreach (int[] size in new[] { new[] { 1125, 2436 }, new[] { 1080, 1920 } })
             {
@@ -371,7 +373,7 @@ namespace Samples
         /// time 0), and change() whenever its text differs from the last printed one (followed by line() when
         /// `every` is 0).
         /// </summary>
-        static void Watch(float seconds, float every, Func<string> line, Func<string> change = null, System.Action tick = null)
+        static void Watch(float seconds, float every, Func<string> line, Func<string> change = null, Action tick = null)
         {
             int frames = (int)Math.Round(seconds / Time.deltaTime), each = (int)Math.Round(every / Time.deltaTime);
             for (int i = 0; i <= frames; i++)

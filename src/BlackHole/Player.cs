@@ -33,6 +33,25 @@ namespace BlackHole
             EventControl.Dispatch<BasePlayer>(this, "IsDead", player);
         }
 
+        /// <summary>
+        /// Comes back where it was eaten; when its eater still stands there (the revive offer of mode 2
+        /// pauses every hole), just outside the eater's reach, or it would be eaten again at once.
+        /// </summary>
+        public override void Resurrection()
+        {
+            base.Resurrection();
+            if (AttAckPlayer == null)
+            {
+                return;
+            }
+            Vector3 away = transform.position - AttAckPlayer.transform.position;
+            away.y = 0;
+            if (away.magnitude < System.Math.Abs(AttAckPlayer.HoleRadius - HoleRadius) / 2.0f)
+            {
+                transform.position = AttAckPlayer.transform.position + (away == Vector3.zero ? Vector3.forward : away.normalized) * AttAckPlayer.HoleRadius;
+            }
+        }
+
         protected override void OnDestroy()
         {
             base.OnDestroy();

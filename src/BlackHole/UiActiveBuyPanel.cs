@@ -57,6 +57,7 @@ namespace BlackHole
             if (btn.name == "Btn_Buy")
             {
                 string price = MultiLanguageMgr.GetText(70018);
+                SDKManager.Instance.Pay("hole0002");
             }
         }
 

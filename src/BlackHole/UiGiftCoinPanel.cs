@@ -36,7 +36,7 @@ namespace BlackHole {
                     return;
                 }
                 //广告
-                AdManager.Instance.ShowAd("RewardVideo");
+                AdManager.Instance.ShowAd("RewardVideo", () => EventControl.Dispatch<string, bool>(this, "Ads_Coin", "RewardVideo", true));
             }
         }
 

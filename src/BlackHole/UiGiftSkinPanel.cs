@@ -66,7 +66,7 @@ namespace BlackHole {
                     return;
                 }
                 //广告
-                AdManager.Instance.ShowAd("RewardVideo");
+                AdManager.Instance.ShowAd("RewardVideo", () => EventControl.Dispatch<string, bool>(this, type, "RewardVideo", true));
             }
         }
 

@@ -130,7 +130,7 @@ namespace BlackHole
             // is started.
             CommonData.SetGameMode(HoleDataMgr.UserData.GameModel);
 
-            EventControl.AddListener<int>(this, "ChooseLevel", ChooseLevel);
+            EventControl.AddListener<int, bool>(this, "ChooseLevel", (index, isTry) => { if (isTry) GameStart(index); else ChooseLevel(index); });
             EventControl.AddListener<bool>(this, "NewSkinTag", ClearNewSkinTag);
             EventControl.AddListener<int>(this, "AddCoin", Mediator.CoinFlyEffect);
 
@@ -311,7 +311,7 @@ namespace BlackHole
                     PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
                     return;
                 }
-                UnitySingleton<AdManager>.Instance.ShowAd(ADIsReady.FullScreenVideo);
+                UnitySingleton<AdManager>.Instance.ShowAd(ADIsReady.FullScreenVideo, () => Mediator.Buffjiacheng(ADIsReady.FullScreenVideo, true));
             }
             if (btn.name == "Btn_VipBuy")
             {

@@ -196,7 +196,7 @@ namespace BlackHole
                 tips = MultiLanguageMgr.GetText(20009);
             }
 
-            UiPlayPanel.TrHoleUp.GetComponentInChildren<Text>().text = tips;
+            UiPlayPanel.TrHoleUp.GetComponentInChildren<Text>(true).text = tips;
 
             UiPlayPanel.TrHoleUp.localPosition = new Vector3(0, 100, 0);
             UiPlayPanel.TrHoleUp.gameObject.SetActive(true);

@@ -153,7 +153,7 @@ namespace BlackHole
                 // The count shown is other players minus one. The game ends as soon as that count
                 // reaches zero or below.
                 LabDownTime.text = string.Format("<size=36>{0}:{1}</size>", MultiLanguageMgr.GetText(20014),PlayerPool.GetOtherPlayerCount() - 1);
-                if (PlayerPool.GetOtherPlayerCount() - 1 <= 0) Mediator.EndGame(null);
+                if (PlayerPool.GetOtherPlayerCount() - 1 <= 0) { Mediator.EndGame(null); return; }
             }
 
             // The list is expected in rank order, since index 0 gets the crown and indices 0 to 2

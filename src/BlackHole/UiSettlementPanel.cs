@@ -288,7 +288,7 @@ namespace BlackHole
             }
             else if (btn.name == "Btn_GetSkin")
             {
-                Hide();
+                Close();
                 PanelRoot.WinPanel.NewChildPanel<UiAwardPanel>("UI/UiMenu/SecondPanel/UiAwardPanel").ResultInit();
             }
         }

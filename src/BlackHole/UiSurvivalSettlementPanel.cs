@@ -92,7 +92,7 @@ namespace BlackHole
                 }
                 // Readiness is checked on "FullScreenVideo", but "RewardVideo" is what gets shown.
                 // The outcome comes back through the "Ads_DoubleCoinAward" event.
-                AdManager.Instance.ShowAd("RewardVideo");
+                AdManager.Instance.ShowAd("RewardVideo", () => EventControl.Dispatch<string, bool>(this, "Ads_DoubleCoinAward", "RewardVideo", true));
             }
             else if (btn.name == "Btn_Continue")
             {

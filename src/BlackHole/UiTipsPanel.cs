@@ -72,7 +72,7 @@ namespace BlackHole
         {
             isCanPlay = false;
 
-            GetChildPanel<UiUnlockMapPanel>().ShowUnLockMap(mapId, () =>
+            NewChildPanel<UiUnlockMapPanel>("UI/UiTips/UiUnlockMapPanel").ShowUnLockMap(mapId, () =>
             {
                 isCanPlay = true;
                 _unLockMapBuffer.Remove(mapId);

@@ -1,0 +1,245 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using BlackHole;
+using SoulEngine;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityPlayer;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>
+    /// Issue 6, jobs 11 to 13: the account level-up on the menu, the lucky spin and the online reward.
+    /// </summary>
+    public class RewardJobTests
+    {
+        private static UserData Data => HoleDataMgr.UserData;
+
+        private static T Panel<T>() where T : Component => Object.FindObjectOfType<T>();
+
+        private static bool On(string name) => ConsolePlayer.FindActive<Transform>(name) != null;
+
+        private static Button Btn(string name) => Object.FindObjectsOfType<Button>().Last(b => b.name == name && b.gameObject.activeInHierarchy);
+
+        /// <summary>A classic round to the results, then back to the menu, where the reward buttons now show.</summary>
+        private static ConsolePlayer AfterRound(Action atResults = null)
+        {
+            ConsolePlayer p = GameHarness.Start();
+            p.Do("click Btn_Start");
+            p.Do("wait 135");
+            atResults?.Invoke();
+            p.Do("click Btn_Continue");
+            p.Do("wait 11");
+            return p;
+        }
+
+        /// <summary>The menu's debug controls: Input_Time then Btn_AddTime bring the menu time to seconds.</summary>
+        private static void MenuTime(ConsolePlayer p, int seconds)
+        {
+            p.Do("input Input_Time " + (seconds - Data.TimerCount));
+            p.Do("click Btn_AddTime");
+        }
+
+        private static void Spin(ConsolePlayer p)
+        {
+            p.Do("click Btn_click");
+            p.Do("wait 4.5");
+        }
+
+        [Fact]
+        public void StarsRaiseSeveralLevelsOnTheMenuAndThePopupClosesBackToIt()
+        {
+            ConsolePlayer p = AfterRound(() => Data.CurExp = 20 + 30 + 5);
+            var menu = Panel<UiMenuPanel>();
+            Assert.Equal(3, Data.Level);
+            Assert.Equal(5, Data.CurExp);
+            Assert.Contains("[UiUpLevelPanel]\n  Lab_Level: 3\n  Lab_Badge: Bronze3", ConsolePlayer.Screen());
+            Assert.False(menu.Obj_Anchor_Bottom.activeSelf);
+            Assert.Equal(3, Enumerable.Range(0, 3).Count(i => menu.TrBedge.Find("1").GetChild(i).gameObject.activeSelf));
+            Assert.Equal(5f / 40, menu.ExpSlider.fillAmount, 3);
+            p.Do("click Btn_Close");
+            Assert.Null(Panel<UiUpLevelPanel>());
+            Assert.True(menu.Obj_Anchor_Bottom.activeSelf && menu.ObjAnchorRightUp.activeSelf);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void LevelUpWaitsForEnoughStarsStopsAt22AndGivesWayToAMapUnlock()
+        {
+            GameHarness.Start();
+            var menu = Panel<UiMenuPanel>();
+            Data.CurExp = 19;
+            menu.Show();
+            Assert.Equal(1, Data.Level);
+            Assert.Null(Panel<UiUpLevelPanel>());
+            Assert.Equal(19f / 20, menu.ExpSlider.fillAmount, 3);
+
+            Data.Level = 21;
+            Data.CurExp = 5000;
+            menu.Show();
+            Assert.Equal(22, Data.Level);
+            Assert.Equal(5000 - 220, Data.CurExp);
+            Panel<UiUpLevelPanel>().Hide();
+
+            Data.CurExp = 1000;
+            Data.Level = 1;
+            Data.LoignCount = 2;
+            menu.Show();
+            Assert.True(Data.IsBuyCity(1));
+            Assert.True(Data.Level > 1);
+            Assert.Null(Panel<UiUpLevelPanel>());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void LuckySpinFreeStepOneThenAVideoSpinThenPaidSpinsAt80Plus10Each()
+        {
+            ConsolePlayer p = AfterRound();
+            p.Do("click Btn_Luckynd");
+            var award = Panel<UiAwardPanel>();
+            Assert.False(award.Obj_freeIcon.activeSelf);
+            Spin(p);
+            Assert.True(Data.awardStep1);
+            p.Do("click Btn_get");
+            Assert.Equal(2, Data.SkinList.Count);
+            Assert.Equal(1, Data.UnlockSkinCount);
+
+            Assert.True(award.Obj_freeIcon.activeSelf);
+            Spin(p);
+            p.Do("click Btn_get");
+            p.Do("wait 3.5");
+            Assert.Equal(1, Data.freeAwardCount);
+            Assert.Equal(0, Data.awardCount);
+
+            Assert.True(award.Obj_cost.activeSelf);
+            Assert.Equal("80", award.Lab_cost.text);
+            int coins = Data.CurCoin;
+            p.Do("click Btn_click");
+            Assert.True(Panel<UiTipsCoinPanel>().obj_TipsCoin.activeSelf);
+            Assert.Equal(coins, Data.CurCoin);
+            Assert.Equal(0, Data.awardCount);
+            Assert.True(On("Btn_Close"));
+
+            Data.CurCoin = 200;
+            Spin(p);
+            Assert.Equal(120, Data.CurCoin);
+            Assert.Equal(1, Data.awardCount);
+            p.Do("click Btn_get");
+            p.Do("wait 3.5");
+            Assert.Equal("90", award.Lab_cost.text);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ADuplicatePaysItsTierWithTheFlyAndRollAndVideoSpinsStopAtThree()
+        {
+            ConsolePlayer p = AfterRound();
+            Data.SkinList = ConfigMgr.SkinConfig.Keys.Select(int.Parse).ToList();
+            Data.awardStep1 = true;
+            CommonData.freeAward = false;
+            Data.freeAwardCount = 2;
+            p.Do("click Btn_Luckynd");
+            var award = Panel<UiAwardPanel>();
+            Spin(p);
+            int skin = (int)typeof(UiAwardPanel).GetField("skinId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(award);
+            int tier = int.Parse(ConfigMgr.SkinConfig[skin.ToString()][9]);
+            int pay = new[] { 0, 15, 20, 40, 100 }[tier];
+            Assert.True(award.Obj_own.activeSelf);
+            Assert.Equal("+" + pay, award.Lab_own.text);
+            int coins = Data.CurCoin;
+            p.Do("click Btn_get");
+            Assert.Equal(coins + pay, Data.CurCoin);
+            Assert.Equal(3, Data.freeAwardCount);
+            Assert.Contains("Lab_Content: +" + pay, ConsolePlayer.Screen());
+            p.Do("wait 1");
+            Assert.True(award.Tr_FlyCoinIcon.gameObject.activeSelf);
+            p.Do("wait 1");
+            Assert.False(award.Tr_FlyCoinIcon.gameObject.activeSelf);
+            Assert.Equal(Data.CurCoin.ToString(), award.Lab_coin.text);
+            p.Do("wait 1.5");
+            Assert.True(On("Btn_click") && On("Btn_Close"));
+
+            p.Do("click Btn_Close");
+            p.Do("click Btn_Luckynd");
+            Assert.False(award.Obj_free.activeSelf);
+            Assert.True(award.Obj_cost.activeSelf);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheFivePullGrantsFiveSkinsThenWaits12Hours()
+        {
+            ConsolePlayer p = AfterRound();
+            p.Do("click Btn_Luckynd");
+            var award = Panel<UiAwardPanel>();
+            p.Do("click Btn_wuClick");
+            p.Do("wait 4.5");
+            Assert.True(award.Obj_wuSkin.activeSelf);
+            Assert.NotEqual("", Data.timesNdwu);
+            int coins = Data.CurCoin;
+            int pay = award.Obj_wuown.activeSelf ? int.Parse(award.Lab_wuown.text) : 0;
+            p.Do("click Btn_wuGet");
+            p.Do("wait 3.5");
+            Assert.Equal(coins + pay, Data.CurCoin);
+            Assert.True(Data.SkinList.Count > 1);
+            Assert.False(Btn("Btn_wuClick").enabled);
+            Assert.Equal("Free in 12 hours", award.Lab_timerFree.text);
+
+            p.Do("click Btn_Close");
+            Data.timesNdwu = TimeTools.GetTimeStamp(DateTime.Now.AddHours(-13));
+            p.Do("click Btn_Luckynd");
+            Assert.True(Btn("Btn_wuClick").enabled);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void OnlineSlotsOpenAt0_7_15_30And45MinutesAndEachIsClaimedOnce()
+        {
+            ConsolePlayer p = AfterRound();
+            p.Do("click Btn_onlineAward");
+            var online = Panel<UiOlineAwardPanel>();
+            Func<string> open = () => string.Concat(online.buttons.Select(b => b.enabled ? "1" : "0"));
+            Assert.Equal("10000", open());
+
+            p.Do("click Btn_get0");
+            Spin(p);
+            p.Do("click Btn_get");
+            Assert.True(Data.awardStep1);
+            p.Do("click Btn_Close");
+            p.Do("click Btn_onlineAward");
+            Assert.Equal("00000", open());
+
+            int coins = Data.CurCoin;
+            int[] pays = { 50, 50, 80 };
+            for (int slot = 1; slot <= 3; slot++)
+            {
+                MenuTime(p, new[] { 0, 420, 900, 1800 }[slot]);
+                p.Do("wait 1");
+                Assert.Equal(new string('0', slot) + "1" + new string('0', 4 - slot), open());
+                p.Do("click Btn_get" + slot);
+                p.Do("click Btn_get" + slot);
+                coins += pays[slot - 1];
+                Assert.Equal(coins, Data.CurCoin);
+                Assert.Equal("Received", online.texts[slot].text);
+            }
+            Assert.True(Data.awardStep2 && Data.awardStep3 && Data.awardStep4);
+
+            MenuTime(p, 2700);
+            p.Do("wait 1");
+            Assert.Equal("00001", open());
+            p.Do("click Btn_get4");
+            Spin(p);
+            Assert.True(Data.awardStep5);
+            p.Do("click Btn_get");
+            p.Do("wait 3.5");
+            p.Do("click Btn_Close");
+            p.Do("click Btn_onlineAward");
+            Assert.Equal("00000", open());
+            Assert.False(Panel<UiMenuPanel>().Obj_freeIcon.activeSelf);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    }
+}
