@@ -55,6 +55,7 @@ namespace Tests
             }
             UnityEngine.Random.InitState(1);
             Joystick.Axis = Vector2.zero;
+            Billing.Store.AnswerPaid = false;
             EngineLoop.Exceptions.Clear();
         }
     }

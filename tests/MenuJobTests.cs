@@ -116,7 +116,7 @@ namespace Tests
             Assert.Equal(0, U.UnlockSkinCount);
             Assert.NotNull(ConsolePlayer.FindActive<Button>("Btn_buyIt"));
 
-            SDKManager.IsPaid = true;
+            Billing.Store.AnswerPaid = true;
             p.Do("click Btn_buyIt");
             Assert.True(U.IsGetSkin(25));
             Assert.Equal(1, U.UnlockSkinCount);

@@ -188,7 +188,7 @@ namespace Tests
             Assert.False(U.IsGetSkin(22));
             Assert.NotNull(PanelRoot.PopPanel.GetChildPanel<UiActiveBuyPanel>());
 
-            SDKManager.IsPaid = true;
+            Billing.Store.AnswerPaid = true;
             Click(panel, "Btn_Buy");
             Assert.Equal(coins + 1500, U.CurCoin);
             Assert.True(U.IsGetSkin(22));

@@ -48,15 +48,11 @@ namespace SoulEngine
         }
 
         /// <summary>
-        /// Billing stand-in: there is no store here, so a purchase is answered at once through the
-        /// "Pay" event (paid, product id), unpaid unless a test sets IsPaid.
+        /// Buys a product through the store and answers with the "Pay" event (paid, product id).
         /// </summary>
-        public static bool IsPaid = false;
-
         public void Pay(string productId)
         {
-            Log.Critical("Pay:" + productId + " paid:" + IsPaid);
-            EventControl.Dispatch<bool, string>(this, "Pay", IsPaid, productId);
+            EventControl.Dispatch<bool, string>(this, "Pay", Billing.Store.Purchase(productId), productId);
         }
 
 
