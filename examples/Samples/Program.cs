@@ -96,8 +96,7 @@ namespace Samples
             EngineLoop.Reset();
             Console.WriteLine("Sequences: move y to 2 + rotate, then scale y to 0.2, x +4 throughout; 4 yoyo loops");
             Transform cube = BuildSequences().target;
-            Watch(8.5f, 0.5f, () => "Cube " + cube.position + " rotation y " + cube.eulerAngles.y.ToString("0", CultureInfo.InvariantCulture)
-                + " scale y " + cube.localScale.y.ToString("0.00", CultureInfo.InvariantCulture));
+            Watch(8.5f, 0.5f, () => "Cube " + cube.position + " rotation y " + N(cube.eulerAngles.y, "0") + " scale y " + N(cube.localScale.y));
         }
 
         // ---- ship ----
@@ -194,7 +193,7 @@ namespace Samples
             };
             Func<string> line = () =>
             {
-                string text = "walker at " + person.transform.position + ", walked " + walked.ToString("0.00", CultureInfo.InvariantCulture) + " in 0.5 s";
+                string text = "walker at " + person.transform.position + ", walked " + N(walked) + " in 0.5 s";
                 walked = 0;
                 return text;
             };
@@ -235,14 +234,8 @@ namespace Samples
         public static void Pointer(GameObject target, bool down)
         {
             var data = new PointerEventData { pointerPress = target };
-            if (down)
-            {
-                foreach (IPointerDownHandler handler in target.GetComponents<IPointerDownHandler>()) handler.OnPointerDown(data);
-            }
-            else
-            {
-                foreach (IPointerUpHandler handler in target.GetComponents<IPointerUpHandler>()) handler.OnPointerUp(data);
-            }
+            if (down) Array.ForEach(target.GetComponents<IPointerDownHandler>(), h => h.OnPointerDown(data));
+            else Array.ForEach(target.GetComponents<IPointerUpHandler>(), h => h.OnPointerUp(data));
         }
 
         /// <summary>A trigger box moving at 2 units/s along +x (its target's direction) toward a coin at x = 3.</summary>
@@ -299,9 +292,6 @@ namespace Samples
             CharacterMove role = null;
             role = BuildRole(go => Say("RoleTrigger: Role enters " + go.name + " at " + role.transform.position));
             FollowCamera follow = BuildCamera(role.transform);
-            Application.systemLanguage = SystemLanguage.English;
-            LanguageMgr.Init("Config/Language");
-            Text label = BuildLabel("10011");
             EngineLoop.Step();
             BoxCollider box = house.GetComponent<BoxCollider>();
             // Each child's fresh box is the unit box here (no meshes to fit), so no child is taller than the parent's.
@@ -311,12 +301,14 @@ namespace Samples
             Pointer(button.gameObject, false);
             Say("ButtonAnim: released, icon at " + button.MoveImg.transform.localPosition);
             Watch(1.5f, 0.5f, () => "Role at " + role.transform.position + ", FollowCamera at " + follow.transform.position);
-            Say("UiLanguage: key 10011 in " + Application.systemLanguage + " -> " + label.text);
-            Application.systemLanguage = SystemLanguage.Chinese;
-            LanguageMgr.Init("Config/Language");
-            label = BuildLabel("10011");
-            EngineLoop.Step();
-            Say("UiLanguage: key 10011 in " + Application.systemLanguage + " -> " + label.text);
+            foreach (SystemLanguage language in new[] { SystemLanguage.English, SystemLanguage.Chinese })
+            {
+                Application.systemLanguage = language;
+                LanguageMgr.Init("Config/Language");
+                Text label = BuildLabel("10011");
+                EngineLoop.Step();
+                Say("UiLanguage: key 10011 in " + language + " -> " + label.text);
+            }
 
             string dir = Path.Combine(Path.GetTempPath(), "samples-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -334,7 +326,7 @@ namespace Samples
             {
                 SBangScreenAdaptive anchor = BuildAnchor(size[0], size[1]);
                 EngineLoop.Step();
-                Say("SBangScreenAdaptive: screen " + size[0] + " x " + size[1] + ", anchor from y 600 to " + anchor.transform.localPosition.y.ToString("0.00", CultureInfo.InvariantCulture));
+                Say("SBangScreenAdaptive: screen " + size[0] + " x " + size[1] + ", anchor from y 600 to " + N(anchor.transform.localPosition.y));
             }
         }
 
@@ -400,9 +392,14 @@ namespace Samples
             }
         }
 
+        static string N(float value, string format = "0.00")
+        {
+            return value.ToString(format, CultureInfo.InvariantCulture);
+        }
+
         static void Say(string text)
         {
-            Console.WriteLine(Time.time.ToString("0.00", CultureInfo.InvariantCulture).PadLeft(6) + "  " + text);
+            Console.WriteLine(N(Time.time).PadLeft(6) + "  " + text);
         }
     }
 }

@@ -1,13 +1,8 @@
-// Stand-in for the Boo.Lang list that older engine versions shipped with their scripting runtime.
-// It is the ordinary generic list, except that Add returns the list itself.
+// Stand-in for the Boo.Lang list that older engine versions shipped with their scripting runtime:
+// the scripts use it as the ordinary generic list.
 namespace Boo.Lang
 {
     public class List<T> : System.Collections.Generic.List<T>
     {
-        public new List<T> Add(T item)
-        {
-            base.Add(item);
-            return this;
-        }
     }
 }

@@ -14,20 +14,16 @@ namespace DG.Tweening
     public delegate void DOSetter<in T>(T pNewValue);
     public delegate void TweenCallback();
 
-    /// <summary>Unset means the default curve, OutQuad. Sequences default to Linear.</summary>
-    public enum Ease
-    {
-        Unset, Linear, InSine, OutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic,
-        InExpo, OutExpo, InCirc, OutCirc, InBack, OutBack, InOutBack
-    }
+    /// <summary>A tween's curve is OutQuad unless set; a sequence's is Linear.</summary>
+    public enum Ease { Linear, OutQuad, InExpo, OutExpo, OutCirc, InOutBack }
 
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+    public enum LogBehaviour { ErrorsOnly }
 
-    /// <summary>Restart jumps back to the start, Yoyo plays every other loop backwards, Incremental adds the change again each loop.</summary>
-    public enum LoopType { Restart, Yoyo, Incremental }
+    /// <summary>Restart jumps back to the start, Yoyo plays every other loop backwards.</summary>
+    public enum LoopType { Restart, Yoyo }
 
-    /// <summary>Fast turns each euler axis the short way (never more than 180 degrees); FastBeyond360 goes to the values as given.</summary>
-    public enum RotateMode { Fast, FastBeyond360 }
+    /// <summary>Fast turns each euler axis the short way (never more than 180 degrees).</summary>
+    public enum RotateMode { Fast }
 
     public static class DOTween
     {
@@ -50,7 +46,7 @@ namespace DG.Tweening
         /// <summary>Tweens only the alpha; the other channels are read back from the getter each step.</summary>
         public static Tweener ToAlpha(DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
         {
-            return TweenManager.Add(new FloatTweener(null, () => getter().a, a => { Color c = getter(); c.a = a; setter(c); }, endValue, duration));
+            return Vector3Tweener.OfFloat(null, () => getter().a, a => { Color c = getter(); c.a = a; setter(c); }, endValue, duration);
         }
     }
 
@@ -74,15 +70,18 @@ namespace DG.Tweening
         }
 
         /// <summary>Takes the start values (after the delay).</summary>
-        internal abstract void Startup();
-
-        /// <summary>Sets the values for the eased fraction k of loop number loop.</summary>
-        internal abstract void Apply(float k, int loop);
-
-        internal bool TargetGone()
+        internal virtual void Startup()
         {
-            UnityEngine.Object o = target as UnityEngine.Object;
-            return !ReferenceEquals(o, null) && o == null;
+        }
+
+        /// <summary>Sets the values for the eased fraction k of a loop.</summary>
+        internal abstract void Apply(float k);
+
+        /// <summary>True when killed; a tween whose target was destroyed is killed here, silently.</summary>
+        internal bool Dead()
+        {
+            if (!killed && target is UnityEngine.Object o && o == null) killed = true;
+            return killed;
         }
 
         internal bool SafeStart()
@@ -141,7 +140,7 @@ namespace DG.Tweening
             if (loopType == LoopType.Yoyo && loop % 2 == 1) frac = 1f - frac;
             try
             {
-                Apply(EaseCurve.Evaluate(ease, frac), loop);
+                Apply(EaseCurve.Evaluate(ease, frac));
             }
             catch (Exception e)
             {
@@ -158,27 +157,14 @@ namespace DG.Tweening
             TweenManager.Fire(onComplete);
         }
 
-        internal void DoRestart(bool includeDelay, float changeDelayTo)
+        internal void DoRestart()
         {
             if (killed) return;
-            if (changeDelayTo >= 0f) delay = changeDelayTo;
-            delayLeft = includeDelay ? delay : 0f;
+            delayLeft = delay;
             paused = false;
             complete = false;
             position = 0f;
             if (started && FullLength > 0f) Goto(0f);
-        }
-
-        internal void DoKill(bool toEnd)
-        {
-            if (killed) return;
-            if (toEnd && !complete && SafeStart())
-            {
-                // An endless tween ends with the end of one loop.
-                if (loops < 0) loops = 1;
-                Goto(FullLength);
-            }
-            killed = true;
         }
     }
 
@@ -214,11 +200,7 @@ namespace DG.Tweening
             return this;
         }
 
-        internal override void Startup()
-        {
-        }
-
-        internal override void Apply(float k, int loop)
+        internal override void Apply(float k)
         {
             float time = k * duration;
             bool back = time < lastTime;
@@ -227,12 +209,7 @@ namespace DG.Tweening
             for (int j = 0; j < n; j++)
             {
                 Tween c = children[back ? n - 1 - j : j];
-                if (c.killed) continue;
-                if (c.TargetGone())
-                {
-                    c.killed = true;
-                    continue;
-                }
+                if (c.Dead()) continue;
                 float p = time - c.startAt - c.delay;
                 if (!c.started && p < 0f) continue;
                 if (c.SafeStart()) c.Goto(Math.Max(0f, p));
@@ -278,12 +255,7 @@ namespace DG.Tweening
             for (int i = 0; i < n && i < Tweens.Count; i++)
             {
                 Tween t = Tweens[i];
-                if (t.killed || t.owner != null) continue;
-                if (t.TargetGone())
-                {
-                    t.killed = true;
-                    continue;
-                }
+                if (t.owner != null || t.Dead()) continue;
                 t.Tick(dt);
                 if (t.complete && t.autoKill) t.killed = true;
             }
@@ -316,7 +288,7 @@ namespace DG.Tweening
 
     internal static class EaseCurve
     {
-        const float C1 = 1.70158f, C2 = C1 * 1.525f, C3 = C1 + 1f;
+        const float C2 = 1.70158f * 1.525f;
 
         internal static float Evaluate(Ease e, float t)
         {
@@ -324,18 +296,9 @@ namespace DG.Tweening
             switch (e)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
-                case Ease.OutSine: return MathF.Sin(t * MathF.PI / 2f);
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: u = 2f - 2f * t; return t < 0.5f ? 2f * t * t : 1f - u * u / 2f;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: u = 1f - t; return 1f - u * u * u;
                 case Ease.InExpo: return t <= 0f ? 0f : MathF.Pow(2f, 10f * t - 10f);
                 case Ease.OutExpo: return t >= 1f ? 1f : 1f - MathF.Pow(2f, -10f * t);
-                case Ease.InCirc: return 1f - MathF.Sqrt(Math.Max(0f, 1f - t * t));
                 case Ease.OutCirc: u = t - 1f; return MathF.Sqrt(Math.Max(0f, 1f - u * u));
-                case Ease.InBack: return C3 * t * t * t - C1 * t * t;
-                case Ease.OutBack: u = t - 1f; return 1f + C3 * u * u * u + C1 * u * u;
                 case Ease.InOutBack:
                     u = 2f * t;
                     return t < 0.5f ? u * u * ((C2 + 1f) * u - C2) / 2f : ((u - 2f) * (u - 2f) * ((C2 + 1f) * (u - 2f) + C2) + 2f) / 2f;

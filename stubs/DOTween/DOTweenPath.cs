@@ -17,7 +17,6 @@ namespace DG.Tweening
         public float duration = 1f;
         public bool loop;
         public bool autoPlay = true;
-        public bool orientToPath;
 
         Tween tween;
 
@@ -28,7 +27,7 @@ namespace DG.Tweening
 
         void OnDestroy()
         {
-            if (tween != null) tween.DoKill(false);
+            if (tween != null) tween.killed = true;
         }
 
         /// <summary>Plays on from where it was paused (the first call starts the path).</summary>
@@ -47,13 +46,13 @@ namespace DG.Tweening
         public void DORestart()
         {
             Make();
-            tween.DoRestart(true, -1);
+            tween.DoRestart();
         }
 
         void Make()
         {
             if (tween != null && !tween.killed) return;
-            tween = TweenManager.Add(new PathTweener(transform, wps, duration, orientToPath));
+            tween = TweenManager.Add(new PathTweener(transform, wps, duration));
             tween.ease = Ease.Linear;
             tween.autoKill = false;
             tween.loops = loop ? -1 : 1;

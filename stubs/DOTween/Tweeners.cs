@@ -1,5 +1,5 @@
 // Stand-in for the tweening library (namespace DG.Tweening): the kinds of tween the game makes
-// (a Vector3 value, a float value, a shake, a path) and the extension methods it calls on them.
+// (a Vector3 or float value, a shake, a path) and the extension methods it calls on them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,46 +38,18 @@ namespace DG.Tweening
             return d > 180f ? d - 360f : (d < -180f ? d + 360f : d);
         }
 
-        internal override void Apply(float k, int loop)
-        {
-            if (loopType == LoopType.Incremental) k += loop;
-            set(from + (to - from) * k);
-        }
-    }
+        internal override void Apply(float k) => set(from + (to - from) * k);
 
-    /// <summary>Tweens one float (an axis of a vector, an alpha) read by get and written by set.</summary>
-    internal sealed class FloatTweener : Tweener
-    {
-        readonly Func<float> get;
-        readonly Action<float> set;
-        readonly float endValue;
-        float from, to;
-
-        internal FloatTweener(object target, Func<float> get, Action<float> set, float endValue, float duration)
+        /// <summary>Tweens one float (an axis of a vector, an alpha) as the x of a Vector3.</summary>
+        internal static Tweener OfFloat(object target, Func<float> get, Action<float> set, float endValue, float duration)
         {
-            this.target = target;
-            this.get = get;
-            this.set = set;
-            this.endValue = endValue;
-            this.duration = duration;
-        }
-
-        internal override void Startup()
-        {
-            from = get();
-            to = relative ? from + endValue : endValue;
-        }
-
-        internal override void Apply(float k, int loop)
-        {
-            if (loopType == LoopType.Incremental) k += loop;
-            set(from + (to - from) * k);
+            return TweenManager.Add(new Vector3Tweener(target, () => new Vector3(get(), 0f, 0f), v => set(v.x), new Vector3(endValue, 0f, 0f), duration, false));
         }
     }
 
     /// <summary>
     /// Shakes a Vector3 around its start value: about vibrato random offsets a second, each up to
-    /// strength on every axis, shrinking to nothing when fadeOut; it ends back on the start value.
+    /// strength on every axis, shrinking to nothing; it ends back on the start value.
     /// </summary>
     internal sealed class ShakeTweener : Tweener
     {
@@ -85,11 +57,10 @@ namespace DG.Tweening
         readonly Action<Vector3> set;
         readonly float strength;
         readonly int vibrato;
-        readonly bool fadeOut;
         Vector3 from;
         Vector3[] points;
 
-        internal ShakeTweener(object target, Func<Vector3> get, Action<Vector3> set, float duration, float strength, int vibrato, bool fadeOut)
+        internal ShakeTweener(object target, Func<Vector3> get, Action<Vector3> set, float duration, float strength, int vibrato)
         {
             this.target = target;
             this.get = get;
@@ -97,7 +68,6 @@ namespace DG.Tweening
             this.duration = duration;
             this.strength = strength;
             this.vibrato = vibrato;
-            this.fadeOut = fadeOut;
         }
 
         internal override void Startup()
@@ -107,12 +77,12 @@ namespace DG.Tweening
             points = new Vector3[n + 1];
             for (int i = 1; i < n; i++)
             {
-                float s = strength * (fadeOut ? 1f - (float)i / n : 1f);
+                float s = strength * (1f - (float)i / n);
                 points[i] = new Vector3(UnityEngine.Random.Range(-s, s), UnityEngine.Random.Range(-s, s), UnityEngine.Random.Range(-s, s));
             }
         }
 
-        internal override void Apply(float k, int loop)
+        internal override void Apply(float k)
         {
             int n = points.Length - 1;
             float x = Math.Min(Math.Max(k, 0f), 1f) * n;
@@ -126,24 +96,21 @@ namespace DG.Tweening
     {
         readonly Transform tr;
         readonly List<Vector3> wps;
-        readonly bool orient;
         Vector3[] pts;
         float[] dist;
 
-        internal PathTweener(Transform tr, List<Vector3> wps, float duration, bool orient)
+        internal PathTweener(Transform tr, List<Vector3> wps, float duration)
         {
             target = tr;
             this.tr = tr;
             this.wps = wps;
             this.duration = duration;
-            this.orient = orient;
         }
 
         internal override void Startup()
         {
-            List<Vector3> list = new List<Vector3>();
-            list.Add(tr.position);
-            if (wps != null) list.AddRange(wps);
+            List<Vector3> list = new List<Vector3> { tr.position };
+            list.AddRange(wps);
             pts = list.ToArray();
             dist = new float[pts.Length];
             for (int i = 1; i < pts.Length; i++)
@@ -152,70 +119,65 @@ namespace DG.Tweening
             }
         }
 
-        internal override void Apply(float k, int loop)
+        internal override void Apply(float k)
         {
+            if (pts.Length < 2) return;
             float d = Math.Min(Math.Max(k, 0f), 1f) * dist[dist.Length - 1];
             int i = 1;
             while (i < pts.Length - 1 && dist[i] < d)
             {
                 i++;
             }
-            if (pts.Length < 2) return;
             float seg = dist[i] - dist[i - 1];
-            Vector3 dir = pts[i] - pts[i - 1];
-            tr.position = pts[i - 1] + dir * (seg > 0f ? (d - dist[i - 1]) / seg : 1f);
-            if (orient && (dir.x != 0f || dir.z != 0f))
-            {
-                // Turns about y only, to face along the segment.
-                tr.rotation = Quaternion.Euler(0f, MathF.Atan2(dir.x, dir.z) * 180f / MathF.PI, 0f);
-            }
+            tr.position = pts[i - 1] + (pts[i] - pts[i - 1]) * (seg > 0f ? (d - dist[i - 1]) / seg : 1f);
         }
     }
 
     public static class ShortcutExtensions
     {
-        /// <summary>Kills the live tweens whose target is this component or its transform; returns how many.</summary>
+        /// <summary>Kills, where they stand, the live tweens whose target is this component or its transform (callers
+        /// pass complete = false); returns how many.</summary>
         public static int DOKill(this Component target, bool complete = false)
         {
             Transform tr = target.transform;
             int n = 0;
-            foreach (Tween t in TweenManager.Tweens.ToArray())
+            foreach (Tween t in TweenManager.Tweens)
             {
                 if (!t.killed && t.owner == null && (ReferenceEquals(t.target, target) || ReferenceEquals(t.target, tr)))
                 {
-                    t.DoKill(complete);
+                    t.killed = true;
                     n++;
                 }
             }
             return n;
         }
 
+        /// <summary>Callers pass snapping = false.</summary>
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return Axis(target, () => target.localPosition, v => target.localPosition = v, 1, endValue, duration, snapping);
+            return Axis(target, () => target.localPosition, v => target.localPosition = v, false, endValue, duration);
         }
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            return TweenManager.Add(new Vector3Tweener(target, () => target.position,
-                v => target.position = snapping ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v, endValue, duration, false));
+            return TweenManager.Add(new Vector3Tweener(target, () => target.position, v => target.position = v, endValue, duration, false));
         }
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
         {
-            return Axis(target, () => target.position, v => target.position = v, 0, endValue, duration, snapping);
+            return Axis(target, () => target.position, v => target.position = v, true, endValue, duration);
         }
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
-            return Axis(target, () => target.position, v => target.position = v, 1, endValue, duration, snapping);
+            return Axis(target, () => target.position, v => target.position = v, false, endValue, duration);
         }
 
-        /// <summary>Rotates (world rotation) to the given euler angles.</summary>
+        /// <summary>Rotates (world rotation) to the given euler angles, each axis the short way.</summary>
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
             return TweenManager.Add(new Vector3Tweener(target, () => target.eulerAngles, v => target.rotation = Quaternion.Euler(v),
-                endValue, duration, mode == RotateMode.Fast));
+                endValue, duration, true));
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -230,25 +192,24 @@ namespace DG.Tweening
 
         public static Tweener DOScaleY(this Transform target, float endValue, float duration)
         {
-            return Axis(target, () => target.localScale, v => target.localScale = v, 1, endValue, duration, false);
+            return Axis(target, () => target.localScale, v => target.localScale = v, false, endValue, duration);
         }
 
-        /// <summary>Shakes the local scale; randomness is accepted and not used (the offsets are plain random).</summary>
-        public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1, int vibrato = 10, float randomness = 90, bool fadeOut = true)
+        /// <summary>Shakes the local scale with plain random offsets that fade out.</summary>
+        public static Tweener DOShakeScale(this Transform target, float duration, float strength, int vibrato)
         {
-            return TweenManager.Add(new ShakeTweener(target, () => target.localScale, v => target.localScale = v, duration, strength, vibrato, fadeOut));
+            return TweenManager.Add(new ShakeTweener(target, () => target.localScale, v => target.localScale = v, duration, strength, vibrato));
         }
 
-        /// <summary>Tweens one axis (0 x, 1 y, 2 z) of a vector property, leaving the other two as they are.</summary>
-        static Tweener Axis(Transform target, Func<Vector3> get, Action<Vector3> set, int axis, float endValue, float duration, bool snapping)
+        /// <summary>Tweens the x (or else the y) of a vector property, leaving the other axes as they are.</summary>
+        static Tweener Axis(Transform target, Func<Vector3> get, Action<Vector3> set, bool x, float endValue, float duration)
         {
-            return TweenManager.Add(new FloatTweener(target, () => { Vector3 v = get(); return axis == 0 ? v.x : (axis == 1 ? v.y : v.z); }, f =>
+            return Vector3Tweener.OfFloat(target, () => x ? get().x : get().y, f =>
             {
                 Vector3 v = get();
-                if (snapping) f = MathF.Round(f);
-                if (axis == 0) v.x = f; else if (axis == 1) v.y = f; else v.z = f;
+                if (x) v.x = f; else v.y = f;
                 set(v);
-            }, endValue, duration));
+            }, endValue, duration);
         }
     }
 
@@ -320,9 +281,10 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static float Duration(this Tween t, bool includeLoops = true)
+        /// <summary>All loops included.</summary>
+        public static float Duration(this Tween t)
         {
-            return includeLoops ? t.FullLength : t.duration;
+            return t.FullLength;
         }
 
         /// <summary>True from creation (its delay included) until it completes, is paused or is killed.</summary>
@@ -331,16 +293,16 @@ namespace DG.Tweening
             return !t.killed && !t.paused && !t.complete;
         }
 
-        /// <summary>complete = true first jumps to the end and fires OnComplete.</summary>
+        /// <summary>Kills it where it stands (callers pass complete = false).</summary>
         public static void Kill(this Tween t, bool complete = false)
         {
-            t.DoKill(complete);
+            t.killed = true;
         }
 
-        /// <summary>Back to the start values and playing again (a non-autoKill tween also after it completed).</summary>
-        public static void Restart(this Tween t, bool includeDelay = true, float changeDelayTo = -1)
+        /// <summary>Back to the start values and playing again, its delay first (a non-autoKill tween also after it completed).</summary>
+        public static void Restart(this Tween t)
         {
-            t.DoRestart(includeDelay, changeDelayTo);
+            t.DoRestart();
         }
     }
 }

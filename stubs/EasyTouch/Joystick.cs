@@ -1,6 +1,7 @@
 // Stand-in for the on-screen touch joystick package (namespace HedgehogTeam.EasyTouch).
 // The joystick is one shared stick: the player's hole reads Axis each frame, and whoever plays
 // (the console player, a test) moves it by setting Axis. EngineLoop.Reset releases it.
+using System;
 using UnityEngine;
 
 namespace HedgehogTeam.EasyTouch
@@ -19,12 +20,7 @@ namespace HedgehogTeam.EasyTouch
         public static Vector2 Axis
         {
             get { return axis; }
-            set { axis = new Vector2(Clamp(value.x), Clamp(value.y)); }
-        }
-
-        static float Clamp(float v)
-        {
-            return v < -1f ? -1f : (v > 1f ? 1f : v);
+            set { axis = new Vector2(Math.Clamp(value.x, -1f, 1f), Math.Clamp(value.y, -1f, 1f)); }
         }
     }
 }

@@ -23,7 +23,7 @@ namespace UnityEngine
 
         sealed class Timer { public MonoBehaviour mb; public string method; public double due; public float rate; public int lastFrame = -1; }
         static readonly List<Timer> timers = new List<Timer>();
-        static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
+        static readonly List<Object> destroyQueue = new List<Object>();
 
         /// <summary>Runs one frame of 0.02 simulated seconds.</summary>
         public static void Step()
@@ -35,12 +35,10 @@ namespace UnityEngine
                 var mb = behaviours[i];
                 if (!mb.destroyed && mb.awoken && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, mb.msgs.Start); }
             }
-            Pass(0); Pass(1);
+            Pass(false); Pass(true);
             PhysicsLite.Step();
             RunTimers();
-            Pass(2);
-            for (int i = 0; i < destroyQueue.Count; i++)
-                if (destroyQueue[i].Value <= now + Frame + 1e-6) { var o = destroyQueue[i].Key; destroyQueue.RemoveAt(i--); DestroyNow(o); }
+            while (destroyQueue.Count > 0) { var o = destroyQueue[0]; destroyQueue.RemoveAt(0); DestroyNow(o); }
             Input.EndFrame();
             frame++;
             now = frame * (double)Frame;
@@ -63,7 +61,7 @@ namespace UnityEngine
                 objects.Clear();
                 foreach (var go in all) if (Object.Alive(go) && go.transform._parent == null) DestroyNow(go);
             }
-            foreach (var go in objects) { go.destroyed = true; foreach (var c in go.comps) c.destroyed = true; }
+            foreach (var go in objects) go.MarkDestroyed(false);
             objects.Clear(); behaviours.Clear(); colliders.Clear(); bodies.Clear();
             timers.Clear(); destroyQueue.Clear();
             Resources.ClearCache();
@@ -76,15 +74,13 @@ namespace UnityEngine
             Exceptions.Clear();
         }
 
-        static void Pass(int kind)
+        static void Pass(bool fixedUpdate)
         {
             int n = behaviours.Count;
             for (int i = 0; i < n; i++)
             {
                 var mb = behaviours[i];
-                if (mb.destroyed || !mb.started || !mb.isActiveAndEnabled) continue;
-                var m = mb.msgs;
-                Call(mb, kind == 0 ? m.Update : kind == 1 ? m.FixedUpdate : m.LateUpdate);
+                if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, fixedUpdate ? mb.msgs.FixedUpdate : mb.msgs.Update);
             }
         }
 
@@ -127,30 +123,34 @@ namespace UnityEngine
             bodies.RemoveAll(o => o.destroyed);
         }
 
-        internal static void FindObjects(Type type, bool inactive, Func<Object, bool> take)
+        /// <summary>The components of that type on active objects, in the order the objects were made.</summary>
+        internal static IEnumerable<T> FindObjects<T>()
         {
-            bool wantGo = type == typeof(GameObject);
             for (int i = 0; i < objects.Count; i++)
-            {
-                var go = objects[i];
-                if (go.destroyed || !(inactive || go.activeInHierarchy)) continue;
-                if (wantGo) { if (take(go)) return; continue; }
-                for (int k = 0; k < go.comps.Count; k++)
-                    if (type.IsInstanceOfType(go.comps[k]) && take(go.comps[k])) return;
-            }
+                if (!objects[i].destroyed && objects[i].activeInHierarchy)
+                    foreach (var c in objects[i].comps) if (c is T t) yield return t;
         }
 
         // ---- activation ----
         internal static void Activate(MonoBehaviour mb)
         {
             if (!mb.awoken) { mb.awoken = true; Call(mb, mb.msgs.Awake); }
-            if (!mb.destroyed && mb.enabled && !mb.onEnabled && mb.go.activeInHierarchy) { mb.onEnabled = true; Call(mb, mb.msgs.OnEnable); }
+            if (!mb.destroyed) Enable(mb);
         }
 
         internal static void EnabledChanged(MonoBehaviour mb)
         {
+            if (mb.enabled) Enable(mb); else Disable(mb);
+        }
+
+        static void Enable(MonoBehaviour mb)
+        {
             if (mb.enabled && !mb.onEnabled && mb.go.activeInHierarchy) { mb.onEnabled = true; Call(mb, mb.msgs.OnEnable); }
-            else if (!mb.enabled && mb.onEnabled) { mb.onEnabled = false; Call(mb, mb.msgs.OnDisable); }
+        }
+
+        static void Disable(MonoBehaviour mb)
+        {
+            if (mb.onEnabled) { mb.onEnabled = false; Call(mb, mb.msgs.OnDisable); }
         }
 
         /// <summary>The object's activeInHierarchy turned to <paramref name="on"/>: Awake/OnEnable or OnDisable down the tree.</summary>
@@ -160,18 +160,17 @@ namespace UnityEngine
             for (int i = 0; i < go.comps.Count; i++)
             {
                 if (!(go.comps[i] is MonoBehaviour mb) || mb.destroyed) continue;
-                if (on) { if (go.activeInHierarchy) Activate(mb); }
-                else if (mb.onEnabled) { mb.onEnabled = false; Call(mb, mb.msgs.OnDisable); }
+                if (!on) Disable(mb);
+                else if (go.activeInHierarchy) Activate(mb);
             }
             var ch = go.transform.children;
             for (int i = 0; i < ch.Count; i++) if (ch[i].go.active) Cascade(ch[i].go, on);
         }
 
         // ---- destruction ----
-        internal static void QueueDestroy(Object o, float t)
+        internal static void QueueDestroy(Object o)
         {
-            if (!Object.Alive(o)) return;
-            destroyQueue.Add(new KeyValuePair<Object, double>(o, now + Math.Max(0f, t)));
+            if (Object.Alive(o)) destroyQueue.Add(o);
         }
 
         internal static void DestroyNow(Object o)
@@ -183,7 +182,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb)
                 {
-                    if (mb.onEnabled) { mb.onEnabled = false; Call(mb, mb.msgs.OnDisable); }
+                    Disable(mb);
                     if (mb.awoken) Call(mb, mb.msgs.OnDestroy);
                     CancelTimers(mb, null);
                 }
@@ -201,14 +200,14 @@ namespace UnityEngine
             Gather(root.transform, all);
             foreach (var go in all)
                 foreach (var c in go.comps.ToArray())
-                    if (c is MonoBehaviour mb && mb.onEnabled && !mb.destroyed) { mb.onEnabled = false; Call(mb, mb.msgs.OnDisable); }
+                    if (c is MonoBehaviour mb && !mb.destroyed) Disable(mb);
             foreach (var go in all)
                 foreach (var c in go.comps.ToArray())
                     if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Call(mb, mb.msgs.OnDestroy);
             foreach (var go in all)
             {
-                go.destroyed = true;
-                foreach (var c in go.comps) { c.destroyed = true; if (c is MonoBehaviour mb) CancelTimers(mb, null); }
+                go.MarkDestroyed(false);
+                foreach (var c in go.comps) if (c is MonoBehaviour mb) CancelTimers(mb, null);
             }
             root.transform._parent?.children.Remove(root.transform);
             dirty = true;
@@ -231,14 +230,10 @@ namespace UnityEngine
         internal static void CancelTimers(MonoBehaviour mb, string method)
         {
             for (int i = timers.Count - 1; i >= 0; i--)
-                if (timers[i].mb == (object)mb && (method == null || timers[i].method == method)) { timers[i].mb = null; timers.RemoveAt(i); }
+                if (timers[i].mb == (object)mb && (method == null || timers[i].method == method)) timers.RemoveAt(i);
         }
 
-        internal static bool HasTimer(MonoBehaviour mb, string method)
-        {
-            foreach (var t in timers) if (t.mb == (object)mb && (method == null || t.method == method)) return true;
-            return false;
-        }
+        internal static bool HasTimer(MonoBehaviour mb, string method) => timers.Exists(t => t.mb == (object)mb && t.method == method);
 
         static void RunTimers()
         {
@@ -262,9 +257,8 @@ namespace UnityEngine
     /// <summary>The script messages of one MonoBehaviour type, found by reflection once.</summary>
     sealed class Messages
     {
-        public Action<MonoBehaviour> Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy;
+        public Action<MonoBehaviour> Awake, OnEnable, Start, Update, FixedUpdate, OnDisable, OnDestroy;
         public Action<MonoBehaviour, Collider> OnTriggerEnter, OnTriggerStay, OnTriggerExit;
-        public Action<MonoBehaviour, Collision> OnCollisionEnter;
 
         static readonly Dictionary<Type, Messages> cache = new Dictionary<Type, Messages>();
         static readonly Dictionary<(Type, string), Action<MonoBehaviour>> named = new Dictionary<(Type, string), Action<MonoBehaviour>>();
@@ -275,12 +269,11 @@ namespace UnityEngine
             m = new Messages
             {
                 Awake = Make0(Find(t, "Awake", null)), OnEnable = Make0(Find(t, "OnEnable", null)), Start = Make0(Find(t, "Start", null)),
-                Update = Make0(Find(t, "Update", null)), FixedUpdate = Make0(Find(t, "FixedUpdate", null)), LateUpdate = Make0(Find(t, "LateUpdate", null)),
+                Update = Make0(Find(t, "Update", null)), FixedUpdate = Make0(Find(t, "FixedUpdate", null)),
                 OnDisable = Make0(Find(t, "OnDisable", null)), OnDestroy = Make0(Find(t, "OnDestroy", null)),
-                OnTriggerEnter = Make1<Collider>(Find(t, "OnTriggerEnter", typeof(Collider))),
-                OnTriggerStay = Make1<Collider>(Find(t, "OnTriggerStay", typeof(Collider))),
-                OnTriggerExit = Make1<Collider>(Find(t, "OnTriggerExit", typeof(Collider))),
-                OnCollisionEnter = Make1<Collision>(Find(t, "OnCollisionEnter", typeof(Collision))),
+                OnTriggerEnter = Make1(Find(t, "OnTriggerEnter", typeof(Collider))),
+                OnTriggerStay = Make1(Find(t, "OnTriggerStay", typeof(Collider))),
+                OnTriggerExit = Make1(Find(t, "OnTriggerExit", typeof(Collider))),
             };
             cache[t] = m;
             return m;
@@ -304,63 +297,26 @@ namespace UnityEngine
             return null;
         }
 
-        static Action<MonoBehaviour> Make0(MethodInfo m)
-        {
-            if (m == null) return null;
-            if (m.ReturnType != typeof(void) || m.DeclaringType.IsValueType) return mb => m.Invoke(mb, null);
-            return (Action<MonoBehaviour>)typeof(Messages).GetMethod(nameof(Open0), BindingFlags.NonPublic | BindingFlags.Static)
-                .MakeGenericMethod(m.DeclaringType).Invoke(null, new object[] { m });
-        }
-        static Action<MonoBehaviour> Open0<T>(MethodInfo m) where T : class
-        {
-            var d = (Action<T>)Delegate.CreateDelegate(typeof(Action<T>), m);
-            return mb => d((T)(object)mb);
-        }
-        static Action<MonoBehaviour, P> Make1<P>(MethodInfo m)
-        {
-            if (m == null) return null;
-            if (m.ReturnType != typeof(void)) return (mb, p) => m.Invoke(mb, new object[] { p });
-            return (Action<MonoBehaviour, P>)typeof(Messages).GetMethod(nameof(Open1), BindingFlags.NonPublic | BindingFlags.Static)
-                .MakeGenericMethod(m.DeclaringType, typeof(P)).Invoke(null, new object[] { m });
-        }
-        static Action<MonoBehaviour, P> Open1<T, P>(MethodInfo m) where T : class
-        {
-            var d = (Action<T, P>)Delegate.CreateDelegate(typeof(Action<T, P>), m);
-            return (mb, p) => d((T)(object)mb, p);
-        }
+        static Action<MonoBehaviour> Make0(MethodInfo m) => m == null ? null : mb => m.Invoke(mb, null);
+        static Action<MonoBehaviour, Collider> Make1(MethodInfo m) => m == null ? null : (mb, c) => m.Invoke(mb, new object[] { c });
     }
 
     /// <summary>Instantiate: copies a hierarchy, its components and field values; references inside the copy are remapped.</summary>
     static class Cloner
     {
-
-        public static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        public static GameObject Clone(GameObject original, Transform parent)
         {
             if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            var srcGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcGo == null)
-            {
-                var copy = original.ShallowCopy();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             var map = new Dictionary<Object, Object>();
-            var root = CopyTree(srcGo.transform, map);
-            root.go.name = srcGo.name + "(Clone)";
+            var root = CopyTree(original.transform, map);
+            root.go.name = original.name + "(Clone)";
             foreach (var kv in map) if (kv.Value is Component c) Remap(c, map);
-            var rootGo = root.go;
             Mark(root);
-            var st = srcGo.transform;
-            if (parent != null)
-            {
-                root.SetParent(parent, false);
-                if (worldStays) { root.position = st.position; root.rotation = st.rotation; }
-            }
+            var st = original.transform;
+            if (parent != null) root.SetParent(parent, false);
             else if (st._parent != null) { root.lp = st.position; root.lr = st.rotation; root.ls = st.lossyScale; }
-            if (pos.HasValue) root.position = pos.Value;
-            if (rot.HasValue) root.rotation = rot.Value;
-            if (rootGo.activeInHierarchy) EngineLoop.Cascade(rootGo, true);
-            return original is GameObject ? rootGo : map[original];
+            if (root.go.activeInHierarchy) EngineLoop.Cascade(root.go, true);
+            return root.go;
         }
 
         static void Mark(Transform t)
@@ -372,7 +328,7 @@ namespace UnityEngine
         static Transform CopyTree(Transform src, Dictionary<Object, Object> map)
         {
             var sgo = src.go;
-            var go = new GameObject((Transform)null, sgo.name) { layer = sgo.layer, tag = sgo.tag, active = sgo.active };
+            var go = new GameObject(sgo.name, null) { layer = sgo.layer, tag = sgo.tag, active = sgo.active };
             map[sgo] = go;
             foreach (var c in sgo.comps)
             {
@@ -395,8 +351,8 @@ namespace UnityEngine
         enum Kind { Ref, Event, Coll, Shallow, Fresh }
         static readonly Dictionary<Type, KeyValuePair<FieldInfo, Kind>[]> plans = new Dictionary<Type, KeyValuePair<FieldInfo, Kind>[]>();
 
-        // Engine components: every field is copied. Game components: as Unity, fields it does not serialize (non-public
-        // without [SerializeField], dictionaries, delegates...) of reference type get the value a new instance has.
+        // Engine components: every field is copied. Game components: as Unity, fields it does not serialize (non-public,
+        // dictionaries, delegates...) of reference type get the value a new instance has.
         static KeyValuePair<FieldInfo, Kind>[] Plan(Type t)
         {
             if (plans.TryGetValue(t, out var plan)) return plan;
@@ -409,12 +365,12 @@ namespace UnityEngine
                 {
                     var ft = f.FieldType;
                     if (ft.IsValueType || ft == typeof(string) || f.IsLiteral) continue;
-                    bool ser = engine || (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false)) || f.IsDefined(typeof(SerializeField), false);
+                    bool ser = engine || (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false));
                     Kind kind;
                     if (typeof(Object).IsAssignableFrom(ft)) kind = Kind.Ref;
-                    else if (typeof(Events.UnityEventBase).IsAssignableFrom(ft)) kind = Kind.Event;
+                    else if (typeof(Events.UnityEvent).IsAssignableFrom(ft)) kind = Kind.Event;
                     else if (!ser) kind = Kind.Fresh;
-                    else if (ft.IsArray || ListElement(ft) != null) kind = Kind.Coll;
+                    else if (ft.IsArray || IsList(ft)) kind = Kind.Coll;
                     else if (engine) continue;
                     else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && ft.Assembly != typeof(object).Assembly && !typeof(IEnumerable).IsAssignableFrom(ft)) kind = Kind.Shallow;
                     else kind = Kind.Fresh;
@@ -424,11 +380,11 @@ namespace UnityEngine
             return plans[t] = l.ToArray();
         }
 
-        static Type ListElement(Type t)
+        static bool IsList(Type t)
         {
             for (; t != null; t = t.BaseType)
-                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return t.GetGenericArguments()[0];
-            return null;
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return true;
+            return false;
         }
 
         static readonly MethodInfo memberwise = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -478,49 +434,33 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => EngineLoop.Frame;
-        public static float fixedDeltaTime => EngineLoop.Frame;
         public static float time => (float)EngineLoop.now;
-        public static int frameCount => EngineLoop.frame;
     }
 
     public static class Input
     {
         static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => down.Contains(key);
-        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         /// <summary>Stand-in: the key reads as pressed (GetKeyDown true) during the next frame only.</summary>
         public static void PressKey(KeyCode key) => pending.Add(key);
-        /// <summary>Stand-in: the value GetAxis answers until set again.</summary>
-        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
 
-        internal static void BeginFrame() { if (pending.Count > 0) { down.UnionWith(pending); pending.Clear(); } }
-        internal static void EndFrame() { if (down.Count > 0) down.Clear(); }
-        internal static void Reset() { pending.Clear(); down.Clear(); axes.Clear(); }
+        internal static void BeginFrame() { down.UnionWith(pending); pending.Clear(); }
+        internal static void EndFrame() => down.Clear();
+        internal static void Reset() { pending.Clear(); down.Clear(); }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
-        readonly string _name;
-        internal Scene(string name) { _name = name; }
-        public string name => _name ?? "";
-        public bool IsValid() => _name != null;
-        public GameObject[] GetRootGameObjects()
-        {
-            var l = new List<GameObject>();
-            foreach (var go in EngineLoop.objects) if (Object.Alive(go) && go.transform.parent == null) l.Add(go);
-            return l.ToArray();
-        }
+        internal Scene(string name) { this.name = name; }
+        public string name { get; }
     }
 
     public static class SceneManager
@@ -531,8 +471,8 @@ namespace UnityEngine.SceneManagement
         public static Action<string> BuildScene;
         public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
+        /// <summary>Loads at the start of the next frame.</summary>
         public static void LoadScene(string sceneName) => pending = sceneName;
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => pending = sceneName;
         public static Scene GetActiveScene() => new Scene(current);
 
         internal static void DoPendingLoad()

@@ -7,12 +7,8 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
-        public Bounds bounds => WorldBounds();
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         internal virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);
-        internal static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
     }
 
     public class BoxCollider : Collider
@@ -22,28 +18,24 @@ namespace UnityEngine
         internal override Bounds WorldBounds()
         {
             var s = transform.lossyScale;
-            return new Bounds(transform.position + Vector3.Scale(center, s), Abs(Vector3.Scale(size, s)));
+            var d = Vector3.Scale(size, s);
+            return new Bounds(transform.position + Vector3.Scale(center, s), new Vector3(Math.Abs(d.x), Math.Abs(d.y), Math.Abs(d.z)));
         }
     }
 
-    /// <summary>Treated like a box of side 2 * radius for overlaps.</summary>
-    public class SphereCollider : Collider
+    /// <summary>An axis-aligned box in world space.</summary>
+    struct Bounds
     {
-        public Vector3 center;
-        public float radius = 0.5f;
-        internal override Bounds WorldBounds()
-        {
-            var s = Abs(transform.lossyScale);
-            float side = 2f * radius * Math.Max(s.x, Math.Max(s.y, s.z));
-            return new Bounds(transform.position + Vector3.Scale(center, transform.lossyScale), new Vector3(side, side, side));
-        }
+        readonly Vector3 min, max;
+        public Bounds(Vector3 center, Vector3 size) { min = center - size * 0.5f; max = center + size * 0.5f; }
+        public bool Intersects(Bounds o) =>
+            min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
     }
 
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
-        public Vector3 velocity;
+        internal Vector3 velocity;
         internal bool hasMove;
         internal Vector3 move;
 
@@ -51,83 +43,67 @@ namespace UnityEngine
         public void MovePosition(Vector3 position) { move = position; hasMove = true; }
     }
 
-    public class Collision
-    {
-        public Collider collider { get; internal set; }
-        public GameObject gameObject => collider?.gameObject;
-    }
+    /// <summary>Compile only: no solver here, so no collision is ever sent.</summary>
+    public class Collision { }
 
+    /// <summary>Moves the bodies, then sends OnTriggerEnter/Stay/Exit to both objects of each overlap with a trigger.</summary>
     static class PhysicsLite
     {
         static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        struct Pair { public Collider a, b; }
-        static Dictionary<long, Pair> touching = new Dictionary<long, Pair>(), next = new Dictionary<long, Pair>();
-        static readonly List<Collider> act = new List<Collider>();
-        static readonly List<int> trig = new List<int>();
-        static Bounds[] box = new Bounds[64];
-        static Rigidbody[] body = new Rigidbody[64];
+        static Dictionary<(int, int), (Collider a, Collider b)> touching = new Dictionary<(int, int), (Collider, Collider)>(),
+            next = new Dictionary<(int, int), (Collider, Collider)>();
 
-        internal static void Reset() { touching.Clear(); next.Clear(); act.Clear(); }
+        internal static void Reset() { touching.Clear(); next.Clear(); }
 
         internal static void Step()
         {
-            var bodies = EngineLoop.bodies;
-            for (int i = 0; i < bodies.Count; i++)
+            foreach (var rb in EngineLoop.bodies)
             {
-                var rb = bodies[i];
                 if (rb.destroyed || !rb.gameObject.activeInHierarchy) continue;
                 if (rb.hasMove) { rb.hasMove = false; rb.transform.position = rb.move; }
                 else if (!rb.isKinematic)
                 {
-                    if (rb.useGravity) rb.velocity += gravity * EngineLoop.Frame;
+                    rb.velocity += gravity * EngineLoop.Frame;
                     rb.transform.position += rb.velocity * EngineLoop.Frame;
                 }
             }
 
-            act.Clear(); trig.Clear();
-            var cols = EngineLoop.colliders;
-            for (int i = 0; i < cols.Count; i++)
+            // Boxes and bodies as they stand before any message is sent.
+            var act = new List<(Collider c, Bounds box, Rigidbody body)>();
+            foreach (var c in EngineLoop.colliders)
+                if (!c.destroyed && c.gameObject.activeInHierarchy) act.Add((c, c.WorldBounds(), c.GetComponentInParent<Rigidbody>()));
+            for (int i = 0; i < act.Count; i++)
             {
-                var c = cols[i];
-                if (c.destroyed || !c.enabled || !c.gameObject.activeInHierarchy) continue;
-                if (act.Count == box.Length) { Array.Resize(ref box, box.Length * 2); Array.Resize(ref body, body.Length * 2); }
-                if (c.isTrigger) trig.Add(act.Count);
-                box[act.Count] = c.bounds;
-                body[act.Count] = c.attachedRigidbody;
-                act.Add(c);
-            }
-            foreach (int i in trig)
+                if (!act[i].c.isTrigger) continue;
                 for (int j = 0; j < act.Count; j++)
                 {
-                    if (j == i || (act[j].isTrigger && j < i)) continue;
-                    Collider a = act[i], b = act[j];
-                    if (a.go == b.go || (body[i] != null && body[i] == (object)body[j])) continue;
-                    if (!box[i].Intersects(box[j])) continue;
-                    long key = a.id < b.id ? ((long)a.id << 32) | (uint)b.id : ((long)b.id << 32) | (uint)a.id;
+                    Collider a = act[i].c, b = act[j].c;
+                    if (j == i || (b.isTrigger && j < i) || a.go == b.go) continue;
+                    if ((act[i].body != null && act[i].body == (object)act[j].body) || !act[i].box.Intersects(act[j].box)) continue;
+                    var key = a.id < b.id ? (a.id, b.id) : (b.id, a.id);
                     if (next.ContainsKey(key)) continue;
-                    var p = new Pair { a = a, b = b };
-                    next[key] = p;
+                    next[key] = (a, b);
                     bool stay = touching.Remove(key);
-                    Send(a.go, b, stay ? 1 : 0);
-                    Send(b.go, a, stay ? 1 : 0);
+                    Send(a.go, b, m => stay ? m.OnTriggerStay : m.OnTriggerEnter);
+                    Send(b.go, a, m => stay ? m.OnTriggerStay : m.OnTriggerEnter);
                 }
-            foreach (var p in touching.Values)
+            }
+            foreach (var (a, b) in touching.Values)
             {
-                if (!p.a.go.destroyed) Send(p.a.go, p.b, 2);
-                if (!p.b.go.destroyed) Send(p.b.go, p.a, 2);
+                if (!a.go.destroyed) Send(a.go, b, m => m.OnTriggerExit);
+                if (!b.go.destroyed) Send(b.go, a, m => m.OnTriggerExit);
             }
             touching.Clear();
             (touching, next) = (next, touching);
         }
 
-        static void Send(GameObject go, Collider other, int kind)
+        static void Send(GameObject go, Collider other, Func<Messages, Action<MonoBehaviour, Collider>> message)
         {
             var comps = go.comps;
             for (int i = 0; i < comps.Count; i++)
             {
                 if (!(comps[i] is MonoBehaviour mb) || mb.destroyed) continue;
-                var m = mb.msgs;
-                var d = kind == 0 ? m.OnTriggerEnter : kind == 1 ? m.OnTriggerStay : m.OnTriggerExit;
+                var d = message(mb.msgs);
                 if (d == null) continue;
                 try { d(mb, other); } catch (Exception e) { EngineLoop.Report(e); }
             }
@@ -136,12 +112,7 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        int mask;
         static string[] names;
-
-        public int value { get => mask; set => mask = value; }
-        public static implicit operator int(LayerMask m) => m.mask;
-        public static implicit operator LayerMask(int v) => new LayerMask { mask = v };
 
         static string[] Names()
         {
@@ -161,6 +132,5 @@ namespace UnityEngine
         }
 
         public static int NameToLayer(string layerName) => Array.IndexOf(Names(), layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names()[layer] ?? "" : "";
     }
 }

@@ -10,52 +10,29 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        readonly byte[] data;
-        readonly string str;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { str = text ?? ""; data = Encoding.UTF8.GetBytes(str); }
-        internal TextAsset(byte[] bytes, string text) { data = bytes; str = text; }
-        public string text => str;
-        public byte[] bytes => data;
-        public override string ToString() => str;
+        internal TextAsset(string text) { this.text = text; }
+        public string text { get; }
+        public override string ToString() => text;
     }
 
+    /// <summary>A blank placeholder of 100 x 100.</summary>
     public class Sprite : Object
     {
         internal Sprite() { }
-        public Rect rect { get; internal set; } = new Rect(0f, 0f, 100f, 100f);
-        public Texture2D texture { get; internal set; }
+        public Rect rect => new Rect(0f, 0f, 100f, 100f);
     }
 
-    public class Shader : Object
-    {
-        internal Shader() { }
-        public static Shader Find(string name) => new Shader { name = name };
-    }
-
+    /// <summary>A blank placeholder.</summary>
     public class Material : Object
     {
-        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
-        public Material(Material source) { shader = source.shader; name = source.name; }
         internal Material() { }
-        public Shader shader { get; set; }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; } = 100;
-        public virtual int height { get; set; } = 100;
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-
+    /// <summary>A blank placeholder lasting 1 s.</summary>
     public class AudioClip : Object
     {
         internal AudioClip() { }
-        public float length { get; internal set; } = 1f;
+        internal float length = 1f;
     }
 
     public static class Resources
@@ -64,55 +41,33 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
+        /// <summary>A view (GameObject) from its .view file, a TextAsset from its .csv file, a sprite, material or clip as a blank placeholder.</summary>
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
 
-        public static Object Load(string path, Type systemTypeInstance)
+        internal static Object Load(string path, Type t)
         {
-            var t = systemTypeInstance;
-            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
-            {
-                var go = LoadView(path);
-                return t == typeof(GameObject) ? go : go?.GetComponent(t);
-            }
+            if (t == typeof(GameObject)) return LoadView(path);
             if (t == typeof(TextAsset)) return LoadText(path);
-            if (t == typeof(Object)) return (Object)LoadView(path) ?? LoadText(path);
+            if (t != typeof(Sprite) && t != typeof(Material) && t != typeof(AudioClip)) return null;
             string key = t.Name + ":" + path;
             if (assets.TryGetValue(key, out var a)) return a;
-            string n = path.Substring(path.LastIndexOf('/') + 1);
-            if (t == typeof(Sprite)) a = new Sprite { name = n, texture = new Texture2D(100, 100) { name = n } };
-            else if (t == typeof(Material)) a = new Material(new Shader { name = n }) { name = n };
-            else if (t == typeof(Shader)) a = new Shader { name = n };
-            else if (t == typeof(AudioClip)) a = new AudioClip { name = n };
-            else if (t == typeof(Texture2D) || t == typeof(Texture)) a = new Texture2D(100, 100) { name = n };
-            else return null;
+            a = (Object)Activator.CreateInstance(t, true);
+            a.name = path.Substring(path.LastIndexOf('/') + 1);
             return assets[key] = a;
         }
 
         internal static void ClearCache()
         {
-            foreach (var p in prefabs.Values) if (p != null) MarkDestroyed(p.transform);
+            foreach (var p in prefabs.Values) if (p != null) p.MarkDestroyed(true);
             prefabs.Clear();
         }
-        static void MarkDestroyed(Transform t)
-        {
-            t.go.destroyed = true;
-            foreach (var c in t.go.comps) c.destroyed = true;
-            foreach (var ch in t.children) MarkDestroyed(ch);
-        }
 
-        static string File_(string path, string ext) => Path.Combine(Application.dataPath, "Resources", path.Replace('\\', '/') + ext);
+        static string File_(string path, string ext) => Path.Combine(Application.dataPath, "Resources", path + ext);
 
         static TextAsset LoadText(string path)
         {
-            foreach (var ext in new[] { ".csv", ".txt", ".json", ".bytes" })
-            {
-                var f = File_(path, ext);
-                if (!File.Exists(f)) continue;
-                var bytes = File.ReadAllBytes(f);
-                return new TextAsset(bytes, File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f) };
-            }
-            return null;
+            var f = File_(path, ".csv");
+            return File.Exists(f) ? new TextAsset(File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f) } : null;
         }
 
         static GameObject LoadView(string path)
@@ -123,7 +78,7 @@ namespace UnityEngine
             return prefabs[path] = ViewParser.Parse(f);
         }
 
-        /// <summary>A component type by simple name: UnityEngine(.UI) first, then any loaded assembly's Component subclass.</summary>
+        /// <summary>A component type by name: UnityEngine(.UI) first, then any loaded assembly's Component subclass.</summary>
         internal static Type FindComponentType(string name)
         {
             if (types.TryGetValue(name, out var t)) return t;
@@ -135,7 +90,7 @@ namespace UnityEngine
                 Type[] all;
                 try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types; }
                 foreach (var k in all)
-                    if (k != null && (k.Name == name || k.FullName == name) && !k.IsAbstract && !k.IsGenericTypeDefinition && typeof(Component).IsAssignableFrom(k)) return types[name] = k;
+                    if (k != null && k.Name == name && !k.IsAbstract && !k.IsGenericTypeDefinition && typeof(Component).IsAssignableFrom(k)) return types[name] = k;
             }
             return null;
         }
@@ -163,7 +118,7 @@ namespace UnityEngine
                     string where = file + ":" + (ln + 1);
                     int depth = (raw.Length - raw.TrimStart(' ').Length) / 2;
                     var toks = Tokenize(trimmed);
-                    var go = new GameObject(toks[0], typeof(RectTransform));
+                    var go = new GameObject(toks[0], new RectTransform());
                     if (depth == 0)
                     {
                         if (root != null) throw new FormatException(where + ": a view has one root");
@@ -184,7 +139,6 @@ namespace UnityEngine
                         if (eq < 0)
                         {
                             if (cur == null && tok == "inactive") go.active = false;
-                            else if (tok == "Transform" || tok == "RectTransform") cur = go.transform;
                             else
                             {
                                 var type = Resources.FindComponentType(tok) ?? throw new FormatException(where + ": no component type named " + tok);
@@ -195,15 +149,9 @@ namespace UnityEngine
                         string key = tok.Substring(0, eq), val = Unquote(tok.Substring(eq + 1));
                         if (cur == null)
                         {
-                            switch (key)
-                            {
-                                case "layer": go.layer = int.Parse(val, CultureInfo.InvariantCulture); break;
-                                case "tag": go.tag = val; break;
-                                case "pos": go.transform.localPosition = Vec(val); break;
-                                case "rot": go.transform.localEulerAngles = Vec(val); break;
-                                case "scale": go.transform.localScale = Vec(val); break;
-                                default: throw new FormatException(where + ": unknown object attribute " + key);
-                            }
+                            if (key == "pos") go.transform.localPosition = Vec(val);
+                            else if (key == "scale") go.transform.localScale = Vec(val);
+                            else throw new FormatException(where + ": unknown object attribute " + key);
                             continue;
                         }
                         const BindingFlags f = BindingFlags.Instance | BindingFlags.Public;
@@ -222,7 +170,7 @@ namespace UnityEngine
                 if (root == null) throw new FormatException(file + ": empty view");
                 foreach (var r in refs)
                 {
-                    var t = r.path == "." ? root.transform : root.transform.Find(r.path);
+                    var t = root.transform.Find(r.path);
                     if (t == null) throw new FormatException(file + ":" + r.line + ": no object at @" + r.path);
                     object v = r.type == typeof(GameObject) ? t.gameObject : r.type.IsInstanceOfType(t) ? t : (object)t.gameObject.GetComponent(r.type);
                     if (v == null) throw new FormatException(file + ":" + r.line + ": @" + r.path + " has no " + r.type.Name);
@@ -240,19 +188,11 @@ namespace UnityEngine
 
         static object Convert(Type t, string v)
         {
-            var inv = CultureInfo.InvariantCulture;
             if (t == typeof(string)) return v;
-            if (t == typeof(int)) return int.Parse(v, inv);
-            if (t == typeof(float)) return float.Parse(v, inv);
-            if (t == typeof(double)) return double.Parse(v, inv);
-            if (t == typeof(long)) return long.Parse(v, inv);
+            if (t == typeof(float)) return float.Parse(v, CultureInfo.InvariantCulture);
             if (t == typeof(bool)) return bool.Parse(v);
-            if (t.IsEnum) return Enum.Parse(t, v, true);
             if (t == typeof(Vector3)) return Vec(v);
-            if (t == typeof(Vector2)) { var x = Vec(v); return new Vector2(x.x, x.y); }
-            if (t == typeof(Color)) return Col(v);
-            if (typeof(Object).IsAssignableFrom(t) && t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
-                return Resources.Load(v, t) ?? throw new FormatException("no resource " + v);
+            if (typeof(Object).IsAssignableFrom(t)) return Resources.Load(v, t) ?? throw new FormatException("no resource " + v);
             throw new FormatException("cannot set a " + t.Name + " from a view");
         }
 
@@ -263,14 +203,6 @@ namespace UnityEngine
             return new Vector3(F(0), F(1), F(2));
         }
 
-        static Color Col(string v)
-        {
-            v = v.TrimStart('#');
-            if (v.Length != 6 && v.Length != 8) throw new FormatException("colour rrggbb or rrggbbaa: " + v);
-            float B(int i) => int.Parse(v.Substring(i, 2), NumberStyles.HexNumber) / 255f;
-            return new Color(B(0), B(2), B(4), v.Length == 8 ? B(6) : 1f);
-        }
-
         static List<string> Tokenize(string s)
         {
             var l = new List<string>();
@@ -279,7 +211,6 @@ namespace UnityEngine
             for (int i = 0; i < s.Length; i++)
             {
                 char c = s[i];
-                if (q && c == '\\' && i + 1 < s.Length) { sb.Append(c).Append(s[++i]); continue; }
                 if (c == '"') q = !q;
                 if (!q && (c == ' ' || c == '\t')) { if (sb.Length > 0) { l.Add(sb.ToString()); sb.Clear(); } continue; }
                 sb.Append(c);
@@ -288,17 +219,6 @@ namespace UnityEngine
             return l;
         }
 
-        static string Unquote(string v)
-        {
-            if (v.Length < 2 || v[0] != '"' || v[v.Length - 1] != '"') return v;
-            var sb = new StringBuilder();
-            for (int i = 1; i < v.Length - 1; i++)
-            {
-                char c = v[i];
-                if (c == '\\' && i + 1 < v.Length - 1) { c = v[++i]; if (c == 'n') c = '\n'; }
-                sb.Append(c);
-            }
-            return sb.ToString();
-        }
+        static string Unquote(string v) => v.Length >= 2 && v[0] == '"' && v[v.Length - 1] == '"' ? v.Substring(1, v.Length - 2) : v;
     }
 }

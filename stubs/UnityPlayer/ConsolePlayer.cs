@@ -63,11 +63,10 @@ namespace UnityPlayer
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                     break;
                 case "stick":
-                    string[] xy = (words[1] + " " + (words.Length > 2 ? words[2] : "0")).Split(' ');
-                    Joystick.Axis = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+                    Joystick.Axis = new Vector2(Number(words[1]), words.Length > 2 ? Number(words[2]) : 0f);
                     break;
                 case "wait":
-                    EngineLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    EngineLoop.Run(Number(words[1]));
                     break;
                 case "screen":
                     output = Screen();
@@ -81,6 +80,11 @@ namespace UnityPlayer
             return output;
         }
 
+        static float Number(string text)
+        {
+            return float.Parse(text, CultureInfo.InvariantCulture);
+        }
+
         /// <summary>Each active panel with its active texts and buttons.</summary>
         public static string Screen()
         {
@@ -91,11 +95,16 @@ namespace UnityPlayer
                 {
                     continue;
                 }
-                var texts = Own<Text>(panel).Select(t => "  " + t.name + ": " + t.text.Replace("\n", " "))
-                    .Concat(Own<InputField>(panel).Select(f => "  " + f.name + ": " + f.text)).ToList();
-                var buttons = Own<Button>(panel).Select(b => b.name).ToList();
                 sb.Append('[').Append(panel.GetType().Name).Append("]\n");
-                texts.ForEach(t => sb.Append(t).Append('\n'));
+                foreach (Text text in Own<Text>(panel))
+                {
+                    sb.Append("  ").Append(text.name).Append(": ").Append(text.text.Replace("\n", " ")).Append('\n');
+                }
+                foreach (InputField field in Own<InputField>(panel))
+                {
+                    sb.Append("  ").Append(field.name).Append(": ").Append(field.text).Append('\n');
+                }
+                var buttons = Own<Button>(panel).Select(b => b.name).ToList();
                 if (buttons.Count > 0)
                 {
                     sb.Append("  buttons: ").Append(string.Join(" ", buttons)).Append('\n');
@@ -107,13 +116,13 @@ namespace UnityPlayer
         /// <summary>The active components of this type whose nearest panel is this panel.</summary>
         static IEnumerable<T> Own<T>(UiPanel panel) where T : Component
         {
-            return panel.GetComponentsInChildren<T>().Where(c => c.gameObject.activeInHierarchy && c.GetComponentInParent<UiPanel>() == panel);
+            return panel.GetComponentsInChildren<T>().Where(c => c.GetComponentInParent<UiPanel>() == panel);
         }
 
         /// <summary>The topmost active component of that type with that name: the last one drawn.</summary>
         public static T FindActive<T>(string name) where T : Component
         {
-            return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(c => c.name == name && c.gameObject.activeInHierarchy);
+            return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(c => c.name == name);
         }
 
         public static void Main(string[] args)
