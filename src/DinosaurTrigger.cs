@@ -7,43 +7,30 @@ using UnityEngine;
 public class DinosaurTrigger : MonoBehaviour
 {
     /// <summary>Seconds until an eaten dinosaur is back.</summary>
-    public float RespawnTime = 2f;
-    public bool isDead;
-
-    private Vector3 _orgPos;
-    private Vector3 _orgEuler;
-
-    void Awake()
-    {
-        _orgPos = transform.localPosition;
-        _orgEuler = transform.localEulerAngles;
-        isDead = false;
-    }
+    private const float RespawnTime = 2f;
 
     /// <summary>
-    /// Marks it dead now and brings it back after RespawnTime.
+    /// Called by its BaseBuilding once eaten: brings it back after RespawnTime.
     /// </summary>
     public void ReStart()
     {
-        isDead = true;
         Invoke("DelayStart", RespawnTime);
     }
 
+    /// <summary>
+    /// Back at the pose its BaseBuilding took at the start, standing (kinematic) and not eaten.
+    /// </summary>
     void DelayStart()
     {
-        isDead = false;
-        transform.localPosition = _orgPos;
-        transform.localEulerAngles = _orgEuler;
+        BaseBuilding building = GetComponent<BaseBuilding>();
+        transform.localPosition = building.StartPosition;
+        transform.localEulerAngles = building.StartEulerAngles;
         Rigidbody body = GetComponent<Rigidbody>();
         if (body != null)
         {
             body.isKinematic = true;
         }
-        BaseBuilding building = GetComponent<BaseBuilding>();
-        if (building != null)
-        {
-            building.IsEated = false;
-        }
+        building.IsEated = false;
         gameObject.SetActive(true);
     }
 }

@@ -11,10 +11,10 @@ public class PersonActor : MonoBehaviour
     public float speed = 1.5f;
     /// <summary>World points walked in a loop; with fewer than two the person stands.</summary>
     public List<Vector3> wayList = new List<Vector3>();
-    public float WalkTime = 8f;
-    public float IdleTime = 2f;
+    private const float WalkTime = 8f;
+    private const float IdleTime = 2f;
     /// <summary>A hole closer than its radius times this makes the person run.</summary>
-    public float FearDistance = 3f;
+    private const float FearDistance = 3f;
 
     private Animator _animator;
     private Rigidbody _body;

@@ -13,7 +13,7 @@ public class ScrollTools : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     public int Cur_MapId;
     /// <summary>The page shown, from 0.</summary>
     public int cur_index;
-    public float PageWidth = 720f;
+    private const float PageWidth = 720f;
 
     private Transform _content;
     private bool _pressed;

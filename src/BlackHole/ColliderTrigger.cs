@@ -9,12 +9,12 @@ namespace BlackHole
     /// </summary>
     public class ColliderTrigger : MonoBehaviour
     {
-        public BasePlayer Owner;
+        private BasePlayer _owner;
         private Action<BaseBuilding> _onEat;
 
         public void Set(BasePlayer owner, Action<BaseBuilding> onEat)
         {
-            Owner = owner;
+            _owner = owner;
             _onEat = onEat;
         }
 
@@ -33,12 +33,12 @@ namespace BlackHole
 
         private void Swallow(Collider other)
         {
-            if (Owner == null || Owner.IsDead)
+            if (_owner == null || _owner.IsDead)
             {
                 return;
             }
             BaseBuilding building = other.GetComponent<BaseBuilding>();
-            if (building == null || building.IsEated || building.EatedSize > Owner.HoleRadius)
+            if (building == null || building.IsEated || building.EatedSize > _owner.HoleRadius)
             {
                 return;
             }
@@ -48,7 +48,7 @@ namespace BlackHole
             {
                 return;
             }
-            building.Set(_onEat, Owner.gameObject.layer);
+            building.Set(_onEat, _owner.gameObject.layer);
             if (body != null)
             {
                 body.isKinematic = false;

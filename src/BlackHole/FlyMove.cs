@@ -12,7 +12,7 @@ namespace BlackHole
         public bool isFly;
         public Action callBack;
         /// <summary>Seconds a flight lasts.</summary>
-        public float Duration = 0.5f;
+        private const float Duration = 0.5f;
 
         private bool _flying;
         private Vector3 _from;

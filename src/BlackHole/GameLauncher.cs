@@ -3,7 +3,6 @@ using SoulEngine;
 using SoulEngine.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using XXEngine;
 
 namespace BlackHole
 {
@@ -16,7 +15,6 @@ namespace BlackHole
         void Awake()
         {
             DontDestroyOnLoad(gameObject);
-            LocalDataMgr.Instance.Init();
             ConfigMgr.Load();
             MultiLanguageMgr.Init();
             HoleDataMgr.Load();

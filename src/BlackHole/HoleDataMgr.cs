@@ -18,8 +18,8 @@ namespace BlackHole
         /// The achievement skins: ids 8 to 16, won by what UiSkinTipsPanel shows as their progress; the
         /// count each needs is SkinConfig column 8.
         /// </summary>
-        public const int FirstAchievementSkin = 8;
-        public const int LastAchievementSkin = 16;
+        private const int FirstAchievementSkin = 8;
+        private const int LastAchievementSkin = 16;
 
         private static readonly object Sender = new object();
 
@@ -98,7 +98,8 @@ namespace BlackHole
         }
 
         /// <summary>
-        /// What counts toward a map's unlock, as the map panel shows it.
+        /// What counts toward a map's unlock, as UiMapsPanel (the map panel the menu opens) shows
+        /// it.
         /// </summary>
         private static int MapCounter(int mapId)
         {

@@ -20,9 +20,9 @@ namespace BlackHole
     {
         public GameObject SkinObj;
         public Image CurExpImage;
-        public GameObject TrailObj;
         public int SkinId = -1;
-        public Color SkinColor = Color.white;
+
+        private GameObject _trailObj;
 
         void Awake()
         {
@@ -31,7 +31,7 @@ namespace BlackHole
             {
                 SkinObj = skin.gameObject;
                 Transform trail = skin.GetChildByName("Trail");
-                TrailObj = trail != null ? trail.gameObject : null;
+                _trailObj = trail != null ? trail.gameObject : null;
             }
             Transform exp = transform.GetChildByName("Img_CurExp");
             CurExpImage = exp != null ? exp.GetComponent<Image>() : null;
@@ -48,16 +48,16 @@ namespace BlackHole
             }
             SkinId = skinId;
             ConfigRow row = ConfigMgr.SkinConfig[skinId.ToString()];
-            SkinColor = row[2].ConvertToColor();
-            if (TrailObj != null)
+            Color skinColor = row[2].ConvertToColor();
+            if (_trailObj != null)
             {
-                TrailObj.SetActive(row[5] == "1");
+                _trailObj.SetActive(row[5] == "1");
             }
             if (SkinObj != null)
             {
                 foreach (Image image in SkinObj.transform.GetComponentsInChildren<Image>())
                 {
-                    image.color = SkinColor;
+                    image.color = skinColor;
                 }
             }
         }

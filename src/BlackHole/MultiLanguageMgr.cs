@@ -6,22 +6,25 @@ namespace BlackHole
     /// </summary>
     public static class MultiLanguageMgr
     {
-        public static LanguageType LType = LanguageType.Chinese;
+        /// <summary>
+        /// LanguageMgr's language, as this game's LanguageType.
+        /// </summary>
+        public static LanguageType LType
+        {
+            get { return (LanguageType)(int)XXEngine.LanguageMgr.LType; }
+        }
 
         /// <summary>
-        /// The same values as LanguageType, under the name some panels use.
+        /// The LanguageType value under the name a panel uses.
         /// </summary>
         public static class MulLangType
         {
             public const LanguageType Chinese = LanguageType.Chinese;
-            public const LanguageType English = LanguageType.English;
-            public const LanguageType ChineseTraditional = LanguageType.ChineseTraditional;
         }
 
         public static void Init()
         {
             XXEngine.LanguageMgr.Init("Config/Language");
-            LType = (LanguageType)(int)XXEngine.LanguageMgr.LType;
         }
 
         /// <summary>

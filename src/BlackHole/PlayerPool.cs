@@ -35,7 +35,7 @@ namespace BlackHole
         }
 
         /// <summary>
-        /// Every registered hole, destroyed ones included.
+        /// Every registered hole, inactive ones included (destroyed ones are dropped).
         /// </summary>
         public static List<BasePlayer> GetAllPlayers()
         {

@@ -9,7 +9,7 @@ namespace BlackHole
     public class RobotPlayer : BasePlayer
     {
         /// <summary>Seconds between two looks for the nearest target.</summary>
-        public float ThinkTime = 1f;
+        private const float ThinkTime = 1f;
 
         private Transform _target;
         private Vector3 _wanderPoint;
@@ -35,7 +35,7 @@ namespace BlackHole
 
             Vector3 goal = _target != null ? _target.position : _wanderPoint;
             Vector3 offset = new Vector3(goal.x - transform.position.x, 0, goal.z - transform.position.z);
-            float distance = Vector3.Distance(goal, new Vector3(transform.position.x, goal.y, transform.position.z));
+            float distance = offset.magnitude;
             if (distance < 0.5f)
             {
                 if (_target == null)

@@ -15,14 +15,19 @@ namespace BlackHole
     public class SceneMgr : SoulEngine.UnitySingleton<SceneMgr>
     {
         /// <summary>Computer holes of a classic or survival round: seven holes in all.</summary>
-        public const int RobotCount = 6;
+        private const int RobotCount = 6;
 
         private static readonly string[] RobotNames =
         {
             "Luna", "Milo", "Nova", "Kiki", "Rex", "Yuki", "Bobo", "Zed", "Pip", "Coco", "Tao", "Mika",
         };
 
-        public Player Player;
+        /// <summary>The player's own hole, as PlayerPool has it.</summary>
+        public Player Player
+        {
+            get { return PlayerPool.Player; }
+        }
+
         public GameObject SceneCanvas;
         public SceneTools SceneTools;
         public FollowCamera FollowCamera;
@@ -39,7 +44,7 @@ namespace BlackHole
             LightOn = HoleDataMgr.UserData.setting.GraphicLevel == 5;
 
             SceneManager.sceneLoaded += OnSceneLoaded;
-            EventControl.AddListener<int>(this, "GameStart", GameStart);
+            EventControl.AddListener<int>(this, "GameStart", arg => StartRound());
             FindScene();
         }
 
@@ -68,16 +73,11 @@ namespace BlackHole
             ActiveLight(LightOn);
         }
 
-        private void GameStart(int arg)
-        {
-            StartRound();
-        }
-
         /// <summary>
         /// The player's hole (equipped or trial skin, the typed name, the account level) in the middle,
         /// the computer holes around it, each hole on its own layer at hole level 1.
         /// </summary>
-        public void StartRound()
+        private void StartRound()
         {
             ResetScene();
             if (SceneTools == null)
@@ -130,10 +130,6 @@ namespace BlackHole
             hole.PlayerLevel = level;
             hole.SetLayer(LayerMask.NameToLayer(layerName));
             PlayerPool.AddPlayer(hole);
-            if (hole is Player)
-            {
-                Player = hole as Player;
-            }
             hole.ChangeSkin(skinId);
             hole.SetHole(1);
             return hole;
@@ -150,7 +146,6 @@ namespace BlackHole
                 Destroy(hole.gameObject);
             }
             PlayerPool.Clear();
-            Player = null;
             FollowCamera.TrTarget = null;
             CommonData.IsPause = false;
         }

@@ -17,15 +17,15 @@ namespace BlackHole
     public class SceneTools : MonoBehaviour
     {
         public Transform SphereBoundary;
-        public GameObject SceneLight;
-        public Transform Shadows;
+        private GameObject _sceneLight;
+        private Transform _shadows;
 
         void Awake()
         {
             SphereBoundary = transform.Find("SphereBoundary");
             Transform sceneLight = transform.Find("Light");
-            SceneLight = sceneLight != null ? sceneLight.gameObject : null;
-            Shadows = transform.Find("Shadows");
+            _sceneLight = sceneLight != null ? sceneLight.gameObject : null;
+            _shadows = transform.Find("Shadows");
             if (SphereBoundary == null)
             {
                 SphereBoundary = transform;
@@ -38,13 +38,13 @@ namespace BlackHole
         /// </summary>
         public void OffShadowCast(int level)
         {
-            if (Shadows == null)
+            if (_shadows == null)
             {
                 return;
             }
-            for (int i = 0; i < Shadows.childCount; i++)
+            for (int i = 0; i < _shadows.childCount; i++)
             {
-                Transform group = Shadows.GetChild(i);
+                Transform group = _shadows.GetChild(i);
                 int offLevel;
                 if (int.TryParse(group.name, out offLevel))
                 {
@@ -55,9 +55,9 @@ namespace BlackHole
 
         public void ActiveLight(bool state)
         {
-            if (SceneLight != null)
+            if (_sceneLight != null)
             {
-                SceneLight.SetActive(state);
+                _sceneLight.SetActive(state);
             }
         }
     }

@@ -21,13 +21,12 @@ namespace BlackHole
         public void Set(int mapId, int gameMode, float seconds, Action onDone)
         {
             Show();
-            transform.SetAsLastSibling();
             _onDone = onDone;
             _seconds = seconds;
             _time = 0;
             _loading = true;
-            SetText("Lab_Map", MultiLanguageMgr.GetText(80001 + mapId));
-            SetText("Lab_Mode", MultiLanguageMgr.GetText(10500 + gameMode));
+            ((Text)UIComponents["Lab_Map"]).text = MultiLanguageMgr.GetText(80001 + mapId);
+            ((Text)UIComponents["Lab_Mode"]).text = MultiLanguageMgr.GetText(10500 + gameMode);
             ShowProgress(0);
         }
 
@@ -52,19 +51,8 @@ namespace BlackHole
 
         private void ShowProgress(float progress)
         {
-            if (UIComponents.TryGetValue("Img_Progress", out var image) && image is Image)
-            {
-                ((Image)image).fillAmount = progress;
-            }
-            SetText("Lab_Progress", (int)(progress * 100) + "%");
-        }
-
-        private void SetText(string key, string text)
-        {
-            if (UIComponents.TryGetValue(key, out var label) && label is Text)
-            {
-                ((Text)label).text = text;
-            }
+            ((Image)UIComponents["Img_Progress"]).fillAmount = progress;
+            ((Text)UIComponents["Lab_Progress"]).text = (int)(progress * 100) + "%";
         }
     }
 }

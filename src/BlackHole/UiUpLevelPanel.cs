@@ -17,23 +17,13 @@ namespace BlackHole
         public void UpdateUpLevelInfo(int level)
         {
             Show();
-            transform.SetAsLastSibling();
-            if (UIComponents.TryGetValue("Lab_Level", out var levelLab) && levelLab is Text)
+            ((Text)UIComponents["Lab_Level"]).text = level.ToString();
+            if (ConfigMgr.UserLevelConfig.ContainsKey(level.ToString()))
             {
-                ((Text)levelLab).text = level.ToString();
+                ((Text)UIComponents["Lab_Badge"]).text = ConfigMgr.UserLevelConfig[level.ToString()].LT_Icon;
             }
-            if (UIComponents.TryGetValue("Lab_Badge", out var badgeLab) && badgeLab is Text && ConfigMgr.UserLevelConfig.ContainsKey(level.ToString()))
-            {
-                ((Text)badgeLab).text = ConfigMgr.UserLevelConfig[level.ToString()].LT_Icon;
-            }
-            if (UIComponents.TryGetValue("Tr_Bedge", out var bedge) && bedge is Transform)
-            {
-                ShowBadge((Transform)bedge, level);
-            }
-            if (UIComponents.TryGetValue("Tr_bg", out var bg) && bg is Transform)
-            {
-                AnimMgr.Enlarge((Transform)bg, 1f, 0.3f);
-            }
+            ShowBadge((Transform)UIComponents["Tr_Bedge"], level);
+            AnimMgr.Enlarge((Transform)UIComponents["Tr_bg"], 1f, 0.3f);
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 namespace BlackHole
 {
     /// <summary>
-    /// The VIP offer (no ads, rewards x1.5). There is no store here: buying only tells that the
+    /// The VIP offer (no ads, rewards x1.5). No VIP product is sold: buying only tells that the
     /// purchase could not be made, and VIP stays off.
     /// </summary>
     public class UiVIPBuyPanel : UiPanel
@@ -16,19 +16,13 @@ namespace BlackHole
         protected override void Awake()
         {
             base.Awake();
-            if (UIComponents.TryGetValue("Lab_sure", out var sure) && sure is Text)
-            {
-                ((Text)sure).text = MultiLanguageMgr.GetText(70017);
-            }
+            ((Text)UIComponents["Lab_sure"]).text = MultiLanguageMgr.GetText(70017);
         }
 
         public override void Show()
         {
             base.Show();
-            if (UIComponents.TryGetValue("Tr_bg", out var bg) && bg is Transform)
-            {
-                AnimMgr.Enlarge((Transform)bg, 1f, 0.3f);
-            }
+            AnimMgr.Enlarge((Transform)UIComponents["Tr_bg"], 1f, 0.3f);
         }
 
         public override void BtnClick(GameObject btn)
