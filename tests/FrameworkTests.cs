@@ -30,7 +30,7 @@ namespace Tests
         }
     }
 
-    // The UI, event, singleton, timer and behaviour-tree framework, through the classes that use it.
+    // The UI, event, singleton and timer framework, through the classes that use it (the behaviour tree: SampleTests, ai).
     public class FrameworkTests
     {
         private static GameObject Node(string name, Transform parent, params Type[] components)
@@ -110,7 +110,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Helpers_FindByNameOrPath_RunDelayedWhileTheObjectLives_AndReportPresses()
+        public void Helpers_FindByNameOrPath_RunDelayedWhileTheObjectLives()
         {
             GameHarness.ResetWorld();
             var root = new GameObject("Item");
@@ -121,12 +121,6 @@ namespace Tests
             Assert.Same(gold, root.GetChildByName("Defalut2"));
             Assert.Same(bg.GetComponent<Button>(), UnityExtend.GetButtonByName(root.transform, "Btn_Bg"));
             Assert.Equal(new Color(185 / 255f, 85 / 255f, 46 / 255f, 1f), "b9552e ".ConvertToColor());
-
-            var log = new List<string>();
-            UnityExtend.OnDown(bg, go => log.Add("down " + go.name));
-            UnityExtend.OnUp(bg, go => log.Add("up " + go.name));
-            bg.GetComponent<Button>().SimulateClick();
-            Assert.Equal(new[] { "down Btn_Bg", "up Btn_Bg" }, log);
 
             int once = 0, repeated = 0;
             root.Invoke(1f, () => once++);
@@ -217,54 +211,6 @@ namespace Tests
             timer.StartInvokeRepeating(10f, 1f, () => ticks.Add(10f - timer.CurrentTime));
             EngineLoop.Run(1.5f);
             Assert.Equal(new[] { 120f, 119f, 118f, 10f, 9f }, ticks);
-        }
-
-        [Fact]
-        public void BehaviourTree_RunsTheTaskRoundToItsEnd_AndStartsTheNext()
-        {
-            GameHarness.ResetWorld();
-            var enemies = new GameObject("Enemys").transform;
-            foreach (var pos in new[] { new Vector3(0, 0, 6), new Vector3(4, 0, 8), new Vector3(-4, 0, 8) })
-            {
-                Node("Enemy", enemies).transform.position = pos;
-            }
-            var npc1 = new GameObject("Npc1").transform;
-            npc1.position = new Vector3(6, 0, 0);
-            var npc2 = new GameObject("Npc2").transform;
-            npc2.position = new Vector3(-6, 0, 0);
-            var body = new GameObject("Ai");
-            body.SetActive(false);
-            var player = body.AddComponent<global::Player>();
-            player.TrEnemys = enemies;
-            player.TrNpc1 = npc1;
-            player.TrNpc2 = npc2;
-            body.AddComponent<AiController>();
-            body.SetActive(true);
-
-            Func<int> active = () => enemies.GetComponentsInChildren<Transform>().Length - 1;
-            var kills = new List<int>();
-            int frame = 0;
-            bool cleared = false, next = false;
-            Transform taskNpc = null;
-            while (!next && frame < 2000)
-            {
-                taskNpc = player.TrCurTaskNpc;
-                int before = active();
-                EngineLoop.Step();
-                frame++;
-                if (active() < before) kills.Add(frame);
-                cleared |= active() == 0;
-                next = cleared && active() == 3;
-            }
-
-            Assert.True(next, "the next task round did not start");
-            Assert.Equal(3, kills.Count);
-            // Every attack takes its second of RUNNING before the enemy goes.
-            Assert.True(kills[1] - kills[0] >= 50 && kills[2] - kills[1] >= 50);
-            // The round ended at the task's NPC, after the hand-in's second.
-            Assert.True(Vector3.Distance(body.transform.position, taskNpc.position) < 1.5f);
-            Assert.True(frame - kills[2] >= 50);
-            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }

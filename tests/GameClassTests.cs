@@ -9,6 +9,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using XXEngine;
 using Xunit;
+using static Tests.GameHarness;
 
 namespace Tests
 {
@@ -18,8 +19,6 @@ namespace Tests
     /// </summary>
     public class GameClassTests
     {
-        private readonly object _owner = new object();
-
         private static void Boot(string dataDir = null)
         {
             GameHarness.Start(dataDir);
@@ -48,13 +47,6 @@ namespace Tests
             box.center = new Vector3(0, size.y / 2, 0);
             go.AddComponent<Rigidbody>().isKinematic = true;
             return go.AddComponent<BaseBuilding>();
-        }
-
-        private List<T> Listen<T>(string evt)
-        {
-            var got = new List<T>();
-            EventControl.AddListener<T>(_owner, evt, got.Add);
-            return got;
         }
 
         [Fact]
@@ -163,7 +155,6 @@ namespace Tests
             info.KillCount = 3;
             HoleDataMgr.SetEateMaxCount(info);
             Assert.Equal(40, data.KillMaxCount);
-            EventControl.RemvoeListener(_owner);
         }
 
         [Fact]
@@ -176,7 +167,10 @@ namespace Tests
             data.SetMaxScore(77, 3);
             data.UpdateSkin(7, true);
             data.setting.Music = 0;
+            data.challengeFreeCount = data.personalFreeCount = 1;
             data.challengeAdsCount = 2;
+            data.personalAdsCount = 3;
+            data.watchChallengeAds = true;
             data.LastLoginDay = System.DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
             SceneMgr.Instance.Record();
 
@@ -187,14 +181,15 @@ namespace Tests
             Assert.True(data.IsGetSkin(7));
             Assert.Equal(0, data.setting.Music);
             Assert.Equal(2, data.LoignCount);
-            Assert.Equal(0, data.challengeAdsCount);
+            Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { data.challengeFreeCount, data.challengeAdsCount, data.personalFreeCount, data.personalAdsCount });
+            Assert.False(data.watchChallengeAds);
 
             // The same day again: nothing is counted or renewed.
             data.challengeAdsCount = 1;
             HoleDataMgr.Save();
             Boot(dir);
-            Assert.Equal(2, HoleDataMgr.UserData.LoignCount);
-            Assert.Equal(1, HoleDataMgr.UserData.challengeAdsCount);
+            Assert.Equal(2, U.LoignCount);
+            Assert.Equal(1, U.challengeAdsCount);
         }
 
         [Fact]
@@ -242,34 +237,6 @@ namespace Tests
             Assert.Equal(new[] { 2 }, ups);
             EngineLoop.Run(0.5f);
             Assert.Equal(player.HoleRadius, player.transform.localScale.x, 3);
-            EventControl.RemvoeListener(_owner);
-        }
-
-        [Fact]
-        public void Round_BiggerHoleEatsSmaller_AndTheVictimNamesItsKiller()
-        {
-            StartRound(1);
-            BlackHole.Player player = PlayerPool.Player;
-            var dead = Listen<BasePlayer>("IsDead");
-            BasePlayer robot = PlayerPool.GetPlayers().First(p => p != player);
-            robot.SetHole(5);
-            robot.transform.position = player.transform.position + new Vector3(1, 0, 0);
-            EngineLoop.Step();
-
-            Assert.True(player.IsDead);
-            Assert.False(robot.IsDead);
-            Assert.Same(robot, player.AttAckPlayer);
-            Assert.Equal(new[] { robot }, dead);
-            Assert.Equal(1, CommonData.DeadCount);
-            Assert.Equal(10, robot.Score);
-            Assert.True(SceneMgr.Instance.FollowCamera.IsGrey);
-
-            // Classic mode: back after 5 seconds.
-            robot.transform.position = new Vector3(80, 0, 80);
-            EngineLoop.Run(5.1f);
-            Assert.False(player.IsDead);
-            Assert.False(SceneMgr.Instance.FollowCamera.IsGrey);
-            EventControl.RemvoeListener(_owner);
         }
 
         [Fact]

@@ -1,11 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using BlackHole;
 using HedgehogTeam.EasyTouch;
+using SoulEngine;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using UnityPlayer;
+using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -57,6 +64,72 @@ namespace Tests
             Joystick.Axis = Vector2.zero;
             Billing.Store.AnswerPaid = false;
             EngineLoop.Exceptions.Clear();
+        }
+
+        // What the tests share once the game runs (the test files use them through `using static`).
+
+        public static UserData U => HoleDataMgr.UserData;
+        public static UiMenuPanel Menu => PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>();
+        public static string ActiveScene => SceneManager.GetActiveScene().name;
+        public static string T(int id) => MultiLanguageMgr.GetText(id);
+        public static T Panel<T>() where T : Component => Object.FindObjectOfType<T>();
+        public static T Shown<T>() where T : Component => ConsolePlayer.FindActive<T>(typeof(T).Name);
+        public static string Lab(string name) => ConsolePlayer.FindActive<Text>(name)?.text;
+
+        /// <summary>The console player's lines in turn; what they printed.</summary>
+        public static string Run(this ConsolePlayer player, params string[] lines)
+        {
+            return string.Concat(lines.Select(player.Do));
+        }
+
+        /// <summary>Clicks the named button under a panel or item, then runs a frame.</summary>
+        public static void Click(Component under, string button)
+        {
+            under.transform.GetChildByName(button).GetComponent<Button>().SimulateClick();
+            EngineLoop.Step();
+        }
+
+        public static List<TArg> Listen<TArg>(string evt)
+        {
+            var got = new List<TArg>();
+            EventControl.AddListener<TArg>(got, evt, got.Add);
+            return got;
+        }
+
+        /// <summary>
+        /// From the menu (a fresh game when none is given), in that mode: Btn_Start, the loading and the 3-2-1 countdown.
+        /// </summary>
+        public static ConsolePlayer Round(int mode = 1, ConsolePlayer player = null)
+        {
+            player = player ?? Start();
+            U.GameModel = mode;
+            CommonData.SetGameMode(mode);
+            Assert.Equal("", player.Do("click Btn_Start"));
+            player.Do("wait 5.1");
+            return player;
+        }
+
+        /// <summary>From the results: Continue, back on the menu, past a level-up popup.</summary>
+        public static void BackToMenu(ConsolePlayer player)
+        {
+            player.Do("wait 4");
+            Assert.Equal("", player.Do("click Btn_Continue"));
+            player.Do("wait 10.1");
+            if (Shown<UiUpLevelPanel>() != null)
+            {
+                Assert.Equal("", player.Do("click Btn_Close"));
+            }
+        }
+
+        /// <summary>A computer hole grown to that level is put on the player's hole, which it eats.</summary>
+        public static BasePlayer EatPlayer(int level = 5)
+        {
+            BasePlayer robot = PlayerPool.GetPlayers().First(p => p != PlayerPool.Player && !p.IsDead);
+            robot.SetHole(level);
+            robot.transform.position = PlayerPool.Player.transform.position + new Vector3(1, 0, 0);
+            EngineLoop.Step();
+            Assert.True(PlayerPool.Player.IsDead);
+            return robot;
         }
     }
 }

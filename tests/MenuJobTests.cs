@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using BlackHole;
 using SoulEngine;
-using SoulEngine.UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityPlayer;
 using Xunit;
+using static Tests.GameHarness;
 using Object = UnityEngine.Object;
 
 namespace Tests
@@ -19,20 +18,6 @@ namespace Tests
     /// </summary>
     public class MenuJobTests
     {
-        private static UserData U => HoleDataMgr.UserData;
-        private static UiMenuPanel Menu => PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>();
-
-        private static string Run(ConsolePlayer p, params string[] lines)
-        {
-            return string.Concat(lines.Select(p.Do));
-        }
-
-        private static void Click(Component under, string button)
-        {
-            under.transform.GetChildByName(button).GetComponent<Button>().SimulateClick();
-            EngineLoop.Step();
-        }
-
         private static GameObject MapCell(int id, string child)
         {
             return PanelRoot.WinPanel.GetChildPanel<UiMapsPanel>().Tr_grid.Find(id.ToString()).gameObject.GetChildByName(child);
@@ -43,13 +28,13 @@ namespace Tests
         {
             string dir = GameHarness.NewDataDir();
             ConsolePlayer p = GameHarness.Start(dir);
-            Assert.Equal(MultiLanguageMgr.GetText(10011), Menu.InputName.text);
+            Assert.Equal(T(10011), Menu.InputName.text);
 
-            string round = Run(p, "input Input_Name Zed", "click Btn_Start", "wait 5", "screen");
+            string round = p.Run("input Input_Name Zed", "click Btn_Start", "wait 5", "screen");
             Assert.Equal("Zed", U.UserName);
             Assert.Contains("[UiPlayPanel]", round);
             Assert.Contains("Zed", round);
-            Assert.Contains("LabName: Zed", Run(p, "wait 130", "screen"));
+            Assert.Contains("LabName: Zed", p.Run("wait 130", "screen"));
             Assert.Empty(EngineLoop.Exceptions);
 
             GameHarness.Start(dir);
@@ -99,7 +84,7 @@ namespace Tests
             p.Do("click Btn_Close");
             Assert.Equal(offered.id, Menu.Mediator.Skin.SkinId);
 
-            Run(p, "click Btn_Start", "wait 3");
+            Round(1, p);
             Assert.Equal(offered.id, PlayerPool.Player.Skin.SkinId);
             Assert.Equal(3, U.CurSkin);
             Assert.False(U.IsGetSkin(offered.id));
@@ -134,12 +119,12 @@ namespace Tests
             Assert.EndsWith("(0/" + need + ")", MapCell(2, "Lab_unlock").GetComponent<Text>().text);
             Assert.True(MapCell(2, "Obj_unlock").activeSelf);
 
-            Run(p, "click Btn_bg3", "click Btn_Close", "wait 3");
+            p.Run("click Btn_bg3", "click Btn_Close", "wait 3");
             Assert.Equal(3, U.CurMapId);
-            Assert.Equal(ConfigMgr.ScenesConfig["3"][1], SceneManager.GetActiveScene().name);
-            Assert.Equal(SceneManager.GetActiveScene().name, CommonData.SceneName);
+            Assert.Equal(ConfigMgr.ScenesConfig["3"][1], ActiveScene);
+            Assert.Equal(ActiveScene, CommonData.SceneName);
             Assert.True(Menu.gameObject.activeInHierarchy);
-            Assert.Equal(MultiLanguageMgr.GetText(80004), Menu.Lab_Map.text);
+            Assert.Equal(T(80004), Menu.Lab_Map.text);
 
             p.Do("click Btn_Map");
             int[] locked = { 1, 2, 4, 5 };
@@ -151,11 +136,11 @@ namespace Tests
             Assert.Equal(new[] { 0, 3, trial }, U.CityList);
             Assert.Equal(trial, U.CurMapId);
             Assert.Equal(trial, U.tryMapId);
-            Run(p, "click Btn_Close", "wait 3");
-            Assert.Equal(ConfigMgr.ScenesConfig[trial.ToString()][1], SceneManager.GetActiveScene().name);
+            p.Run("click Btn_Close", "wait 3");
+            Assert.Equal(ConfigMgr.ScenesConfig[trial.ToString()][1], ActiveScene);
 
             // One trial only; a counter past its target shows the target.
-            Run(p, "click Btn_TestMap", "click Btn_Map");
+            p.Run("click Btn_TestMap", "click Btn_Map");
             Assert.DoesNotContain(locked, i => MapCell(i, "Obj_Tips").activeSelf);
             int capped = locked.First(i => i != trial && i != 2);
             need = ConfigMgr.ScenesConfig[capped.ToString()][12];
@@ -167,52 +152,45 @@ namespace Tests
         public void Modes_ClassicAlways_FreeTryOfSurvivalAndSingle_TagAndBestLineFollow()
         {
             ConsolePlayer p = GameHarness.Start();
-            Assert.Contains("Unlock Third", Run(p, "click Btn_Mode", "screen"));
+            Assert.Contains("Unlock Third", p.Run("click Btn_Mode", "screen"));
             Assert.Null(PanelRoot.WinPanel.GetChildPanel<UiModelChoose>());
 
             U.PlayGameCount = 3;
-            Run(p, "click Btn_Mode", "click Btn_Tr2", "wait 1");
+            p.Run("click Btn_Mode", "click Btn_Tr2", "wait 1");
             Assert.Equal(2, U.GameModel);
             Assert.Equal(2, CommonData.GameMode);
             Assert.Equal("a85fd2".ConvertToColor(), Menu.Img_ModeTag.color);
-            Assert.Equal(MultiLanguageMgr.GetText(10502), Menu.Lab_Mode.text);
-            Assert.StartsWith(MultiLanguageMgr.GetText(10007), Menu.Lab_maxScore.text);
+            Assert.Equal(T(10502), Menu.Lab_Mode.text);
+            Assert.StartsWith(T(10007), Menu.Lab_maxScore.text);
 
-            Run(p, "click Btn_Mode", "click Btn_Tr3", "wait 1");
+            p.Run("click Btn_Mode", "click Btn_Tr3", "wait 1");
             Assert.Equal(3, CommonData.GameMode);
-            Assert.Equal(MultiLanguageMgr.GetText(10503), Menu.Lab_Mode.text);
-            Assert.StartsWith(MultiLanguageMgr.GetText(10008), Menu.Lab_maxScore.text);
+            Assert.Equal(T(10503), Menu.Lab_Mode.text);
+            Assert.StartsWith(T(10008), Menu.Lab_maxScore.text);
             Assert.EndsWith("%", Menu.Lab_maxScore.text);
 
-            Run(p, "click Btn_Mode", "click Btn_Tr1", "wait 1");
+            p.Run("click Btn_Mode", "click Btn_Tr1", "wait 1");
             Assert.Equal(1, U.GameModel);
             Assert.Equal("eea228".ConvertToColor(), Menu.Img_ModeTag.color);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]
-        public void Modes_AfterTheFreeTryOneVideoOpensIt_ThreeAdPlaysStopIt_ANewDayRenews()
+        public void Modes_AfterTheFreeTryOneVideoOpensIt_ThreeAdPlaysStopIt()
         {
-            string dir = GameHarness.NewDataDir();
-            ConsolePlayer p = GameHarness.Start(dir);
+            ConsolePlayer p = GameHarness.Start();
             U.PlayGameCount = 3;
             U.challengeFreeCount = 1;
             U.personalFreeCount = 1;
             U.personalAdsCount = 3;
-            Run(p, "click Btn_Mode", "click Btn_Tr2", "wait 1");
+            p.Run("click Btn_Mode", "click Btn_Tr2", "wait 1");
             Assert.True(U.watchChallengeAds);
             Assert.Equal(2, U.GameModel);
 
-            string screen = Run(p, "click Btn_Mode", "click Btn_Tr3", "wait 1", "screen");
+            string screen = p.Run("click Btn_Mode", "click Btn_Tr3", "wait 1", "screen");
             Assert.Equal(2, U.GameModel);
             Assert.Contains("[UiModelChoose]", screen);
             Assert.Contains("Lab_remainDes3: Remain Challenge：0", screen);
-
-            U.LastLoginDay = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
-            HoleDataMgr.Save();
-            GameHarness.Start(dir);
-            Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { U.challengeFreeCount, U.challengeAdsCount, U.personalFreeCount, U.personalAdsCount });
-            Assert.False(U.watchChallengeAds);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -221,22 +199,22 @@ namespace Tests
         {
             string dir = GameHarness.NewDataDir();
             ConsolePlayer p = GameHarness.Start(dir);
-            Assert.Equal(4, Run(p, "click Btn_Setting", "screen").Split("LabOn").Length - 1);
-            string screen = Run(p, "click Btn_music", "click Btn_yinxiao", "click Btn_shake", "click Btn_huazhi", "screen");
+            Assert.Equal(4, p.Run("click Btn_Setting", "screen").Split("LabOn").Length - 1);
+            string screen = p.Run("click Btn_music", "click Btn_yinxiao", "click Btn_shake", "click Btn_huazhi", "screen");
             Assert.DoesNotContain("LabOn", screen);
             Setting s = U.setting;
             Assert.Equal(new[] { 0, 0, 0, 1 }, new[] { s.Music, s.Sound, s.ShockOpen, s.GraphicLevel });
             Assert.Equal(1, QualitySettings.GetQualityLevel());
             Assert.Null(SoundManager.PlaySound("tap_button"));
-            Run(p, "click Btn_Close", "wait 2");
+            p.Run("click Btn_Close", "wait 2");
             Assert.Empty(EngineLoop.Exceptions);
 
             QualitySettings.SetQualityLevel(5);
             p = GameHarness.Start(dir);
             Assert.Equal(1, QualitySettings.GetQualityLevel());
-            screen = Run(p, "click Btn_Setting", "screen");
+            screen = p.Run("click Btn_Setting", "screen");
             Assert.DoesNotContain("LabOn", screen);
-            screen = Run(p, "click Btn_music", "click Btn_huazhi", "screen");
+            screen = p.Run("click Btn_music", "click Btn_huazhi", "screen");
             Assert.Contains("Music on", screen);
             Assert.Contains("High graphics", screen);
             Assert.Equal(new[] { 1, 0, 0, 5 }, new[] { U.setting.Music, U.setting.Sound, U.setting.ShockOpen, U.setting.GraphicLevel });
@@ -246,17 +224,17 @@ namespace Tests
         public void TestControls_CoinsMapCountersTimeScreenOffsetAndKeys()
         {
             ConsolePlayer p = GameHarness.Start();
-            Run(p, "click Btn_TestCoin", "click Btn_TestMap", "input Input_Time 500", "click Btn_AddTime");
+            p.Run("click Btn_TestCoin", "click Btn_TestMap", "input Input_Time 500", "click Btn_AddTime");
             Assert.Equal(100, U.CurCoin);
             Assert.Equal("100", Menu.Lab_Coin.text);
             Assert.Equal(500, U.TimerCount);
-            Run(p, "input Input_Time abc", "click Btn_AddTime");
+            p.Run("input Input_Time abc", "click Btn_AddTime");
             Assert.Equal(500, U.TimerCount);
             p.Do("click Btn_ResetND");
             Assert.Equal(0, U.TimerCount);
 
             // The raised counters unlock maps 1, 3, 4 and 5 when the menu shows again (map 2 counts rounds).
-            Run(p, "click Btn_Map", "click Btn_Close");
+            p.Run("click Btn_Map", "click Btn_Close");
             Assert.Equal(new[] { 0, 1, 3, 4, 5 }, U.CityList);
 
             RectTransform anchor = Menu.Obj_Anchor_LeftUp.GetComponent<RectTransform>();
@@ -266,10 +244,9 @@ namespace Tests
             p.Do("click Btn_screen");
             Assert.Equal(0f, anchor.anchoredPosition3D.y);
 
-            var unlocked = new List<int>();
-            EventControl.AddListener<int>(unlocked, "Map_Unlock", unlocked.Add);
-            Assert.Contains("[UiHoleAdsPanel]", Run(p, "key Alpha6", "screen"));
-            Run(p, "key Alpha7", "key Alpha8", "key Alpha9");
+            List<int> unlocked = Listen<int>("Map_Unlock");
+            Assert.Contains("[UiHoleAdsPanel]", p.Run("key Alpha6", "screen"));
+            p.Run("key Alpha7", "key Alpha8", "key Alpha9");
             Assert.Equal(new[] { 2, 3, 4 }, unlocked);
             Assert.Empty(EngineLoop.Exceptions);
         }

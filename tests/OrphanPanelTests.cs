@@ -3,10 +3,10 @@ using BlackHole;
 using SoulEngine;
 using SoulEngine.UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityPlayer;
 using Xunit;
+using static Tests.GameHarness;
 
 namespace Tests
 {
@@ -15,17 +15,9 @@ namespace Tests
     /// </summary>
     public class OrphanPanelTests
     {
-        private static UserData U => HoleDataMgr.UserData;
-
         private static T Open<T>(UiPanel layer, string view) where T : UiPanel
         {
             return layer.NewChildPanel<T>("UI/" + view);
-        }
-
-        private static void Click(Component under, string button)
-        {
-            under.transform.GetChildByName(button).GetComponent<Button>().SimulateClick();
-            EngineLoop.Step();
         }
 
         private static string Label(Component under, string name)
@@ -36,13 +28,11 @@ namespace Tests
         [Fact]
         public void SurvivalSettlement_ShowsRankAndKiller_DoubleCoinVideoPaysOnce_ContinueReturnsToMenu()
         {
-            ConsolePlayer p = GameHarness.Start();
-            p.Do("click Btn_Start");
-            p.Do("wait 3");
+            ConsolePlayer p = Round(1);
             BasePlayer killer = PlayerPool.GetAllPlayers().Find(h => !PlayerPool.IsPlayer(h));
             var panel = Open<UiSurvivalSettlementPanel>(PanelRoot.WinPanel, "UiSettlement/UiSurvivalSettlementPanel");
             panel.ShowResult(3, killer);
-            Assert.Equal(MultiLanguageMgr.GetText(51003), Label(panel, "Lab_Title"));
+            Assert.Equal(T(51003), Label(panel, "Lab_Title"));
             Assert.Equal("3", Label(panel, "Lab_Rank"));
             Assert.Contains(killer.PlayerName, Label(panel, "Lab_BeEat"));
             Assert.Equal(1, U.PlayGameCount);
@@ -61,7 +51,7 @@ namespace Tests
             Click(panel, "Btn_Continue");
             p.Do("wait 11");
             Assert.Null(PanelRoot.WinPanel.GetChildPanel<UiSurvivalSettlementPanel>());
-            Assert.True(PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>().gameObject.activeSelf);
+            Assert.True(Menu.gameObject.activeSelf);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -86,7 +76,7 @@ namespace Tests
             int calls = 0;
             panel.ShowTips(2, () => calls++);
             string need = ConfigMgr.ScenesConfig["2"][12];
-            Assert.Equal(MultiLanguageMgr.GetText(11103) + "(" + need + "/" + need + ")", panel.Lab_Content.text);
+            Assert.Equal(T(11103) + "(" + need + "/" + need + ")", panel.Lab_Content.text);
             EngineLoop.Run(2f);
             Assert.Equal(1, calls);
             Assert.Empty(EngineLoop.Exceptions);
@@ -121,7 +111,7 @@ namespace Tests
             var panel = Open<UiShareGamePanel>(PanelRoot.PopPanel, "UiMenu/SecondPanel/UiShareGamePanel");
             panel.RequestShow();
             Assert.Equal(0.612f, panel.Img_process.fillAmount);
-            Assert.Equal(MultiLanguageMgr.GetText(70010), panel.Lab_sure.text);
+            Assert.Equal(T(70010), panel.Lab_sure.text);
             Click(panel, "Btn_Share");
             Assert.Null(PanelRoot.PopPanel.GetChildPanel<UiShareGamePanel>());
             Assert.Empty(EngineLoop.Exceptions);
@@ -160,7 +150,7 @@ namespace Tests
             p.Do("wait 3");
             Assert.Null(PanelRoot.PopPanel.GetChildPanel<UiGiftSkinPanel>());
             Assert.NotNull(PanelRoot.WinPanel.GetChildPanel<UiPlayPanel>());
-            Assert.Equal(ConfigMgr.ScenesConfig["0"][1], SceneManager.GetActiveScene().name);
+            Assert.Equal(ConfigMgr.ScenesConfig["0"][1], ActiveScene);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -170,7 +160,7 @@ namespace Tests
             GameHarness.Start();
             Open<UiAdvertisingPanel>(PanelRoot.PopPanel, "UiMenu/SecondPanel/UiAdvertisingPanel");
             EngineLoop.Step();
-            Assert.Null(Object.FindObjectOfType<UiAdvertisingPanel>());
+            Assert.Null(Panel<UiAdvertisingPanel>());
             Assert.Null(PanelRoot.PopPanel.GetChildPanel<UiAdvertisingPanel>());
             Assert.Empty(EngineLoop.Exceptions);
         }
@@ -209,25 +199,20 @@ namespace Tests
             Click(panel, "Btn_Unlock");
             p.Do("wait 3");
             Assert.NotNull(PanelRoot.WinPanel.GetChildPanel<UiPlayPanel>());
-            Assert.Equal(ConfigMgr.ScenesConfig["3"][1], SceneManager.GetActiveScene().name);
+            Assert.Equal(ConfigMgr.ScenesConfig["3"][1], ActiveScene);
             Assert.Equal(3, U.CurMapId);
             Assert.False(U.IsBuyCity(3));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]
-        public void ChooseLevel_WithoutTrialNeedsAnOwnedMap_TheUnlockTipStartsTheUnlockedMap()
+        public void ChooseLevel_WithoutTrialNeedsAnOwnedMap()
         {
             ConsolePlayer p = GameHarness.Start();
+            // An owned map starts (GiftSkin's try-play, RoundJobTests' unlock notice); a locked one without the trial does not.
             EventControl.Dispatch(this, "ChooseLevel", 3, false);
             p.Do("wait 3");
             Assert.Null(PanelRoot.WinPanel.GetChildPanel<UiPlayPanel>());
-
-            U.AddCity(2, true, false);
-            Click(PanelRoot.TipsPanel.GetChildPanel<UiUnlockMapPanel>(), "Btn_Unlock");
-            p.Do("wait 3");
-            Assert.NotNull(PanelRoot.WinPanel.GetChildPanel<UiPlayPanel>());
-            Assert.Equal(ConfigMgr.ScenesConfig["2"][1], SceneManager.GetActiveScene().name);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -239,14 +224,14 @@ namespace Tests
             var panel = Open<UiMapPanel>(PanelRoot.WinPanel, "UIMapPanel/UiMapPanel");
             panel.Show();
             Text locked = panel.Obj_grid.transform.Find("3/Obj_Tip/LabDesc").GetComponent<Text>();
-            Assert.Equal(MultiLanguageMgr.GetText(11104) + "(0/" + ConfigMgr.ScenesConfig["3"][12] + ")", locked.text);
+            Assert.Equal(T(11104) + "(0/" + ConfigMgr.ScenesConfig["3"][12] + ")", locked.text);
             Click(panel, "Btn_right");
             Click(panel, "Btn_right");
             Assert.True(panel.Btn_left.gameObject.activeSelf);
             Click(panel, "Btn_Close");
             p.Do("wait 3");
             Assert.Equal(2, U.CurMapId);
-            Assert.Equal(ConfigMgr.ScenesConfig["2"][1], SceneManager.GetActiveScene().name);
+            Assert.Equal(ConfigMgr.ScenesConfig["2"][1], ActiveScene);
             Assert.Empty(EngineLoop.Exceptions);
         }
 

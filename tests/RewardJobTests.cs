@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityPlayer;
 using Xunit;
+using static Tests.GameHarness;
 using Object = UnityEngine.Object;
 
 namespace Tests
@@ -16,10 +17,6 @@ namespace Tests
     /// </summary>
     public class RewardJobTests
     {
-        private static UserData Data => HoleDataMgr.UserData;
-
-        private static T Panel<T>() where T : Component => Object.FindObjectOfType<T>();
-
         private static bool On(string name) => ConsolePlayer.FindActive<Transform>(name) != null;
 
         private static Button Btn(string name) => Object.FindObjectsOfType<Button>().Last(b => b.name == name && b.gameObject.activeInHierarchy);
@@ -27,19 +24,17 @@ namespace Tests
         /// <summary>A classic round to the results, then back to the menu, where the reward buttons now show.</summary>
         private static ConsolePlayer AfterRound(Action atResults = null)
         {
-            ConsolePlayer p = GameHarness.Start();
-            p.Do("click Btn_Start");
-            p.Do("wait 135");
+            ConsolePlayer p = Round(1);
+            p.Do("wait 129.9");
             atResults?.Invoke();
-            p.Do("click Btn_Continue");
-            p.Do("wait 11");
+            p.Run("click Btn_Continue", "wait 11");
             return p;
         }
 
         /// <summary>The menu's debug controls: Input_Time then Btn_AddTime bring the menu time to seconds.</summary>
         private static void MenuTime(ConsolePlayer p, int seconds)
         {
-            p.Do("input Input_Time " + (seconds - Data.TimerCount));
+            p.Do("input Input_Time " + (seconds - U.TimerCount));
             p.Do("click Btn_AddTime");
         }
 
@@ -52,10 +47,10 @@ namespace Tests
         [Fact]
         public void StarsRaiseSeveralLevelsOnTheMenuAndThePopupClosesBackToIt()
         {
-            ConsolePlayer p = AfterRound(() => Data.CurExp = 20 + 30 + 5);
-            var menu = Panel<UiMenuPanel>();
-            Assert.Equal(3, Data.Level);
-            Assert.Equal(5, Data.CurExp);
+            ConsolePlayer p = AfterRound(() => U.CurExp = 20 + 30 + 5);
+            var menu = Menu;
+            Assert.Equal(3, U.Level);
+            Assert.Equal(5, U.CurExp);
             Assert.Contains("[UiUpLevelPanel]\n  Lab_Level: 3\n  Lab_Badge: Bronze3", ConsolePlayer.Screen());
             Assert.False(menu.Obj_Anchor_Bottom.activeSelf);
             Assert.Equal(3, Enumerable.Range(0, 3).Count(i => menu.TrBedge.Find("1").GetChild(i).gameObject.activeSelf));
@@ -70,26 +65,26 @@ namespace Tests
         public void LevelUpWaitsForEnoughStarsStopsAt22AndGivesWayToAMapUnlock()
         {
             GameHarness.Start();
-            var menu = Panel<UiMenuPanel>();
-            Data.CurExp = 19;
+            var menu = Menu;
+            U.CurExp = 19;
             menu.Show();
-            Assert.Equal(1, Data.Level);
+            Assert.Equal(1, U.Level);
             Assert.Null(Panel<UiUpLevelPanel>());
             Assert.Equal(19f / 20, menu.ExpSlider.fillAmount, 3);
 
-            Data.Level = 21;
-            Data.CurExp = 5000;
+            U.Level = 21;
+            U.CurExp = 5000;
             menu.Show();
-            Assert.Equal(22, Data.Level);
-            Assert.Equal(5000 - 220, Data.CurExp);
+            Assert.Equal(22, U.Level);
+            Assert.Equal(5000 - 220, U.CurExp);
             Panel<UiUpLevelPanel>().Hide();
 
-            Data.CurExp = 1000;
-            Data.Level = 1;
-            Data.LoignCount = 2;
+            U.CurExp = 1000;
+            U.Level = 1;
+            U.LoignCount = 2;
             menu.Show();
-            Assert.True(Data.IsBuyCity(1));
-            Assert.True(Data.Level > 1);
+            Assert.True(U.IsBuyCity(1));
+            Assert.True(U.Level > 1);
             Assert.Null(Panel<UiUpLevelPanel>());
             Assert.Empty(EngineLoop.Exceptions);
         }
@@ -102,31 +97,31 @@ namespace Tests
             var award = Panel<UiAwardPanel>();
             Assert.False(award.Obj_freeIcon.activeSelf);
             Spin(p);
-            Assert.True(Data.awardStep1);
+            Assert.True(U.awardStep1);
             p.Do("click Btn_get");
-            Assert.Equal(2, Data.SkinList.Count);
-            Assert.Equal(1, Data.UnlockSkinCount);
+            Assert.Equal(2, U.SkinList.Count);
+            Assert.Equal(1, U.UnlockSkinCount);
 
             Assert.True(award.Obj_freeIcon.activeSelf);
             Spin(p);
             p.Do("click Btn_get");
             p.Do("wait 3.5");
-            Assert.Equal(1, Data.freeAwardCount);
-            Assert.Equal(0, Data.awardCount);
+            Assert.Equal(1, U.freeAwardCount);
+            Assert.Equal(0, U.awardCount);
 
             Assert.True(award.Obj_cost.activeSelf);
             Assert.Equal("80", award.Lab_cost.text);
-            int coins = Data.CurCoin;
+            int coins = U.CurCoin;
             p.Do("click Btn_click");
             Assert.True(Panel<UiTipsCoinPanel>().obj_TipsCoin.activeSelf);
-            Assert.Equal(coins, Data.CurCoin);
-            Assert.Equal(0, Data.awardCount);
+            Assert.Equal(coins, U.CurCoin);
+            Assert.Equal(0, U.awardCount);
             Assert.True(On("Btn_Close"));
 
-            Data.CurCoin = 200;
+            U.CurCoin = 200;
             Spin(p);
-            Assert.Equal(120, Data.CurCoin);
-            Assert.Equal(1, Data.awardCount);
+            Assert.Equal(120, U.CurCoin);
+            Assert.Equal(1, U.awardCount);
             p.Do("click Btn_get");
             p.Do("wait 3.5");
             Assert.Equal("90", award.Lab_cost.text);
@@ -137,10 +132,10 @@ namespace Tests
         public void ADuplicatePaysItsTierWithTheFlyAndRollAndVideoSpinsStopAtThree()
         {
             ConsolePlayer p = AfterRound();
-            Data.SkinList = ConfigMgr.SkinConfig.Keys.Select(int.Parse).ToList();
-            Data.awardStep1 = true;
+            U.SkinList = ConfigMgr.SkinConfig.Keys.Select(int.Parse).ToList();
+            U.awardStep1 = true;
             CommonData.freeAward = false;
-            Data.freeAwardCount = 2;
+            U.freeAwardCount = 2;
             p.Do("click Btn_Luckynd");
             var award = Panel<UiAwardPanel>();
             Spin(p);
@@ -149,16 +144,16 @@ namespace Tests
             int pay = new[] { 0, 15, 20, 40, 100 }[tier];
             Assert.True(award.Obj_own.activeSelf);
             Assert.Equal("+" + pay, award.Lab_own.text);
-            int coins = Data.CurCoin;
+            int coins = U.CurCoin;
             p.Do("click Btn_get");
-            Assert.Equal(coins + pay, Data.CurCoin);
-            Assert.Equal(3, Data.freeAwardCount);
+            Assert.Equal(coins + pay, U.CurCoin);
+            Assert.Equal(3, U.freeAwardCount);
             Assert.Contains("Lab_Content: +" + pay, ConsolePlayer.Screen());
             p.Do("wait 1");
             Assert.True(award.Tr_FlyCoinIcon.gameObject.activeSelf);
             p.Do("wait 1");
             Assert.False(award.Tr_FlyCoinIcon.gameObject.activeSelf);
-            Assert.Equal(Data.CurCoin.ToString(), award.Lab_coin.text);
+            Assert.Equal(U.CurCoin.ToString(), award.Lab_coin.text);
             p.Do("wait 1.5");
             Assert.True(On("Btn_click") && On("Btn_Close"));
 
@@ -178,18 +173,18 @@ namespace Tests
             p.Do("click Btn_wuClick");
             p.Do("wait 4.5");
             Assert.True(award.Obj_wuSkin.activeSelf);
-            Assert.NotEqual("", Data.timesNdwu);
-            int coins = Data.CurCoin;
+            Assert.NotEqual("", U.timesNdwu);
+            int coins = U.CurCoin;
             int pay = award.Obj_wuown.activeSelf ? int.Parse(award.Lab_wuown.text) : 0;
             p.Do("click Btn_wuGet");
             p.Do("wait 3.5");
-            Assert.Equal(coins + pay, Data.CurCoin);
-            Assert.True(Data.SkinList.Count > 1);
+            Assert.Equal(coins + pay, U.CurCoin);
+            Assert.True(U.SkinList.Count > 1);
             Assert.False(Btn("Btn_wuClick").enabled);
             Assert.Equal("Free in 12 hours", award.Lab_timerFree.text);
 
             p.Do("click Btn_Close");
-            Data.timesNdwu = TimeTools.GetTimeStamp(DateTime.Now.AddHours(-13));
+            U.timesNdwu = TimeTools.GetTimeStamp(DateTime.Now.AddHours(-13));
             p.Do("click Btn_Luckynd");
             Assert.True(Btn("Btn_wuClick").enabled);
             Assert.Empty(EngineLoop.Exceptions);
@@ -207,12 +202,12 @@ namespace Tests
             p.Do("click Btn_get0");
             Spin(p);
             p.Do("click Btn_get");
-            Assert.True(Data.awardStep1);
+            Assert.True(U.awardStep1);
             p.Do("click Btn_Close");
             p.Do("click Btn_onlineAward");
             Assert.Equal("00000", open());
 
-            int coins = Data.CurCoin;
+            int coins = U.CurCoin;
             int[] pays = { 50, 50, 80 };
             for (int slot = 1; slot <= 3; slot++)
             {
@@ -222,23 +217,23 @@ namespace Tests
                 p.Do("click Btn_get" + slot);
                 p.Do("click Btn_get" + slot);
                 coins += pays[slot - 1];
-                Assert.Equal(coins, Data.CurCoin);
+                Assert.Equal(coins, U.CurCoin);
                 Assert.Equal("Received", online.texts[slot].text);
             }
-            Assert.True(Data.awardStep2 && Data.awardStep3 && Data.awardStep4);
+            Assert.True(U.awardStep2 && U.awardStep3 && U.awardStep4);
 
             MenuTime(p, 2700);
             p.Do("wait 1");
             Assert.Equal("00001", open());
             p.Do("click Btn_get4");
             Spin(p);
-            Assert.True(Data.awardStep5);
+            Assert.True(U.awardStep5);
             p.Do("click Btn_get");
             p.Do("wait 3.5");
             p.Do("click Btn_Close");
             p.Do("click Btn_onlineAward");
             Assert.Equal("00000", open());
-            Assert.False(Panel<UiMenuPanel>().Obj_freeIcon.activeSelf);
+            Assert.False(Menu.Obj_freeIcon.activeSelf);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

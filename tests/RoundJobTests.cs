@@ -1,10 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
 using BlackHole;
+using SoulEngine;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityPlayer;
 using Xunit;
-using Object = UnityEngine.Object;
+using static Tests.GameHarness;
 
 namespace Tests
 {
@@ -14,46 +16,7 @@ namespace Tests
     /// </summary>
     public class RoundJobTests
     {
-        /// <summary>
-        /// From the menu (a fresh game when none is given), in that mode: Btn_Start, the loading and the
-        /// 3-2-1 countdown.
-        /// </summary>
-        private static ConsolePlayer Round(int mode, ConsolePlayer player = null)
-        {
-            player = player ?? GameHarness.Start();
-            HoleDataMgr.UserData.GameModel = mode;
-            CommonData.SetGameMode(mode);
-            Assert.Equal("", player.Do("click Btn_Start"));
-            player.Do("wait 5.1");
-            return player;
-        }
-
-        private static void BackToMenu(ConsolePlayer player)
-        {
-            player.Do("wait 4");
-            Assert.Equal("", player.Do("click Btn_Continue"));
-            player.Do("wait 10.1");
-            // A level-up popup comes first.
-            if (ConsolePlayer.FindActive<UiUpLevelPanel>("UiUpLevelPanel") != null)
-            {
-                Assert.Equal("", player.Do("click Btn_Close"));
-            }
-        }
-
-        /// <summary>A computer hole grown to that level is put on the player's hole, which it eats.</summary>
-        private static BasePlayer EatPlayer(int level = 5)
-        {
-            BasePlayer robot = PlayerPool.GetPlayers().First(p => p != PlayerPool.Player && !p.IsDead);
-            robot.SetHole(level);
-            robot.transform.position = PlayerPool.Player.transform.position + new Vector3(1, 0, 0);
-            EngineLoop.Step();
-            Assert.True(PlayerPool.Player.IsDead);
-            return robot;
-        }
-
-        private static string Lab(string name) => ConsolePlayer.FindActive<Text>(name)?.text;
-        private static string T(int id) => MultiLanguageMgr.GetText(id);
-        private static UiSettlementMediator Results() => Object.FindObjectOfType<UiSettlementMediator>();
+        private static UiSettlementMediator Results() => Panel<UiSettlementMediator>();
         private static int Reward(ConfigRow row, int col, float times = 1.5f) => (int)(times * int.Parse(row[col]));
 
         [Fact]
@@ -73,22 +36,22 @@ namespace Tests
                 Assert.False(hole.IsDead);
                 Assert.True(hole.gameObject.activeSelf);
                 Assert.False(CommonData.IsPause);
-                Assert.Equal(revive, Object.FindObjectOfType<UiPlayMediator>().AdResrrentCount2);
-                Assert.Null(ConsolePlayer.FindActive<UiResurrectPanel>("UiResurrectPanel"));
+                Assert.Equal(revive, Panel<UiPlayMediator>().AdResrrentCount2);
+                Assert.Null(Shown<UiResurrectPanel>());
             }
 
-            int coins = HoleDataMgr.UserData.CurCoin;
+            int coins = U.CurCoin;
             BasePlayer last = EatPlayer();
             int rank = PlayerPool.GetPlayers().Count(p => !p.IsDead) + 1;
             EngineLoop.Step();
-            Assert.Null(Object.FindObjectOfType<UiPlayPanel>());
+            Assert.Null(Panel<UiPlayPanel>());
             Assert.Equal(T(51003), Lab("Lab_Title"));
             Assert.Equal("排名：" + rank, Lab("Lab_Rank"));
             Assert.Equal($"{T(20010)}<color=#{last.HoleColor}><size=36>{last.PlayerName}</size></color>{T(20011)}", Lab("Lab_IsKilled"));
             int glod = Reward(ConfigMgr.SurvivalReward[rank.ToString()], 2);
             Assert.Equal($"+{glod}{T(51002)}", Lab("Lab_Glod"));
             Assert.Equal($"+{Reward(ConfigMgr.SurvivalReward[rank.ToString()], 1)}{T(51001)}", Lab("Lab_Xing"));
-            Assert.Equal(coins + glod, HoleDataMgr.UserData.CurCoin);
+            Assert.Equal(coins + glod, U.CurCoin);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -158,10 +121,10 @@ namespace Tests
             EngineLoop.Run(9.5f);
             Assert.Null(Results());
             EngineLoop.Run(1);
-            Assert.Null(ConsolePlayer.FindActive<UiResurrectPanel>("UiResurrectPanel"));
+            Assert.Null(Shown<UiResurrectPanel>());
             Assert.Equal("50%", Lab("Lab_Progress"));
             Assert.Equal($"+{Reward(ConfigMgr.PersonReward["2"], 2)}{T(51002)}", Lab("Lab_Glod"));
-            Assert.Equal(50f, HoleDataMgr.UserData.GetMaxProgress(0));
+            Assert.Equal(50f, U.GetMaxProgress(0));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -173,21 +136,30 @@ namespace Tests
             {
                 Round(3);
                 PlayerPool.Player.Score = (int)System.Math.Round(BuildingPool.Sum * progress);
-                Object.FindObjectOfType<UiPlayMediator>().EndGame(null);
+                Panel<UiPlayMediator>().EndGame(null);
                 EngineLoop.Step();
                 Assert.Equal(Reward(ConfigMgr.PersonReward[tier.ToString()], 2), Results().CurGlod);
-                Assert.Equal(finished, HoleDataMgr.UserData.FinishSingleModel);
+                Assert.Equal(finished, U.FinishSingleModel);
             }
             Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]
-        public void ClassicDeath_BannerNamesTheKillerInHisColour_AndTheHoleComesBackAfter5s()
+        public void ClassicDeath_TheBiggerHoleEatsIt_IsDeadAndTheBannerNameTheKillerInHisColour_BackAfter5s()
         {
             Round(1);
+            List<BasePlayer> dead = Listen<BasePlayer>("IsDead");
+            BasePlayer robot = PlayerPool.GetPlayers().First(p => p != PlayerPool.Player);
+            int score = robot.Score;
             BasePlayer killer = EatPlayer();
+            Assert.Same(robot, killer);
+            Assert.False(killer.IsDead);
+            Assert.Same(killer, PlayerPool.Player.AttAckPlayer);
+            Assert.Equal(new[] { killer }, dead);
+            Assert.Equal(score + 10, killer.Score);
+            Assert.True(SceneMgr.Instance.FollowCamera.IsGrey);
             Assert.Equal($"{T(20010)}<color=#{killer.HoleColor}><size=48>{killer.PlayerName}</size></color>{T(20011)}", Lab("KilledLabel"));
-            Assert.Null(ConsolePlayer.FindActive<UiResurrectPanel>("UiResurrectPanel"));
+            Assert.Null(Shown<UiResurrectPanel>());
             EngineLoop.Run(3.1f);
             Assert.Null(Lab("KilledLabel"));
             Assert.True(PlayerPool.Player.IsDead);
@@ -195,6 +167,7 @@ namespace Tests
             EngineLoop.Run(2.5f);
             Assert.False(PlayerPool.Player.IsDead);
             Assert.True(PlayerPool.Player.BlackHole.activeSelf);
+            Assert.False(SceneMgr.Instance.FollowCamera.IsGrey);
             Assert.Equal(1, CommonData.DeadCount);
             Assert.Empty(EngineLoop.Exceptions);
         }
@@ -210,18 +183,18 @@ namespace Tests
                 UiSettlementMediator results = Results();
                 bool x5 = round == 2 || round == 4;
                 Assert.Equal(x5 ? "X5" : "X2", Lab("Lab_beishu"));
-                int coins = HoleDataMgr.UserData.CurCoin, exp = HoleDataMgr.UserData.CurExp;
+                int coins = U.CurCoin, exp = U.CurExp;
                 if (round != 3)
                 {
                     Assert.Equal("", player.Do("click Btn_LookAt"));
-                    Assert.Equal((x5 ? 4 : 1) * results.CurGlod, HoleDataMgr.UserData.CurCoin - coins);
-                    Assert.Equal((x5 ? 4 : 1) * results.CurXing, HoleDataMgr.UserData.CurExp - exp);
+                    Assert.Equal((x5 ? 4 : 1) * results.CurGlod, U.CurCoin - coins);
+                    Assert.Equal((x5 ? 4 : 1) * results.CurXing, U.CurExp - exp);
                     Assert.StartsWith("no active button", player.Do("click Btn_LookAt"));
                 }
                 if (round == 1)
                 {
                     Assert.Equal("", player.Do("click Btn_GetSkin"));
-                    Assert.NotNull(ConsolePlayer.FindActive<UiAwardPanel>("UiAwardPanel"));
+                    Assert.NotNull(Shown<UiAwardPanel>());
                     Assert.Null(Results());
                     Assert.Equal("", player.Do("click Btn_Close"));
                 }
@@ -230,8 +203,8 @@ namespace Tests
                     BackToMenu(player);
                     Assert.Null(Results());
                 }
-                Assert.NotNull(ConsolePlayer.FindActive<UiMenuPanel>("UiMenuPanel"));
-                Assert.Equal(round, HoleDataMgr.UserData.PlayGameCount);
+                Assert.NotNull(Shown<UiMenuPanel>());
+                Assert.Equal(round, U.PlayGameCount);
             }
             Assert.Equal(2, CommonData.FourAwardCount);
             Assert.Empty(EngineLoop.Exceptions);
@@ -241,9 +214,9 @@ namespace Tests
         public void UnlockNotices_GrantedOnce_AndShownOneAtATime()
         {
             ConsolePlayer player = GameHarness.Start();
-            HoleDataMgr.UserData.Level = 4;
+            U.Level = 4;
             Round(1, player);
-            Image skin = Object.FindObjectOfType<UiTipsPanel>().GetChildPanel<UiSkinUnlockTipsPanel>().SkinImage;
+            Image skin = Panel<UiTipsPanel>().GetChildPanel<UiSkinUnlockTipsPanel>().SkinImage;
             BlackHole.Player hole = PlayerPool.Player;
             hole.SetHole(6);
             foreach (BasePlayer robot in PlayerPool.GetPlayers().Where(p => p != hole).Take(2))
@@ -252,30 +225,33 @@ namespace Tests
                 EngineLoop.Step();
             }
             // Level 4 wins skin 9 at the first kill, two kills skin 16: 16 waits for 9's notice.
-            Assert.Equal(new[] { 9, 16 }, HoleDataMgr.UserData.SkinList.Where(id => id >= 8));
-            Assert.Equal(2, HoleDataMgr.UserData.UnlockSkinCount);
+            Assert.Equal(new[] { 9, 16 }, U.SkinList.Where(id => id >= 8));
+            Assert.Equal(2, U.UnlockSkinCount);
             Assert.Equal("9", skin.sprite.name);
             EngineLoop.Run(1.5f);
             Assert.Equal("16", skin.sprite.name);
             EngineLoop.Run(1.5f);
             HoleDataMgr.UnLockNewSkinAndNotice();
-            Assert.Equal(2, HoleDataMgr.UserData.UnlockSkinCount);
+            Assert.Equal(2, U.UnlockSkinCount);
 
             // Maps 1 (2 login days) and 2 (5 rounds) are reached together: one notice, then the other.
-            HoleDataMgr.UserData.LoignCount = 2;
-            HoleDataMgr.UserData.PlayGameCount = 4;
+            U.LoignCount = 2;
+            U.PlayGameCount = 4;
             player.Do("wait 120");
             BackToMenu(player);
-            Assert.Equal(new[] { 0, 1, 2 }, HoleDataMgr.UserData.CityList);
-            UiUnlockMapPanel notice = Object.FindObjectOfType<UiUnlockMapPanel>();
+            Assert.Equal(new[] { 0, 1, 2 }, U.CityList);
+            UiUnlockMapPanel notice = Panel<UiUnlockMapPanel>();
             Assert.Equal(1, notice.index);
             // Playing the map goes on with the queue too.
             Assert.Equal("", player.Do("click Btn_Unlock"));
-            Assert.Equal(1, HoleDataMgr.UserData.CurMapId);
-            notice = Object.FindObjectOfType<UiUnlockMapPanel>();
+            Assert.Equal(1, U.CurMapId);
+            notice = Panel<UiUnlockMapPanel>();
             Assert.Equal(2, notice.index);
             Assert.Equal("", player.Do("click Btn_Close"));
-            Assert.Null(Object.FindObjectOfType<UiUnlockMapPanel>());
+            Assert.Null(Panel<UiUnlockMapPanel>());
+            player.Do("wait 3");
+            Assert.NotNull(PanelRoot.WinPanel.GetChildPanel<UiPlayPanel>());
+            Assert.Equal(ConfigMgr.ScenesConfig["1"][1], ActiveScene);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -284,9 +260,9 @@ namespace Tests
         {
             ConsolePlayer player = GameHarness.Start();
             // Past the first rounds, with no map unlock or level-up to show first.
-            HoleDataMgr.UserData.PlayGameCount = 10;
-            HoleDataMgr.UserData.AddCity(2, false, false);
-            HoleDataMgr.UserData.Level = 20;
+            U.PlayGameCount = 10;
+            U.AddCity(2, false, false);
+            U.Level = 20;
             for (int deaths = 2; deaths <= 3; deaths++)
             {
                 Round(1, player);
@@ -295,9 +271,9 @@ namespace Tests
                     EatPlayer().transform.position = new Vector3(90, 0, 90);
                     EngineLoop.Run(5.1f);
                 }
-                Object.FindObjectOfType<UiPlayMediator>().EndGame(null);
+                Panel<UiPlayMediator>().EndGame(null);
                 BackToMenu(player);
-                Assert.Equal(deaths > 2, ConsolePlayer.FindActive<UiHoleAdsPanel>("UiHoleAdsPanel") != null);
+                Assert.Equal(deaths > 2, Shown<UiHoleAdsPanel>() != null);
             }
             Assert.Equal("", player.Do("click Btn_Pay"));
             Assert.True(CommonData.awardAdd);
@@ -307,7 +283,7 @@ namespace Tests
             {
                 Round(1, player);
                 player.Do("wait 121");
-                ConfigRow row = ConfigMgr.ClassicReward[HoleDataMgr.UserData.LastRank.ToString()];
+                ConfigRow row = ConfigMgr.ClassicReward[U.LastRank.ToString()];
                 Assert.Equal(Reward(row, 2, round <= 3 ? 1.5f : 1f), Results().CurGlod);
                 BackToMenu(player);
                 Assert.Equal(round < 3, CommonData.awardAdd);

@@ -22,7 +22,7 @@ namespace Tests
     public class SampleTests
     {
         [Fact]
-        public void AiTakesTheTaskKillsThreeEnemiesAndHandsIn()
+        public void AiTakesTheTaskKillsThreeEnemiesHandsInAndStartsTheNextRound()
         {
             GameHarness.ResetWorld();
             // Four enemies: Repeat's count of 3 leaves one standing.
@@ -38,8 +38,9 @@ namespace Tests
             Assert.Equal(4, Program.ActiveEnemies(hero));
             while (hero.TrTarget == npc) EngineLoop.Step();
             // Search, range check, attack: each kill within the limit (the hero moves on in the kill's frame).
-            int kills = 0;
-            for (int frame = 0; frame < 1000 && hero.TrTarget != npc; frame++)
+            var kills = new List<int>();
+            int frame = 0;
+            for (; frame < 1000 && hero.TrTarget != npc; frame++)
             {
                 Transform target = hero.TrTarget;
                 Vector3 at = hero.transform.position;
@@ -47,17 +48,20 @@ namespace Tests
                 EngineLoop.Step();
                 if (Program.ActiveEnemies(hero) < before)
                 {
-                    kills++;
+                    kills.Add(frame + 1);
                     Assert.False(target.gameObject.activeSelf);
                     Assert.True(Vector3.Distance(at, target.position) < hero.LimitDistance);
                 }
             }
-            Assert.Equal(3, kills);
+            Assert.Equal(3, kills.Count);
+            // Every attack takes its second of RUNNING before the enemy goes.
+            Assert.True(kills[1] - kills[0] >= 50 && kills[2] - kills[1] >= 50);
             Assert.Equal(1, Program.ActiveEnemies(hero));
-            // Hand-in at the same NPC, then the next round brings every enemy back.
-            for (int frame = 0; frame < 500 && Program.ActiveEnemies(hero) < 4; frame++) EngineLoop.Step();
+            // Hand-in at the same NPC after its second, then the next round brings every enemy back.
+            for (int end = frame + 500; frame < end && Program.ActiveEnemies(hero) < 4; frame++) EngineLoop.Step();
             Assert.Equal(4, Program.ActiveEnemies(hero));
             Assert.True(Vector3.Distance(hero.transform.position, npc.position) < 1.5f);
+            Assert.True(frame - kills[2] >= 50);
             Assert.Empty(EngineLoop.Exceptions);
         }
 

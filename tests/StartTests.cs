@@ -1,11 +1,9 @@
 using System.Linq;
 using BlackHole;
-using HedgehogTeam.EasyTouch;
-using SoulEngine;
-using SoulEngine.UI;
 using UnityEngine;
 using UnityPlayer;
 using Xunit;
+using static Tests.GameHarness;
 
 namespace Tests
 {
@@ -27,10 +25,10 @@ namespace Tests
             Assert.Contains("Input_Name: Player\n", screen);
             Assert.Contains("Lab_maxScore: Best score", screen);
             Assert.Contains("Lab_Map: City\n", screen);
-            Transform badge = (Transform)PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>().UIComponents["Tr_Bedge"];
+            Transform badge = (Transform)Menu.UIComponents["Tr_Bedge"];
             Assert.True(badge.Find("1").gameObject.activeSelf);
             Assert.False(badge.Find("2").gameObject.activeSelf);
-            Assert.Equal("City", SceneManagerName());
+            Assert.Equal("City", ActiveScene);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -100,11 +98,6 @@ namespace Tests
             player.Do("wait 3");
             Assert.Contains("Lab_Coin: " + reward[2] + "\n", "\n" + player.Do("screen"));
             Assert.Equal(int.Parse(reward[1]), HoleDataMgr.UserData.CurExp);
-        }
-
-        static string SceneManagerName()
-        {
-            return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         }
     }
 }
