@@ -91,7 +91,7 @@ namespace BlackHole
         /// Maps a level to a badge and a star count: levels 1 to 6 give badges 1 and 2 with three
         /// stars each, later levels five stars each, e.g. level 7 gives badge 3 with 1 star.
         /// </summary>
-        private void SetDuanweiAndXing(Transform trParent, int level)
+        public static void SetDuanweiAndXing(Transform trParent, int level)
         {
             int duanwei;
             int xing;

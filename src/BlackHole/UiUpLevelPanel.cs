@@ -22,29 +22,8 @@ namespace BlackHole
             {
                 ((Text)UIComponents["Lab_Badge"]).text = ConfigMgr.UserLevelConfig[level.ToString()].LT_Icon;
             }
-            ShowBadge((Transform)UIComponents["Tr_Bedge"], level);
+            BasePlayerInfo.SetDuanweiAndXing((Transform)UIComponents["Tr_Bedge"], level);
             AnimMgr.Enlarge((Transform)UIComponents["Tr_bg"], 1f, 0.3f);
-        }
-
-        /// <summary>
-        /// Levels 1 to 6: badges 1 and 2 with 3 stars each; later levels: 5 stars a badge from badge 3.
-        /// </summary>
-        private static void ShowBadge(Transform bedge, int level)
-        {
-            int badge = level <= 6 ? (level - 1) / 3 + 1 : (level - 7) / 5 + 3;
-            int stars = level <= 6 ? (level - 1) % 3 + 1 : (level - 7) % 5 + 1;
-            bedge.HideAllChild();
-            Transform tier = bedge.Find(badge.ToString());
-            if (tier == null)
-            {
-                return;
-            }
-            tier.gameObject.SetActive(true);
-            tier.HideAllChild();
-            for (int i = 0; i < stars && i < tier.childCount; i++)
-            {
-                tier.GetChild(i).gameObject.SetActive(true);
-            }
         }
 
         public override void BtnClick(GameObject btn)
