@@ -44,7 +44,7 @@ namespace UnityPlayer
             switch (words[0])
             {
                 case "click":
-                    Button button = FindActive<Button>(words[1]);
+                    Button button = words.Length > 2 ? Listed<Button>().Where(b => b.name == words[1]).ElementAtOrDefault(int.Parse(words[2]) - 1) : FindActive<Button>(words[1]);
                     if (button == null)
                     {
                         return "no active button " + words[1] + "\n";
@@ -85,16 +85,24 @@ namespace UnityPlayer
             return float.Parse(text, CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The active panels that screen lists: the game's own panel classes.</summary>
+        static IEnumerable<UiPanel> Panels()
+        {
+            return UnityEngine.Object.FindObjectsOfType<UiPanel>().Where(p => p.GetType() != typeof(UiPanel));
+        }
+
+        /// <summary>The active components of that type in the order screen lists them.</summary>
+        static IEnumerable<T> Listed<T>() where T : Component
+        {
+            return Panels().SelectMany(Own<T>);
+        }
+
         /// <summary>Each active panel with its active texts and buttons.</summary>
         public static string Screen()
         {
             var sb = new StringBuilder();
-            foreach (UiPanel panel in UnityEngine.Object.FindObjectsOfType<UiPanel>())
+            foreach (UiPanel panel in Panels())
             {
-                if (panel.GetType() == typeof(UiPanel))
-                {
-                    continue;
-                }
                 sb.Append('[').Append(panel.GetType().Name).Append("]\n");
                 foreach (Text text in Own<Text>(panel))
                 {
