@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// A paged horizontal strip of maps (on the map panel's "ScrollView"): its first child is the content,
 /// whose children are the pages, named by map id. The arrows turn one page; when a drag lets go the
-/// content snaps to the nearest page, and a new page is told with "MapScroll".
+/// content snaps to the nearest page; the page it opens on and a new page are told with "MapScroll".
 /// </summary>
 public class ScrollTools : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
@@ -24,19 +24,20 @@ public class ScrollTools : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     }
 
     /// <summary>
-    /// Opens on the selected map's page.
+    /// Opens on the selected map's page and tells it with "MapScroll".
     /// </summary>
     void OnEnable()
     {
+        GoTo(0);
         for (int i = 0; i < _content.childCount; i++)
         {
             if (_content.GetChild(i).name == HoleDataMgr.UserData.CurMapId.ToString())
             {
                 GoTo(i);
-                return;
+                break;
             }
         }
-        GoTo(0);
+        EventControl.Dispatch(this, "MapScroll");
     }
 
     public void OnPointerDown(PointerEventData eventData)

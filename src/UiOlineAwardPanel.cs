@@ -425,17 +425,12 @@ public class UiOlineAwardPanel : UiPanel
                 PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
                 return;
             }
-            // Each ad slot sets its own flag: slot 1 awardStep2 (50, as slot 2), slot 2 goes through
-            // OnlineAward3 (awardStep3, 50) and slot 3 through OnlineAward4 (awardStep4, 80).
+            // Each ad slot sets its own flag: slot 1 through OnlineAward2 (awardStep2, 50), slot 2
+            // through OnlineAward3 (awardStep3, 50) and slot 3 through OnlineAward4 (awardStep4, 80).
             Action claim = OnlineAward3;
             if (btn.name == "Btn_get1")
             {
-                claim = () =>
-                {
-                    HoleDataMgr.UserData.awardStep2 = true;
-                    TimerCounts();
-                    CoinFlyEffect(50);
-                };
+                claim = OnlineAward2;
             }
             else if (btn.name == "Btn_get3")
             {
@@ -543,6 +538,13 @@ public class UiOlineAwardPanel : UiPanel
             TimerCounts();
             CoinFlyEffect(80);
         }
+    }
+    public void OnlineAward2()
+    {
+        UMManager.Instance.Event("reward_stage1");
+        HoleDataMgr.UserData.awardStep2 = true;
+        TimerCounts();
+        CoinFlyEffect(50);
     }
     public void OnlineAward3()
     {

@@ -92,9 +92,13 @@ namespace Tests
         }
 
         [Fact]
-        public void Skin25_BuyIsAnsweredUnpaidByBilling_OnlyAPaidAnswerGrantsIt()
+        public void Skin25AndVip_BuysAreAnsweredUnpaidByBilling_OnlyAPaidAnswerGrantsThem()
         {
             ConsolePlayer p = GameHarness.Start();
+            HoleDataMgr.UserData.PlayGameCount = 3;
+            p.Run("wait 1", "click Btn_VipBuy", "click Btn_Buy");
+            Assert.False(U.buyVip);
+            p.Do("click Btn_Close");
             p.Do("click Btn_Skin");
             Assert.Equal("", p.Do("click Btn_buyIt"));
             Assert.False(U.IsGetSkin(25));
@@ -106,6 +110,9 @@ namespace Tests
             Assert.True(U.IsGetSkin(25));
             Assert.Equal(1, U.UnlockSkinCount);
             Assert.Null(ConsolePlayer.FindActive<Button>("Btn_buyIt"));
+            p.Run("click Btn_Close", "click Btn_VipBuy", "click Btn_Buy");
+            Assert.True(U.buyVip);
+            Assert.Null(Shown<UiVIPBuyPanel>());
             Assert.Empty(EngineLoop.Exceptions);
         }
 

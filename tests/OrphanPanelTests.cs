@@ -127,6 +127,7 @@ namespace Tests
             Click(panel, "Btn_Unlock");
             Assert.Equal(coins + 50, U.CurCoin);
             Assert.Equal(1, U.GiftCoinCount);
+            Assert.Equal(U.CurCoin.ToString(), Menu.Lab_Coin.text);
             Assert.Null(PanelRoot.PopPanel.GetChildPanel<UiGiftCoinPanel>());
             EventControl.Dispatch<string, bool>(this, "Ads_Coin", "RewardVideo", true);
             Assert.Equal(coins + 50, U.CurCoin);
@@ -223,6 +224,7 @@ namespace Tests
             U.CityList.Add(2);
             var panel = Open<UiMapPanel>(PanelRoot.WinPanel, "UIMapPanel/UiMapPanel");
             panel.Show();
+            Assert.False(panel.Btn_left.gameObject.activeSelf);
             Text locked = panel.Obj_grid.transform.Find("3/Obj_Tip/LabDesc").GetComponent<Text>();
             Assert.Equal(T(11104) + "(0/" + ConfigMgr.ScenesConfig["3"][12] + ")", locked.text);
             Click(panel, "Btn_right");

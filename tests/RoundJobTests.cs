@@ -247,7 +247,11 @@ namespace Tests
             Assert.Equal(1, U.CurMapId);
             notice = Panel<UiUnlockMapPanel>();
             Assert.Equal(2, notice.index);
+            // A skin won while the map notice shows comes after it.
+            U.Level = 7;
+            HoleDataMgr.UnLockNewSkinAndNotice();
             Assert.Equal("", player.Do("click Btn_Close"));
+            Assert.Equal("10", skin.sprite.name);
             Assert.Null(Panel<UiUnlockMapPanel>());
             player.Do("wait 3");
             Assert.NotNull(PanelRoot.WinPanel.GetChildPanel<UiPlayPanel>());

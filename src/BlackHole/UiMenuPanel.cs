@@ -133,6 +133,7 @@ namespace BlackHole
             EventControl.AddListener<int, bool>(this, "ChooseLevel", (index, isTry) => { if (isTry) GameStart(index); else ChooseLevel(index); });
             EventControl.AddListener<bool>(this, "NewSkinTag", ClearNewSkinTag);
             EventControl.AddListener<int>(this, "AddCoin", Mediator.CoinFlyEffect);
+            EventControl.AddListener(this, "CoinUpdate", UserCoinUpdate);
 
             // Child panels are created hidden up front, so a later NewChildPanel call with the
             // same path can just Show them.

@@ -32,8 +32,8 @@ namespace BlackHole
         {
             _unLockSkinBuffer.Add(skinId);
 
-            // Only the first queued id starts playback; later ids wait until the running tip's
-            // callback takes them from the front.
+            // Only the first queued id starts playback; later ids, and ids queued while a map tip
+            // plays, wait until the running tip's callback takes them from the front.
             if (isCanPlay && _unLockSkinBuffer.Count == 1)
             {
                 UnLockSkinTips(_unLockSkinBuffer[0]);
@@ -53,6 +53,10 @@ namespace BlackHole
                 {
                     UnLockSkinTips(_unLockSkinBuffer[0]);
                 }
+                else if (_unLockMapBuffer.Count > 0)
+                {
+                    UnLockMapTips(_unLockMapBuffer[0]);
+                }
             });
         }
 
@@ -60,8 +64,8 @@ namespace BlackHole
         {
             _unLockMapBuffer.Add(mapId);
 
-            // When a skin tip is playing, a new map id only waits in its buffer, and the map queue
-            // restarts only on a later map unlock.
+            // When a skin tip is playing, a new map id waits in its buffer until that tip's
+            // callback finds the skin queue empty and starts it.
             if (isCanPlay && _unLockMapBuffer.Count == 1)
             {
                 UnLockMapTips(_unLockMapBuffer[0]);
@@ -79,6 +83,10 @@ namespace BlackHole
                 if (_unLockMapBuffer.Count > 0)
                 {
                     UnLockMapTips(_unLockMapBuffer[0]);
+                }
+                else if (_unLockSkinBuffer.Count > 0)
+                {
+                    UnLockSkinTips(_unLockSkinBuffer[0]);
                 }
             });
         }

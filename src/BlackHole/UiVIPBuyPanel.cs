@@ -1,5 +1,5 @@
 // View UI/UiMenu/SecondPanel/UiVIPBuyPanel: Tr_bg (the popup, pops in), Lab_sure (Text: the buy
-// button's label), Btn_Buy, Btn_Close and Btn_Bg0 (close).
+// button's label), Btn_Buy (buys "hole0001"), Btn_Close and Btn_Bg0 (close).
 using SoulEngine;
 using SoulEngine.UI;
 using UnityEngine;
@@ -8,8 +8,8 @@ using UnityEngine.UI;
 namespace BlackHole
 {
     /// <summary>
-    /// The VIP offer (no ads, rewards x1.5). No VIP product is sold: buying only tells that the
-    /// purchase could not be made, and VIP stays off.
+    /// The VIP offer (no ads, rewards x1.5). The outcome of the purchase arrives through the "Pay"
+    /// event, as for the coin pack.
     /// </summary>
     public class UiVIPBuyPanel : UiPanel
     {
@@ -17,6 +17,7 @@ namespace BlackHole
         {
             base.Awake();
             ((Text)UIComponents["Lab_sure"]).text = MultiLanguageMgr.GetText(70017);
+            EventControl.AddListener<bool, string>(this, "Pay", BuyVip_Callback);
         }
 
         public override void Show()
@@ -35,7 +36,17 @@ namespace BlackHole
             }
             if (btn.name == "Btn_Buy")
             {
-                PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
+                SDKManager.Instance.Pay("hole0001");
+            }
+        }
+
+        private void BuyVip_Callback(bool isSuccess, string text)
+        {
+            if (isSuccess && text == "hole0001")
+            {
+                HoleDataMgr.UserData.buyVip = true;
+                UnitySingleton<SceneMgr>.Instance.Record();
+                Hide();
             }
         }
     }
