@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// Issue 6, jobs 11 to 13: the account level-up on the menu, the lucky spin and the online reward.
+    /// The account level-up on the menu, the lucky spin and the online reward.
     /// </summary>
     public class RewardJobTests
     {

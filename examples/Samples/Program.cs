@@ -336,13 +336,14 @@ namespace Samples
             Say("AdManager on " + Application.platform + ": RewardVideo ready " + AdManager.Instance.IsReady(ADType.RewardVideo));
             int calls = 0;
             AdManager.Instance.ShowAd(ADType.RewardVideo, () => calls++);
+            int afterVideo = calls;
             AdManager.Instance.AdHandler(string.Empty);
-            Say("AdManager: the video completed at once, callback ran " + calls + " time(s) (a second completion added none)");
+            Say("AdManager: the video completed at once, callback ran " + afterVideo + " time(s), " + calls + " after a second completion");
             SDKManager.IsVibrate = true;
-            SDKManager.Instance.Vibrate(50);
+            string on = Logged(() => SDKManager.Instance.Vibrate(50));
             SDKManager.IsVibrate = false;
-            SDKManager.Instance.Vibrate(150);
-            Say("SDKManager: Vibrate(50) with IsVibrate on logged above, Vibrate(150) with it off did nothing");
+            string off = Logged(() => SDKManager.Instance.Vibrate(150));
+            Say("SDKManager: Vibrate(50) with IsVibrate on logged [" + on + "], Vibrate(150) with it off logged [" + off + "]");
             UMManager.Instance.Event(UMengConfig.play_classic);
             UMManager.Instance.Event("tap_freeskin", "skin 3");
             Say("UMManager: analytics recorded [" + string.Join(", ", Umeng.Analytics.Events) + "]");
@@ -397,7 +398,25 @@ namespace Samples
             return value.ToString(format, CultureInfo.InvariantCulture);
         }
 
-        static void Say(string text)
+        /// <summary>What the action logs (the engine's log goes to standard error), passed on to it too.</summary>
+        static string Logged(Action action)
+        {
+            TextWriter error = Console.Error;
+            var captured = new StringWriter();
+            Console.SetError(captured);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetError(error);
+            }
+            error.Write(captured);
+            return captured.ToString().Trim();
+        }
+
+                static void Say(string text)
         {
             Console.WriteLine(N(Time.time).PadLeft(6) + "  " + text);
         }

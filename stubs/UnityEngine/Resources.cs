@@ -96,7 +96,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Reads the plain view format (see the contract): one object a line, two spaces of indent a level.</summary>
+    /// <summary>Reads the plain view format: one object a line, two spaces of indent a level.</summary>
     static class ViewParser
     {
         struct Ref { public Component comp; public MemberInfo member; public Type type; public string path; public int line; }
