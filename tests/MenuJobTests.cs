@@ -95,7 +95,7 @@ namespace Tests
         public void Skin25AndVip_BuysAreAnsweredUnpaidByBilling_OnlyAPaidAnswerGrantsThem()
         {
             ConsolePlayer p = GameHarness.Start();
-            HoleDataMgr.UserData.PlayGameCount = 3;
+            U.PlayGameCount = 3;
             p.Run("wait 1", "click Btn_VipBuy", "click Btn_Buy");
             Assert.False(U.buyVip);
             p.Do("click Btn_Close");

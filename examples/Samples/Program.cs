@@ -416,7 +416,7 @@ namespace Samples
             return captured.ToString().Trim();
         }
 
-                static void Say(string text)
+        static void Say(string text)
         {
             Console.WriteLine(N(Time.time).PadLeft(6) + "  " + text);
         }
