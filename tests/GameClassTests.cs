@@ -224,7 +224,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Round_LevelUpGrowsTheRadius_AndSendsHoleUp()
+        public void Round_LevelUpGrowsTheRadius_AndSendsHoleUp_AKillsRewardCountsToo()
         {
             StartRound(1);
             BlackHole.Player player = PlayerPool.Player;
@@ -237,6 +237,15 @@ namespace Tests
             Assert.Equal(new[] { 2 }, ups);
             EngineLoop.Run(0.5f);
             Assert.Equal(player.HoleRadius, player.transform.localScale.x, 3);
+
+            // A level 1 hole eaten pays 10, past the next threshold.
+            player.AddScore(player.UpLevelExp - 1 - player.Score);
+            BasePlayer robot = PlayerPool.GetPlayers().First(h => h != player);
+            robot.transform.position = player.transform.position;
+            EngineLoop.Step();
+            Assert.True(robot.IsDead);
+            Assert.Equal(3, player.HoleLevel);
+            Assert.Equal(new[] { 2, 3 }, ups);
         }
 
         [Fact]
@@ -268,6 +277,16 @@ namespace Tests
             second.IsKilled(first);
             Assert.Equal(6, PlayerPool.GetOtherPlayerCount());
             Assert.DoesNotContain(second, PlayerPool.GetPlayers());
+
+            // The player's hole, eaten in its own turn by the first of two bigger holes on it, is paid for once.
+            BasePlayer big = holes[3], bigger = holes[4];
+            big.SetHole(3);
+            bigger.SetHole(5);
+            big.transform.position = bigger.transform.position = player.transform.position;
+            int paid = big.Score + bigger.Score;
+            EngineLoop.Step();
+            Assert.True(player.IsDead && big.IsDead);
+            Assert.Equal(paid + 10 + 20, big.Score + bigger.Score);
 
             // The computer holes head for food once the round runs.
             Vector3 start = first.transform.position;

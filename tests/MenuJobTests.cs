@@ -92,10 +92,12 @@ namespace Tests
         }
 
         [Fact]
-        public void Skin25AndVip_BuysAreAnsweredUnpaidByBilling_OnlyAPaidAnswerGrantsThem()
+        public void Skin25AndVip_BuysAreAnsweredUnpaidByBilling_OnlyAPaidAnswerGrantsThem_VipEndsTheBanner()
         {
             ConsolePlayer p = GameHarness.Start();
             U.PlayGameCount = 3;
+            p.Do("wait 3");
+            Assert.Contains(ADType.Banner, Umeng.Analytics.Events);
             p.Run("wait 1", "click Btn_VipBuy", "click Btn_Buy");
             Assert.False(U.buyVip);
             p.Do("click Btn_Close");
@@ -113,6 +115,9 @@ namespace Tests
             p.Run("click Btn_Close", "click Btn_VipBuy", "click Btn_Buy");
             Assert.True(U.buyVip);
             Assert.Null(Shown<UiVIPBuyPanel>());
+            Umeng.Analytics.Events.Clear();
+            p.Do("wait 21");
+            Assert.DoesNotContain(ADType.Banner, Umeng.Analytics.Events);
             Assert.Empty(EngineLoop.Exceptions);
         }
 

@@ -32,6 +32,9 @@ namespace Tests
             BasePlayer killer = PlayerPool.GetAllPlayers().Find(h => !PlayerPool.IsPlayer(h));
             var panel = Open<UiSurvivalSettlementPanel>(PanelRoot.WinPanel, "UiSettlement/UiSurvivalSettlementPanel");
             panel.ShowResult(3, killer);
+            // A continue video that did not finish leaves the results up.
+            EventControl.Dispatch<string, bool>(this, "Ads_ContinueGame", ADType.RewardVideo, false);
+            Assert.Same(panel, PanelRoot.WinPanel.GetChildPanel<UiSurvivalSettlementPanel>());
             Assert.Equal(T(51003), Label(panel, "Lab_Title"));
             Assert.Equal("3", Label(panel, "Lab_Rank"));
             Assert.Contains(killer.PlayerName, Label(panel, "Lab_BeEat"));
@@ -135,12 +138,18 @@ namespace Tests
         }
 
         [Fact]
-        public void GiftSkin_GiftVideoOnlyCloses_TryPlaySkinVideoStartsARoundOnTheMap()
+        public void GiftSkin_GiftVideoOnlyCloses_TryPlaySkinVideoStartsARoundOnTheMap_AnUnfinishedOneDoesNot()
         {
             ConsolePlayer p = GameHarness.Start();
             var gift = Open<UiGiftSkinPanel>(PanelRoot.PopPanel, "UiMenu/SecondPanel/UiGiftSkinPanel");
             gift.Init(0, 3, "Ads_GiftSkin");
             Click(gift, "Btn_Unlock");
+            Assert.Null(PanelRoot.PopPanel.GetChildPanel<UiGiftSkinPanel>());
+            Assert.Null(PanelRoot.WinPanel.GetChildPanel<UiPlayPanel>());
+
+            Open<UiGiftSkinPanel>(PanelRoot.PopPanel, "UiMenu/SecondPanel/UiGiftSkinPanel").Init(0, 3, "Ads_TryPlaySkin");
+            EventControl.Dispatch<string, bool>(this, "Ads_TryPlaySkin", ADType.RewardVideo, false);
+            p.Do("wait 3");
             Assert.Null(PanelRoot.PopPanel.GetChildPanel<UiGiftSkinPanel>());
             Assert.Null(PanelRoot.WinPanel.GetChildPanel<UiPlayPanel>());
 

@@ -253,7 +253,10 @@ namespace Tests
             Assert.Equal("", player.Do("click Btn_Close"));
             Assert.Equal("10", skin.sprite.name);
             Assert.Null(Panel<UiUnlockMapPanel>());
+            // And a map won while the skin notice shows comes after that.
+            U.AddCity(3, true, false);
             player.Do("wait 3");
+            Assert.Equal(3, Panel<UiUnlockMapPanel>().index);
             Assert.NotNull(PanelRoot.WinPanel.GetChildPanel<UiPlayPanel>());
             Assert.Equal(ConfigMgr.ScenesConfig["1"][1], ActiveScene);
             Assert.Empty(EngineLoop.Exceptions);

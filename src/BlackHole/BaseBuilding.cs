@@ -62,11 +62,13 @@ namespace BlackHole
         }
 
         /// <summary>
-        /// Skipped on game over or scene teardown so that destroying objects grants no score.
+        /// Skipped on game over or scene teardown so that destroying objects grants no score: only
+        /// deactivating the object itself counts as eaten, since OnDestroy (IsDestroy) runs after
+        /// OnDisable.
         /// </summary>
         void OnDisable()
         {
-            if (CommonData.GameOver || IsDestroy)
+            if (CommonData.GameOver || IsDestroy || gameObject.activeSelf)
             {
                 return;
             }

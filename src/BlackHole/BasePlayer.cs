@@ -119,7 +119,9 @@ namespace BlackHole
                     {
                         if (player.HoleRadius > this.HoleRadius)
                         {
+                            // A dead hole is killed once and kills nothing more this frame.
                             this.IsKilled(player);
+                            break;
                         }
                         else
                         {
@@ -273,9 +275,10 @@ namespace BlackHole
             Skin.SkinObj.SetActive(false);
             BaseInfo.ObjPlayerInfo.SetActive(false);
 
-            // The killer's reward grows with the victim's level, e.g. a level 3 victim gives 20.
+            // The killer's reward grows with the victim's level, e.g. a level 3 victim gives 20; it
+            // fills the killer's exp bar and can level it up like eaten buildings.
             _addScore = HoleLevel * 5 + 5;
-            player.Score += _addScore;
+            player.AddScore(_addScore);
 
             if (PlayerPool.IsPlayer(player))
             {
@@ -344,8 +347,7 @@ namespace BlackHole
                 }
 
                 Score += building.Score;
-                // This adds the running total Score, not building.Score.
-                EateBuildingScore += Score;
+                EateBuildingScore += building.Score;
                 if (gameObject.name == SceneMgr.Instance.Player.gameObject.name)
                 {
                     // The eat sound only restarts once the previous one has finished and the

@@ -31,7 +31,7 @@ namespace BlackHole {
                 CloseImmediate(false);
             }
             if (btn.name == "Btn_Unlock") {
-                if (!AdManager.Instance.IsReady("FullScreenVideo")) {
+                if (!AdManager.Instance.IsReady("RewardVideo")) {
                     PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
                     return;
                 }

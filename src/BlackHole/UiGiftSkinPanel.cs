@@ -61,7 +61,7 @@ namespace BlackHole {
             }
             if (btn.name == "Btn_Unlock") {
                 //跳转之前先检查网络
-                if (!AdManager.Instance.IsReady("FullScreenVideo")) {
+                if (!AdManager.Instance.IsReady("RewardVideo")) {
                     PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
                     return;
                 }
@@ -83,10 +83,12 @@ namespace BlackHole {
         }
 
         /// <summary>
-        /// Starts the level for mapId whatever the ad result, since state is not checked.
+        /// Starts the level for mapId only on success; the panel closes either way.
         /// </summary>
         void AdsTryPlaySkinDone(string name, bool state) {
-            EventControl.Dispatch<int, bool>(this, "ChooseLevel", mapId, false);
+            if (state) {
+                EventControl.Dispatch<int, bool>(this, "ChooseLevel", mapId, false);
+            }
 
             CloseImmediate(false);
         }

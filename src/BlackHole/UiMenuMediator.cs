@@ -511,6 +511,7 @@ namespace BlackHole
                 {
                     Sequence seq = DOTween.Sequence();
                     seq.SetAutoKill(false);
+                    seq.OnComplete(() => seq.Kill());
                     // The roll step count is addNum / 20 with integer division, so +100 rolls in 5
                     // steps.
                     AnimMgr.ChangeRollNum(seq, UiMenuPanel.Lab_Coin, startCoin, resultCoin, addNum / 20);

@@ -162,11 +162,11 @@ namespace BlackHole
                 CommonData.coinAward = false;
             }
 
-            // Tries the banner 3 seconds after Awake, then every 20 seconds, showing it only when
-            // the ad manager reports it ready.
+            // Tries the banner 3 seconds after Awake, then every 20 seconds, showing it only to a
+            // player without VIP and when the ad manager reports it ready.
             gameObject.InvokeRepeating(3f, 20f, () =>
             {
-                if (UnitySingleton<AdManager>.Instance.IsReady("Banner"))
+                if (!HoleDataMgr.UserData.buyVip && UnitySingleton<AdManager>.Instance.IsReady("Banner"))
                 {
                     UnitySingleton<AdManager>.Instance.ShowAd("Banner");
                 }

@@ -231,8 +231,7 @@ namespace BlackHole
                     UMManager.Instance.Event("tap_2reward");
                 }
                 UMManager.Instance.Event("tap_double");
-                // Readiness is checked on "FullScreenVideo", but "RewardVideo" is what gets shown.
-                if (!AdManager.Instance.IsReady("FullScreenVideo"))
+                if (!AdManager.Instance.IsReady("RewardVideo"))
                 {
                     PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
                     return;

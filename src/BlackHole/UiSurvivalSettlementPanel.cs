@@ -85,12 +85,11 @@ namespace BlackHole
             if (btn.name == "Btn_LookAt")
             {
                 UMManager.Instance.Event("tap_double");
-                if (!AdManager.Instance.IsReady("FullScreenVideo"))
+                if (!AdManager.Instance.IsReady("RewardVideo"))
                 {
                     PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
                     return;
                 }
-                // Readiness is checked on "FullScreenVideo", but "RewardVideo" is what gets shown.
                 // The outcome comes back through the "Ads_DoubleCoinAward" event.
                 AdManager.Instance.ShowAd("RewardVideo", () => EventControl.Dispatch<string, bool>(this, "Ads_DoubleCoinAward", "RewardVideo", true));
             }
@@ -138,6 +137,11 @@ namespace BlackHole
 
         private void AdsContinueDone(string name, bool state)
         {
+            // A failed or skipped ad does not continue the game.
+            if (!state)
+            {
+                return;
+            }
             CommonData.SetGameOver(false);
             SceneMgr.Instance.ResetScene();
             SceneMgr.Instance.FollowCamera.ActiveGrey(false);
