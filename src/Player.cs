@@ -28,7 +28,7 @@ public class Player : MonoBehaviour
     public void Move()
     {
         var vt3 = TrTarget.position - transform.position;
-        transform.Translate(vt3.normalized * 1f * Time.deltaTime * 10);
+        transform.Translate(vt3.normalized * 1f * Time.deltaTime * 10, Space.World);
     }
 
     public bool IsInAttackRange()

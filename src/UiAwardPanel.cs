@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BlackHole;
 using SoulEngine;
 using SoulEngine.UI;
@@ -374,17 +375,19 @@ public class UiAwardPanel : UiPanel
 
                     // Resets the count of continue taps for the result flow before the ad plays.
                     CommonData.closeNdResult = 0;
-                    if (!AdManager.Instance.IsReady("FullScreenVideo"))
+                    if (!AdManager.Instance.IsReady("RewardVideo"))
                     {
                         PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
                         return;
                     }
 
                     // After the bonus ad is taken from the result screen, the continue button is
-                    // no longer offered.
+                    // no longer offered, and the spin is the result screen's, not stage five's.
                     if (isResult)
                     {
                         continueShow = false;
+                        AdManager.Instance.ShowAd("RewardVideo", () => ResultNDAward("RewardVideo", true));
+                        return;
                     }
                     AdManager.Instance.ShowAd("RewardVideo", NiudanAward);
                     return;
@@ -393,7 +396,7 @@ public class UiAwardPanel : UiPanel
             else if (HoleDataMgr.UserData.freeAwardCount < 3 && AdManager.Instance.IsReady("FullScreenVideo") && Obj_free.activeInHierarchy)
             {
                 UMManager.Instance.Event("tap_freespin");
-                if (!AdManager.Instance.IsReady("FullScreenVideo"))
+                if (!AdManager.Instance.IsReady("RewardVideo"))
                 {
                     PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
                     return;
@@ -427,7 +430,9 @@ public class UiAwardPanel : UiPanel
             }
 
             // Hides every control so no second spin or close can start while the reveal is
-            // pending. SkinAward or the claim buttons bring them back.
+            // pending. SkinAward or the claim buttons bring them back. This spin uses the single
+            // prize, so its claim rolls the next one even after a five-pull.
+            isfiveNd = false;
             Btn_click.gameObject.SetActive(false);
             Btn_wuClick.gameObject.SetActive(false);
             Btn_Close.gameObject.SetActive(false);
@@ -523,8 +528,9 @@ public class UiAwardPanel : UiPanel
         {
             if (Obj_wuskinGet.activeInHierarchy) //新皮肤
             {
-                // This branch is only reached when no duplicate came up, so all five are new.
-                HoleDataMgr.UserData.UnlockSkinCount += 5;
+                // This branch is only reached when none of the five was owned; a skin that came up
+                // twice is one unlock.
+                HoleDataMgr.UserData.UnlockSkinCount += skinIds.Distinct().Count();
                 for (int i = 0; i < skinIds.Length; i++)
                 {
                     HoleDataMgr.UserData.UpdateSkin(skinIds[i], true);
@@ -604,14 +610,18 @@ public class UiAwardPanel : UiPanel
     {
         // Clears the result flag first so the menu and any later Show take the normal path.
         isResult = false;
+        Input.multiTouchEnabled = true;
         Btn_continue.gameObject.SetActive(false);
         Obj_tips.SetActive(true);
         Btn_Close.gameObject.SetActive(true);
-        base.Hide();
+        Hide();
         base.CancelInvoke();
 
-        // The skin from the bonus spin becomes the equipped skin.
-        HoleDataMgr.UserData.CurSkin = skinId;
+        // A new skin won by the bonus spin becomes the equipped skin.
+        if (isGetNewSkin)
+        {
+            HoleDataMgr.UserData.CurSkin = skinId;
+        }
         UiMenuPanel um = UiPanel.PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>();
         um.Show();
     }
@@ -876,9 +886,10 @@ public class UiAwardPanel : UiPanel
                 lm.isFly = true;
                 lm.callBack = () =>
                 {
-                    // Auto-kill is off so the roll sequence is not disposed when it completes.
+                    // Auto-kill is off, so the roll sequence kills itself once it completes.
                     Sequence seq = DOTween.Sequence();
                     seq.SetAutoKill(false);
+                    seq.OnComplete(() => seq.Kill());
                     AnimMgr.ChangeRollNum(seq, Lab_coin, startCoin, resultCoin, 1.5f);  
                     Tr_FlyCoinIcon.gameObject.SetActive(false);
                     // Puts the icon back so the next flight starts from the same spot.

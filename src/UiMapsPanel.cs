@@ -222,8 +222,7 @@ public class UiMapsPanel : UiPanel
         }
         else if (tempTryMap != 0 && tempData == tempTryMap)
         {
-            // The readiness check is for "FullScreenVideo" but the ad shown is "RewardVideo".
-            if (!XXEngine.UnitySingleton<AdManager>.Instance.IsReady("FullScreenVideo"))
+            if (!XXEngine.UnitySingleton<AdManager>.Instance.IsReady("RewardVideo"))
             {
                 PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
                 return;

@@ -305,14 +305,18 @@ public class UiSkinItem : MonoBehaviour
         SoundManager.PlaySound("tap_button");
         UMManager.Instance.Event("tap_freeskin");
 
-        CommonData.tryUsingSkinId = id;
-        if (!AdManager.Instance.IsReady("FullScreenVideo"))
+        if (!AdManager.Instance.IsReady("RewardVideo"))
         {
             PanelRoot.TipsPanel.NewChildPanel<UiTipsNetPanel>("UI/UiTips/UiTipsNetPanel").Show();
             return;
         }
 
-        XXEngine.UnitySingleton<AdManager>.Instance.ShowAd("RewardVideo", PanelRoot.WinPanel.GetChildPanel<UiSkinPanel>().TryUsingAdsCallBack);
+        // The trial skin switches to this one only once the video has been watched.
+        XXEngine.UnitySingleton<AdManager>.Instance.ShowAd("RewardVideo", () =>
+        {
+            CommonData.tryUsingSkinId = id;
+            PanelRoot.WinPanel.GetChildPanel<UiSkinPanel>().TryUsingAdsCallBack();
+        });
     }
 
     public void TryUsingCallBack_Click()

@@ -269,8 +269,6 @@ public class UiSkinPanel : UiPanel
 
         trySkinList.Add(trySkinItem1);
 
-        UMManager.Instance.Event("use_freeskin");
-
         CommonData.IsTryUsingSkin = true;
 
         trySkinItem1.TryUsingCallBack_Click();

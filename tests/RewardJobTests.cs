@@ -44,6 +44,12 @@ namespace Tests
             p.Do("wait 4.5");
         }
 
+        /// <summary>The prize the capsule holds: rolled before each spin.</summary>
+        private static int Prize(UiAwardPanel award)
+        {
+            return (int)typeof(UiAwardPanel).GetField("skinId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(award);
+        }
+
         [Fact]
         public void StarsRaiseSeveralLevelsOnTheMenuAndThePopupClosesBackToIt()
         {
@@ -139,7 +145,7 @@ namespace Tests
             p.Do("click Btn_Luckynd");
             var award = Panel<UiAwardPanel>();
             Spin(p);
-            int skin = (int)typeof(UiAwardPanel).GetField("skinId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(award);
+            int skin = Prize(award);
             int tier = int.Parse(ConfigMgr.SkinConfig[skin.ToString()][9]);
             int pay = new[] { 0, 15, 20, 40, 100 }[tier];
             Assert.True(award.Obj_own.activeSelf);
@@ -165,11 +171,13 @@ namespace Tests
         }
 
         [Fact]
-        public void TheFivePullGrantsFiveSkinsThenWaits12Hours()
+        public void TheFivePullGrantsFiveSkinsThenWaits12Hours_AndLeavesTheSingleSpinsPrizeToIt()
         {
             ConsolePlayer p = AfterRound();
             p.Do("click Btn_Luckynd");
             var award = Panel<UiAwardPanel>();
+            // This draw brings skin 1 twice: one unlock.
+            UnityEngine.Random.InitState(2);
             p.Do("click Btn_wuClick");
             p.Do("wait 4.5");
             Assert.True(award.Obj_wuSkin.activeSelf);
@@ -179,14 +187,44 @@ namespace Tests
             p.Do("click Btn_wuGet");
             p.Do("wait 3.5");
             Assert.Equal(coins + pay, U.CurCoin);
-            Assert.True(U.SkinList.Count > 1);
+            Assert.Equal(5, U.SkinList.Count);
+            Assert.Equal(4, U.UnlockSkinCount);
             Assert.False(Btn("Btn_wuClick").enabled);
             Assert.Equal("Free in 12 hours", award.Lab_timerFree.text);
 
             p.Do("click Btn_Close");
             U.timesNdwu = TimeTools.GetTimeStamp(DateTime.Now.AddHours(-13));
+            U.SkinList = ConfigMgr.SkinConfig.Keys.Select(int.Parse).ToList();
             p.Do("click Btn_Luckynd");
             Assert.True(Btn("Btn_wuClick").enabled);
+
+            // Every skin owned: the five-pull pays coins; the stage-one spin then shows the prize rolled before it,
+            // and claiming that duplicate rolls the next.
+            p.Run("click Btn_wuClick", "wait 4.5", "click Btn_wuGet", "wait 3.5");
+            int prize = Prize(award);
+            Spin(p);
+            Assert.True(U.awardStep1);
+            p.Run("click Btn_get", "wait 3.5");
+            Assert.NotEqual(prize, Prize(award));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheResultCapsuleSpinsByVideo_ADuplicatePaysWithoutBeingEquipped_BackOnTheMenuWithMultiTouch()
+        {
+            ConsolePlayer p = Round(1);
+            p.Do("wait 121");
+            U.SkinList = ConfigMgr.SkinConfig.Keys.Select(int.Parse).ToList();
+            p.Do("click Btn_GetSkin");
+            Assert.False(Input.multiTouchEnabled);
+            Spin(p);
+            Assert.True(Panel<UiAwardPanel>().Obj_own.activeSelf);
+            p.Run("click Btn_get", "wait 3.5");
+            Assert.NotNull(Shown<UiMenuPanel>());
+            Assert.Equal(0, U.CurSkin);
+            // The result screen's video is not stage five's.
+            Assert.False(U.awardStep5);
+            Assert.True(Input.multiTouchEnabled);
             Assert.Empty(EngineLoop.Exceptions);
         }
 

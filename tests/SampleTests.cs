@@ -66,7 +66,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RangeIsStrictlyLessThanTheLimit()
+        public void RangeIsStrictlyLessThanTheLimit_AndTheHeroWalksAtTheTargetWhicheverWayItFaces()
         {
             GameHarness.ResetWorld();
             AiController ai = Program.BuildAi();
@@ -76,6 +76,10 @@ namespace Tests
             Assert.Equal(Status.FAILURE, new CndRoleInRange(ai).Tick());
             ai.Player.TrTarget.position = new Vector3(1.49f, 0, 0);
             Assert.Equal(Status.SUSCCESS, new CndRoleInRange(ai).Tick());
+
+            ai.transform.Rotate(new Vector3(0, 90, 0));
+            ai.Player.Move();
+            Near(new Vector3(10 * Time.deltaTime, 0, 0), ai.transform.position, 0.001f);
         }
 
         [Fact]
@@ -198,6 +202,12 @@ namespace Tests
             EngineLoop.Run(1.5f);
             Assert.Equal(new[] { "Coin" }, entered);
             Assert.Equal(role.transform.position, follow.transform.position);
+            // Off the line from the origin, and turned, the role still heads for its target.
+            role.transform.Rotate(new Vector3(0, 90, 0));
+            Vector3 from = role.transform.position;
+            role.TrTarget.position = from + new Vector3(0, 0, 4);
+            EngineLoop.Step();
+            Near(from + new Vector3(0, 0, role.Speed * Time.deltaTime), role.transform.position, 0.001f);
 
             Application.persistentDataPath = GameHarness.NewDataDir();
             Directory.CreateDirectory(Application.persistentDataPath);

@@ -179,12 +179,13 @@ namespace SoulEngine
         }
         public void AdHandler(string str)
         {
-            // Cleared after the call so each callback runs at most once. The string argument is
-            // ignored.
+            // Cleared before the call so each callback runs at most once, even if it throws, and a
+            // callback that one stores by showing another ad is kept. The string argument is ignored.
             if (_adCallback != null)
             {
-                _adCallback();
+                System.Action callback = _adCallback;
                 _adCallback = null;
+                callback();
             }
         }
 

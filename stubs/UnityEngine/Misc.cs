@@ -13,6 +13,8 @@ namespace UnityEngine
 
     public enum KeyCode { Alpha6 = 54, Alpha7, Alpha8, Alpha9 }
 
+    public enum Space { World, Self }
+
     public static class Application
     {
         static string persistent, root;

@@ -256,6 +256,8 @@ namespace UnityEngine
 
         /// <summary>Moves along the transform's own axes.</summary>
         public void Translate(Vector3 translation) => position += rotation * translation;
+        /// <summary>Moves along the world axes with Space.World.</summary>
+        public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : rotation * translation;
         /// <summary>Turns about the transform's own axes.</summary>
         public void Rotate(Vector3 eulers) => localRotation = lr * Quaternion.Euler(eulers);
 

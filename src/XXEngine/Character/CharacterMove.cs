@@ -22,7 +22,7 @@ namespace XXEngine.Character
             // Nothing moves until a target is set.
             if (TrTarget != null)
             {
-                transform.Translate(TrTarget.position.normalized * Time.deltaTime * Speed);
+                transform.Translate((TrTarget.position - transform.position).normalized * Time.deltaTime * Speed, Space.World);
             }
         }
     }
