@@ -255,7 +255,7 @@ namespace UnityEngine
         }
 
         /// <summary>Moves along the transform's own axes.</summary>
-        public void Translate(Vector3 translation) => position += rotation * translation;
+        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         /// <summary>Moves along the world axes with Space.World.</summary>
         public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : rotation * translation;
         /// <summary>Turns about the transform's own axes.</summary>
