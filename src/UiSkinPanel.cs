@@ -307,6 +307,6 @@ public class UiSkinPanel : UiPanel
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        SoulEngine.EventControl.RemvoeListener(this);
+        SoulEngine.EventControl.RemoveListener(this);
     }
 }

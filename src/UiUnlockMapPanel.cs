@@ -73,6 +73,6 @@ public class UiUnlockMapPanel : SoulEngine.UI.UiPanel
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        EventControl.RemvoeListener(this);
+        EventControl.RemoveListener(this);
     }
 }

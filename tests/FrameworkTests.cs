@@ -163,7 +163,7 @@ namespace Tests
             Assert.Equal(new[] { "over", "late" }, got);
 
             got.Clear();
-            EventControl.RemvoeListener(menu);
+            EventControl.RemoveListener(menu);
             Object.DestroyImmediate(skin.gameObject);
             EventControl.Dispatch(this, "ChooseLevel", 2);
             EventControl.Dispatch<GameObject>(this, "ClearTrySkin");

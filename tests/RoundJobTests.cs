@@ -36,7 +36,7 @@ namespace Tests
                 Assert.False(hole.IsDead);
                 Assert.True(hole.gameObject.activeSelf);
                 Assert.False(CommonData.IsPause);
-                Assert.Equal(revive, Panel<UiPlayMediator>().AdResrrentCount2);
+                Assert.Equal(revive, Panel<UiPlayMediator>().AdResurrectCount2);
                 Assert.Null(Shown<UiResurrectPanel>());
             }
 
@@ -154,7 +154,7 @@ namespace Tests
             BasePlayer killer = EatPlayer();
             Assert.Same(robot, killer);
             Assert.False(killer.IsDead);
-            Assert.Same(killer, PlayerPool.Player.AttAckPlayer);
+            Assert.Same(killer, PlayerPool.Player.AttackPlayer);
             Assert.Equal(new[] { killer }, dead);
             Assert.Equal(score + 10, killer.Score);
             Assert.True(SceneMgr.Instance.FollowCamera.IsGrey);

@@ -41,7 +41,7 @@ namespace BlackHole
 
         public bool IsTrail;
 
-        public BasePlayer AttAckPlayer;
+        public BasePlayer AttackPlayer;
         private float _tmpDistance;
         private float radians;
 
@@ -268,7 +268,7 @@ namespace BlackHole
 
         public virtual void IsKilled(BasePlayer player)
         {
-            this.AttAckPlayer = player;
+            this.AttackPlayer = player;
 
             IsDead = true;
             BlackHole.SetActive(false);
@@ -454,7 +454,7 @@ namespace BlackHole
             coldSoundPlay = 0;
             soundTimer = false;
             soundLimit = 0.8f;
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

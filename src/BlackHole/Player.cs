@@ -40,15 +40,15 @@ namespace BlackHole
         public override void Resurrection()
         {
             base.Resurrection();
-            if (AttAckPlayer == null)
+            if (AttackPlayer == null)
             {
                 return;
             }
-            Vector3 away = transform.position - AttAckPlayer.transform.position;
+            Vector3 away = transform.position - AttackPlayer.transform.position;
             away.y = 0;
-            if (away.magnitude < System.Math.Abs(AttAckPlayer.HoleRadius - HoleRadius) / 2.0f)
+            if (away.magnitude < System.Math.Abs(AttackPlayer.HoleRadius - HoleRadius) / 2.0f)
             {
-                transform.position = AttAckPlayer.transform.position + (away == Vector3.zero ? Vector3.forward : away.normalized) * AttAckPlayer.HoleRadius;
+                transform.position = AttackPlayer.transform.position + (away == Vector3.zero ? Vector3.forward : away.normalized) * AttackPlayer.HoleRadius;
             }
         }
 

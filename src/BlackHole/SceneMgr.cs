@@ -171,7 +171,7 @@ namespace BlackHole
         {
             base.OnDestroy();
             SceneManager.sceneLoaded -= OnSceneLoaded;
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

@@ -85,7 +85,7 @@ namespace BlackHole
         {
             base.OnDestroy();
             // Drops the "Pay" listener so purchase results don't reach a destroyed panel.
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

@@ -64,7 +64,7 @@ namespace BlackHole {
             base.OnDestroy();
             // Drops every listener this panel registered, so ad events no longer reach a destroyed
             // panel.
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

@@ -95,7 +95,7 @@ namespace BlackHole {
 
         protected override void OnDestroy() {
             base.OnDestroy();
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

@@ -547,7 +547,7 @@ namespace BlackHole
             base.OnDestroy();
             // Drops all listeners registered by this panel so no events are dispatched to a
             // destroyed object.
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

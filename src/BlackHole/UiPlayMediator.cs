@@ -24,13 +24,13 @@ namespace BlackHole
         /// </summary>
         bool _survivalDownTime = false;
 
-        public int AdResrrentCount = 0;
+        public int AdResurrectCount = 0;
 
         int _deadCount = 0;
 
         bool _isVibrating = false;
 
-        public int AdResrrentCount2 = 0; //生存模式看激励广告复活次数
+        public int AdResurrectCount2 = 0; //生存模式看激励广告复活次数
         protected override void Awake()
         {
             base.Awake();
@@ -147,7 +147,7 @@ namespace BlackHole
                 {
                     // In mode 3, a single revive offer is made when time runs out, but only if a
                     // rewarded video is ready. The panel's callback ends the game.
-                    if (CommonData.GameMode == 3 && AdResrrentCount < 1 && AdManager.Instance.IsReady("RewardVideo"))
+                    if (CommonData.GameMode == 3 && AdResurrectCount < 1 && AdManager.Instance.IsReady("RewardVideo"))
                     {
                         Panel.NewChildPanel<UiResurrectPanel>("UI/UiPlay/UiResurrectPanel").Set(5f, MultiLanguageMgr.GetText(20018), delegate
                         {
@@ -241,7 +241,7 @@ namespace BlackHole
 
                 // In mode 2, up to 3 rewarded revives are offered. The early return means
                 // _deadCount does not count a death that gets a revive offer.
-                if (AdResrrentCount2 < 3 && AdManager.Instance.IsReady("RewardVideo"))//达到3次，不再弹出
+                if (AdResurrectCount2 < 3 && AdManager.Instance.IsReady("RewardVideo"))//达到3次，不再弹出
                 {
                     Panel.NewChildPanel<UiResurrectPanel>("UI/UiPlay/UiResurrectPanel").Set(5f, MultiLanguageMgr.GetText(20019), delegate
                     {
@@ -343,7 +343,7 @@ namespace BlackHole
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

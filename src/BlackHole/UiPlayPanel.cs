@@ -132,7 +132,7 @@ namespace BlackHole
             }
             else
             {
-                UpdatePlayerdScore(PlayerPool.GetPlayers());
+                UpdatePlayerScore(PlayerPool.GetPlayers());
             }
         }
 
@@ -146,7 +146,7 @@ namespace BlackHole
         /// 更行排行榜数据
         /// </summary>
         /// <param name="list"></param>
-        public void UpdatePlayerdScore(List<BasePlayer> list)
+        public void UpdatePlayerScore(List<BasePlayer> list)
         {
             if (CommonData.GameMode == 2)
             {

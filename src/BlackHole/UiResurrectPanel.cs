@@ -109,7 +109,7 @@ namespace BlackHole
         private void AdsDone(string name, bool state)
         {
             CommonData.siwangfuhuoAds = true;// 假定   观看完毕
-            ((UiPlayPanel) ParentPanel).Mediator.AdResrrentCount++;
+            ((UiPlayPanel) ParentPanel).Mediator.AdResurrectCount++;
             Log.Warning(" UiResurrectPanel AdsContinueDone: " + name);
             if (CommonData.GameMode == 1)
             {
@@ -139,7 +139,7 @@ namespace BlackHole
         }
 
         /// <summary>
-        /// Mode 2 counts into AdResrrentCount2 and mode 3 into AdResrrentCount. Mode 1 increments
+        /// Mode 2 counts into AdResurrectCount2 and mode 3 into AdResurrectCount. Mode 1 increments
         /// neither counter.
         /// </summary>
         private void AdsContinueDone()
@@ -153,14 +153,14 @@ namespace BlackHole
             }
             else if (CommonData.GameMode == 2)
             {
-                ((UiPlayPanel) ParentPanel).Mediator.AdResrrentCount2++;
+                ((UiPlayPanel) ParentPanel).Mediator.AdResurrectCount2++;
                 XXEngine.UnitySingleton<UMManager>.Instance.Event("success_fuhuo_gj");
                 PlayerPool.Player.gameObject.SetActive(true);
                 PlayerPool.Player.Resurrection();
             }
             else if (CommonData.GameMode == 3)
             {
-                ((UiPlayPanel) ParentPanel).Mediator.AdResrrentCount++;
+                ((UiPlayPanel) ParentPanel).Mediator.AdResurrectCount++;
                 XXEngine.UnitySingleton<UMManager>.Instance.Event("success_fuhuo_dr");
                 ParentPanel.GetMediator<UiPlayMediator>().DownTime(10);
             }

@@ -134,10 +134,10 @@ namespace BlackHole
             {
                 HoleDataMgr.UserData.WinCount = 0;
                 TitleLab.text = MultiLanguageMgr.GetText(51003);
-                var killer = _mPlayer.AttAckPlayer;
+                var killer = _mPlayer.AttackPlayer;
                 if (_mPlayer.IsDead)
                 {
-                    // This assumes AttAckPlayer is set whenever the player is dead, and HoleColor
+                    // This assumes AttackPlayer is set whenever the player is dead, and HoleColor
                     // is inserted into the color tag as hex digits after trimming.
                     var tmpStr = string.Format("{0}<color=#{1}><size=36>{2}</size></color>{3}",MultiLanguageMgr.GetText(20010), killer.HoleColor.Trim(), killer.PlayerName, MultiLanguageMgr.GetText(20011));
                     KilledLab.text = tmpStr;

@@ -76,7 +76,7 @@ namespace BlackHole
             base.OnDestroy();
             // Removes this panel's event listeners when it is destroyed, so dispatches do not
             // reach a destroyed object.
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

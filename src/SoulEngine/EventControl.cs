@@ -8,7 +8,7 @@ namespace SoulEngine
     /// Dispatch 调用该名字下所有参数能对上的监听：监听要的参数比派发的少时，只传前面对得上的那几个
     /// （"ChooseLevel" 以 &lt;int,bool&gt; 派发时，&lt;int&gt; 的监听收到 int；无参的监听什么都不收）；
     /// 类型对不上或参数不够的监听跳过，不会因形状不同而抛异常。派发过程中新加的监听不参与本次派发。
-    /// owner 是已销毁的 Unity 对象时，它的监听随之作废（没在 OnDestroy 里 RemvoeListener 的面板也不会再被调用）。
+    /// owner 是已销毁的 Unity 对象时，它的监听随之作废（没在 OnDestroy 里 RemoveListener 的面板也不会再被调用）。
     /// </summary>
     public static class EventControl
     {
@@ -64,7 +64,7 @@ namespace SoulEngine
         /// <summary>
         /// 去掉 owner 的全部监听。
         /// </summary>
-        public static void RemvoeListener(object owner)
+        public static void RemoveListener(object owner)
         {
             for (int i = _listeners.Count - 1; i >= 0; i--)
             {
@@ -103,7 +103,7 @@ namespace SoulEngine
                 }
                 if (IsDestroyed(listener.Owner))
                 {
-                    RemvoeListener(listener.Owner);
+                    RemoveListener(listener.Owner);
                     continue;
                 }
                 if (Fits(listener.Params, args))
