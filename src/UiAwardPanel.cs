@@ -712,7 +712,7 @@ public class UiAwardPanel : UiPanel
         // config column 7.
         if(skinId >= 6)
         {
-            go = Resources.Load<GameObject>("Prefabs/UiSkins/" + info[7]);
+            go = Resources.Load<GameObject>("Prefabs/UiSkins/" + info[(int)SkinConfig.ic]);
         }
         else
         {
@@ -912,7 +912,7 @@ public class UiAwardPanel : UiPanel
             GameObject go = null;
             if (skinIds[i] >= 6)
             {
-                go = Resources.Load<GameObject>("Prefabs/UiSkins/" + info[7]);
+                go = Resources.Load<GameObject>("Prefabs/UiSkins/" + info[(int)SkinConfig.ic]);
             }
             else
             {

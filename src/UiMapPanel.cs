@@ -124,7 +124,7 @@ public class UiMapPanel : UiPanel
                 UMManager.Instance.Event("tap_map" + (HoleDataMgr.UserData.CurMapId + 1).ToString());
 
                 // Column 1 of the scene config row is the scene name to load.
-                string sceneName = ConfigMgr.ScenesConfig[HoleDataMgr.UserData.CurMapId.ToString()][1];
+                string sceneName = ConfigMgr.ScenesConfig[HoleDataMgr.UserData.CurMapId.ToString()].WH_SceneName;
                 CommonData.SceneName = sceneName;
                 Hide();
 

@@ -240,7 +240,7 @@ public class UiMapsPanel : UiPanel
             if (tempCurMapId != HoleDataMgr.UserData.CurMapId && HoleDataMgr.UserData.IsBuyCity(HoleDataMgr.UserData.CurMapId))
             {
                 UMManager.Instance.Event("tap_map" + (HoleDataMgr.UserData.CurMapId + 1).ToString());
-                string sceneName = ConfigMgr.ScenesConfig[HoleDataMgr.UserData.CurMapId.ToString()][1];
+                string sceneName = ConfigMgr.ScenesConfig[HoleDataMgr.UserData.CurMapId.ToString()].WH_SceneName;
                 CommonData.SceneName = sceneName;
                 Hide();
                 PanelRoot.TipsPanel.NewChildPanel<UiSceneLoadPanel>("UI/UiTips/UiSceneLoadPanel").Set(() =>

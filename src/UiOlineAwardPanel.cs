@@ -116,7 +116,7 @@ public class UiOlineAwardPanel : UiPanel
         int maxExp = HoleDataMgr.UserData.CurExp;
         if (BlackHole.ConfigMgr.UserLevelConfig.ContainsKey(HoleDataMgr.UserData.Level.ToString()))
         {
-            maxExp = int.Parse(BlackHole.ConfigMgr.UserLevelConfig[HoleDataMgr.UserData.Level.ToString()][1]);
+            maxExp = int.Parse(BlackHole.ConfigMgr.UserLevelConfig[HoleDataMgr.UserData.Level.ToString()].LT_Exp);
         }
         UpdatePlayerInfo(HoleDataMgr.UserData.Level, HoleDataMgr.UserData.CurExp, maxExp);
     }

@@ -185,7 +185,7 @@ public class UiSkinItem : MonoBehaviour
         }
         else
         {
-            go = Resources.Load<GameObject>("Prefabs/UiSkins/" + skinConfig[7]);
+            go = Resources.Load<GameObject>("Prefabs/UiSkins/" + skinConfig[(int)SkinConfig.ic]);
         }
         Img_skin.sprite = go.GetComponent<Image>().sprite;
 

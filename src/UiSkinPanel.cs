@@ -113,7 +113,7 @@ public class UiSkinPanel : UiPanel
                 go.SetActive(true);
                 var item = go.AddComponent<UiSkinItem>();
                 item.enabled = true;
-                item.id = int.Parse(ConfigMgr.SkinConfig[m.ToString()][0]);
+                item.id = int.Parse(ConfigMgr.SkinConfig[m.ToString()].ID);
                 item.Init(this);
                 skinItemList.Add(item);
 

@@ -190,8 +190,8 @@ namespace BlackHole
             bool isUpLevel = false;
             if (ConfigMgr.UserLevelConfig.ContainsKey(Level.ToString()))
             {
-                UpLevelNeedExp = int.Parse(ConfigMgr.UserLevelConfig[Level.ToString()][1]);
-                Bedge = ConfigMgr.UserLevelConfig[Level.ToString()][2];
+                UpLevelNeedExp = int.Parse(ConfigMgr.UserLevelConfig[Level.ToString()].LT_Exp);
+                Bedge = ConfigMgr.UserLevelConfig[Level.ToString()].LT_Icon;
             }
             // Extra experience carries over across several levels. For example, with 250 exp and
             // needs of 100 then 120, the player rises two levels and keeps 30. The level cap stops
@@ -208,7 +208,7 @@ namespace BlackHole
                 if (Level<=21)
                 if (ConfigMgr.UserLevelConfig.ContainsKey(Level.ToString()))
                 {
-                    UpLevelNeedExp = int.Parse(ConfigMgr.UserLevelConfig[Level.ToString()][1]);
+                    UpLevelNeedExp = int.Parse(ConfigMgr.UserLevelConfig[Level.ToString()].LT_Exp);
                 }
             }
             if (isUpLevel)

@@ -282,7 +282,7 @@ namespace BlackHole
 
                         CloseImmediate(false);
                     });
-                    SceneManager.LoadScene(ConfigMgr.ScenesConfig[(HoleDataMgr.UserData.CurMapId).ToString()][1]);
+                    SceneManager.LoadScene(ConfigMgr.ScenesConfig[(HoleDataMgr.UserData.CurMapId).ToString()].WH_SceneName);
                 }
             }
             else if (btn.name == "Btn_GetSkin")

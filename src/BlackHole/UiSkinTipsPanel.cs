@@ -54,7 +54,7 @@ public class UiSkinTipsPanel : UiPanel
                 break;
             case 9:
             case 10:
-                curProgress = string.Format("<color=#{0}>{1}</color>", SkinConfig[2].Trim(), "当前段位：" + ConfigMgr.UserLevelConfig[UserData.Level.ToString()][2]);
+                curProgress = string.Format("<color=#{0}>{1}</color>", SkinConfig[2].Trim(), "当前段位：" + ConfigMgr.UserLevelConfig[UserData.Level.ToString()].LT_Icon);
                 break;
             case 11:
                 break;

@@ -36,7 +36,7 @@ namespace BlackHole
                 return;
 
             var skinInfo = ConfigMgr.SkinConfig[skinId.ToString()];
-            var skinGo = Resources.Load<GameObject>("Prefabs/UiSkins/" + skinInfo[7]);
+            var skinGo = Resources.Load<GameObject>("Prefabs/UiSkins/" + skinInfo[(int)SkinConfig.ic]);
 
             SkinImage.sprite = skinGo.GetComponent<Image>().sprite;
             SkinImage.SetNativeSize();

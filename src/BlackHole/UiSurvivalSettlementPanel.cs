@@ -106,7 +106,7 @@ namespace BlackHole
                     }
                 });
 
-                SceneManager.LoadScene(ConfigMgr.ScenesConfig[(HoleDataMgr.UserData.CurMapId).ToString()][1]);
+                SceneManager.LoadScene(ConfigMgr.ScenesConfig[(HoleDataMgr.UserData.CurMapId).ToString()].WH_SceneName);
             }
         }
         #endregion
