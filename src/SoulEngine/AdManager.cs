@@ -81,27 +81,27 @@ namespace SoulEngine
         public bool IsReady(string key)
         {
             // Platforms without a plugin report ready, so calling flows still go ahead there.
-            var b = true;
+            var ready = true;
             switch (Application.platform)
             {
                 case RuntimePlatform.Android:
-                    b = _ad.CallStatic<bool>("IsReady", key);
+                    ready = _ad.CallStatic<bool>("IsReady", key);
                     break;
                 case RuntimePlatform.IPhonePlayer:   // 在 iPhone 上运行游戏或程序
-                    b = _IsReady(key);
+                    ready = _IsReady(key);
                     break;
             }
             // SoulEngine.Log is written in full because this class has its own Log method, which
             // the bare name would reach.
-            SoulEngine.Log.Critical(key + " Ad IsReady: " + b);
-            if (!b)
+            SoulEngine.Log.Critical(key + " Ad IsReady: " + ready);
+            if (!ready)
             {
                 if (IsNotReadyHandler != null)
                 {
                     IsNotReadyHandler();
                 }
             }
-            return b;
+            return ready;
         }
 
         public void LoadAd(string key)

@@ -17,8 +17,8 @@ namespace XXEngine
             {
                 // Scales the fixed 96 to the screen. With FixedSize.x 720 on a 1080-wide screen,
                 // 720 / 1080 × 96 = 64.
-                var offset = UiManager.FixedSize.x / Screen.width;
-                Offset = offset * FixOffset;
+                var scale = UiManager.FixedSize.x / Screen.width;
+                Offset = scale * FixOffset;
                 // 1.0f keeps the division in float. 2436 / 1125 ≈ 2.17 shifts, while 1920 / 1080 ≈
                 // 1.78 does not.
                 if (1.0f * Screen.height / Screen.width > Odd)
@@ -28,8 +28,8 @@ namespace XXEngine
             }
             else
             {
-                var offset = UiManager.FixedSize.y / Screen.height;
-                Offset = offset * FixOffset;
+                var scale = UiManager.FixedSize.y / Screen.height;
+                Offset = scale * FixOffset;
                 if (1.0f * Screen.width / Screen.height > Odd)
                 {
                     transform.localPosition += new Vector3(Offset, 0, 0);

@@ -62,18 +62,18 @@ namespace UnityEngine
             prefabs.Clear();
         }
 
-        static string File_(string path, string ext) => Path.Combine(Application.dataPath, "Resources", path + ext);
+        static string FilePath(string path, string ext) => Path.Combine(Application.dataPath, "Resources", path + ext);
 
         static TextAsset LoadText(string path)
         {
-            var f = File_(path, ".csv");
+            var f = FilePath(path, ".csv");
             return File.Exists(f) ? new TextAsset(File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f) } : null;
         }
 
         static GameObject LoadView(string path)
         {
             if (prefabs.TryGetValue(path, out var go) && Object.Alive(go)) return go;
-            var f = File_(path, ".view");
+            var f = FilePath(path, ".view");
             if (!File.Exists(f)) return null;
             return prefabs[path] = ViewParser.Parse(f);
         }
@@ -157,7 +157,7 @@ namespace UnityEngine
                         const BindingFlags f = BindingFlags.Instance | BindingFlags.Public;
                         MemberInfo m = (MemberInfo)cur.GetType().GetProperty(key, f) ?? cur.GetType().GetField(key, f);
                         if (m == null || (m is PropertyInfo pi && !pi.CanWrite)) throw new FormatException(where + ": " + cur.GetType().Name + " has no settable member " + key);
-                        var mt = m is PropertyInfo p2 ? p2.PropertyType : ((FieldInfo)m).FieldType;
+                        var mt = m is PropertyInfo prop ? prop.PropertyType : ((FieldInfo)m).FieldType;
                         if (val.StartsWith("@") && (mt == typeof(GameObject) || typeof(Component).IsAssignableFrom(mt)))
                         {
                             refs.Add(new Ref { comp = cur, member = m, type = mt, path = val.Substring(1), line = ln + 1 });

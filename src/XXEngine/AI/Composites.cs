@@ -29,8 +29,8 @@ namespace XXEngine.AI
             // be empty.
             while (true)
             {
-                var tmpNode = Children[CurrentIndex];
-                var result = tmpNode.Tick();
+                var child = Children[CurrentIndex];
+                var result = child.Tick();
                 if (result != Status.FAILURE)
                 {
                     return result;
@@ -64,8 +64,8 @@ namespace XXEngine.AI
             // SUSCCESS only after the last one does.
             while (true)
             {
-                var tmpNode = Children[_currentIndex];
-                var result = tmpNode.Tick();
+                var child = Children[_currentIndex];
+                var result = child.Tick();
                 if (result != Status.SUSCCESS)
                 {
                     return result;
