@@ -129,10 +129,10 @@ namespace BlackHole
             }
         }
 
-        public void Set(Action<BaseBuilding> callback, int playerLay)
+        public void Set(Action<BaseBuilding> callback, int playerLayer)
         {
             EatedAction = callback;
-            CurLayer = playerLay;
+            CurLayer = playerLayer;
         }
 
         public void SetLayer(int layer)

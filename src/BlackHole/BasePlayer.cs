@@ -42,7 +42,7 @@ namespace BlackHole
         public bool IsTrail;
 
         public BasePlayer AttackPlayer;
-        private float _tmpDistance;
+        private float _distance;
         private float radians;
 
         private int _addScore;
@@ -111,11 +111,11 @@ namespace BlackHole
 
                     // Distance is taken on the horizontal plane only, measured at this hole's
                     // height.
-                    this._tmpDistance = Vector3.Distance(new Vector3(player.transform.position.x, transform.position.y, player.transform.position.z), transform.position);
+                    this._distance = Vector3.Distance(new Vector3(player.transform.position.x, transform.position.y, player.transform.position.z), transform.position);
 
                     // A kill needs the centres to be closer than half the radius gap, e.g. radii 6
                     // and 2 allow 2 units; holes of equal radius never kill each other.
-                    if (this._tmpDistance < Math.Abs(player.HoleRadius - this.HoleRadius) / 2.0f)
+                    if (this._distance < Math.Abs(player.HoleRadius - this.HoleRadius) / 2.0f)
                     {
                         if (player.HoleRadius > this.HoleRadius)
                         {

@@ -45,15 +45,15 @@ namespace BlackHole
             for (int i = 0; i < BuildingBuffer.Count; i++)
             {
                 var tr = BuildingBuffer[i];
-                BaseBuilding ben = tr.GetComponent<BaseBuilding>();
+                BaseBuilding building = tr.GetComponent<BaseBuilding>();
 
-                if (ben != null)
+                if (building != null)
                 {
                     if (tr.gameObject.activeInHierarchy)
                     {
-                        if (ben.EatedSize <= size && !list.Contains(tr))
+                        if (building.EatedSize <= size && !list.Contains(tr))
                         {
-                            if (tr.transform.position.y < SceneMgr.Instance.Player.HoleLevel + 5)
+                            if (tr.position.y < SceneMgr.Instance.Player.HoleLevel + 5)
                             {
                                 list.Add(tr);
                             }

@@ -153,18 +153,18 @@ namespace BlackHole
         /// Values not in Level fall back to index 1, which is level 5 with the light on. For
         /// example, 3 gives 5 and 1 gives 1 with the light off.
         /// </summary>
-        public static void SetGraphicLevel(int L)
+        public static void SetGraphicLevel(int graphicLevel)
         {
-            Debug.LogError("SetGraphicLevel ===== " + L); 
-            int currentLevel = Level.IndexOf(L);
-            if(currentLevel == -1) 
+            Debug.LogError("SetGraphicLevel ===== " + graphicLevel); 
+            int levelIndex = Level.IndexOf(graphicLevel);
+            if(levelIndex == -1) 
             {
-                currentLevel=1;
-                HoleDataMgr.UserData.setting.GraphicLevel = Level[currentLevel];
+                levelIndex=1;
+                HoleDataMgr.UserData.setting.GraphicLevel = Level[levelIndex];
             }
-            HoleDataMgr.UserData.setting.GraphicLevel =  Level[(currentLevel) % (Level.Count)];
-            SceneMgr.Instance.ActiveLight(!(currentLevel==0));
-            QualitySettings.SetQualityLevel(Level[(currentLevel) % (Level.Count)]);
+            HoleDataMgr.UserData.setting.GraphicLevel =  Level[(levelIndex) % (Level.Count)];
+            SceneMgr.Instance.ActiveLight(!(levelIndex==0));
+            QualitySettings.SetQualityLevel(Level[(levelIndex) % (Level.Count)]);
 		}
     }
 }

@@ -34,10 +34,10 @@ namespace BlackHole {
             Tr_bg.DOScale(1, 0.3f).SetEase(DG.Tweening.Ease.OutExpo);
 
             // skinId must be set by Init before Show runs, or this lookup uses the default 0.
-            var array = ConfigMgr.SkinConfig[skinId.ToString()];
+            var skinInfo = ConfigMgr.SkinConfig[skinId.ToString()];
             // Loads the prefab named in the config's ic column and copies only its sprite;
             // SetNativeSize then sizes the image to that sprite.
-            GameObject go = Resources.Load<GameObject>("Prefabs/UiSkins/" + array[(int)SkinConfig.ic]);
+            GameObject go = Resources.Load<GameObject>("Prefabs/UiSkins/" + skinInfo[(int)SkinConfig.ic]);
             Img_Skin.sprite = go.GetComponent<Image>().sprite;
 
             Img_Skin.SetNativeSize();

@@ -74,10 +74,10 @@ namespace BlackHole
             UiMenuPanel.Img_MapTag.color = mapColorStr[HoleDataMgr.UserData.CurMapId].ConvertToColor();
 
             // 当前模式和地图的文字
-            int GameModleIndex = 10500 + HoleDataMgr.UserData.GameModel;
+            int modeTextId = 10500 + HoleDataMgr.UserData.GameModel;
             // Map text keys start at 80001 for map 0, so map 2 reads key 80003.
             int GameMapIndex =80000+1 + HoleDataMgr.UserData.CurMapId;
-            UiMenuPanel.Lab_Mode.text =MultiLanguageMgr.GetText(GameModleIndex);
+            UiMenuPanel.Lab_Mode.text =MultiLanguageMgr.GetText(modeTextId);
             UiMenuPanel.Lab_Map.text = MultiLanguageMgr.GetText(GameMapIndex);
 
             // 底部按钮动画
@@ -150,8 +150,7 @@ namespace BlackHole
                 Log.Error("load hole error..." + index);
             }
             // Column 6 of the skin config holds the prefab name under Prefabs/Hole.
-            GameObject prefab = Resources.Load<GameObject>("Prefabs/Hole/" + ConfigMgr.SkinConfig[index.ToString()][6]);
-            return prefab;
+            return Resources.Load<GameObject>("Prefabs/Hole/" + ConfigMgr.SkinConfig[index.ToString()][6]);
         }
 
         public void ActiveChangeSkinPanel(bool state)
@@ -459,17 +458,17 @@ namespace BlackHole
                 s = s % 60;
             }
 
-            string sTempNum = "";
+            string timeText = "";
 
             if (MultiLanguageMgr.LType == LanguageType.Chinese)
             {
-                sTempNum = nMin + "分" + s + "秒后免费";
+                timeText = nMin + "分" + s + "秒后免费";
             }
             else
             {
-                sTempNum = nMin + ":" + s + "s Free";
+                timeText = nMin + ":" + s + "s Free";
             }
-            return sTempNum;
+            return timeText;
         }
 
         private int AwardPay()
@@ -491,7 +490,7 @@ namespace BlackHole
 
         public void CoinFlyEffect(int addNum)
         {
-            FlyMove lm = UiMenuPanel.Tr_FlyCoinIcon.GetComponent<FlyMove>();
+            FlyMove flyMove = UiMenuPanel.Tr_FlyCoinIcon.GetComponent<FlyMove>();
             // Coins are added before the animation. The label later rolls from the old value to
             // the new one.
             int startCoin = HoleDataMgr.UserData.CurCoin;
@@ -499,15 +498,15 @@ namespace BlackHole
             HoleDataMgr.UserData.CurCoin += addNum;
             // There is an even chance of mirroring the fly target's x, and the flip is kept for
             // the next call.
-            lm.pos2.localPosition = Random.Range(0, 2) != 0 ? new Vector3(-lm.pos2.localPosition.x, lm.pos2.localPosition.y, lm.pos2.localPosition.z) : lm.pos2.localPosition;
+            flyMove.pos2.localPosition = Random.Range(0, 2) != 0 ? new Vector3(-flyMove.pos2.localPosition.x, flyMove.pos2.localPosition.y, flyMove.pos2.localPosition.z) : flyMove.pos2.localPosition;
             UiTipsCoinPanel tipPanel = PanelRoot.TipsPanel.NewChildPanel<UiTipsCoinPanel>("UI/UiTips/UiTipsCoinPanel", LoadType.ResourcesSync);
 
             tipPanel.Init("+" + addNum, false, () =>
             {
                 Vector3 originPos = UiMenuPanel.Tr_FlyCoinIcon.localPosition;
                 UiMenuPanel.Tr_FlyCoinIcon.gameObject.SetActive(true);
-                lm.isFly = true;
-                lm.callBack = () =>
+                flyMove.isFly = true;
+                flyMove.callBack = () =>
                 {
                     Sequence seq = DOTween.Sequence();
                     seq.SetAutoKill(false);

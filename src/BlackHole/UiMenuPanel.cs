@@ -179,7 +179,7 @@ namespace BlackHole
             SoundManager.PlaySound("tap_button");
             // Set only by the two skin arrow buttons, so that every other click resets the
             // mediator's skin click count at the end.
-            bool Btn_Skin = false;
+            bool skinArrowClicked = false;
             ShowMenuCount++;
             if (btn.name == "Btn_Skin")
             {
@@ -250,12 +250,12 @@ namespace BlackHole
             }
             if (btn.name == "Btn_skinleft")
             {
-                Btn_Skin = true;
+                skinArrowClicked = true;
                 Mediator.SkinSwitch(1);
             }
             if (btn.name == "Btn_skinright")
             {
-                Btn_Skin = true;
+                skinArrowClicked = true;
                 Mediator.SkinSwitch(2);
             }
             if (btn.name == "Btn_skinAds")
@@ -320,7 +320,7 @@ namespace BlackHole
             }
            
             // Any click other than a skin arrow resets the consecutive skin switch count.
-            if (!Btn_Skin == true)
+            if (!skinArrowClicked)
             {
                 Mediator.clickSkinCount = 0;
             }

@@ -209,19 +209,19 @@ namespace BlackHole
             SceneMgr.Instance.SceneTools.OffShadowCast(level);
         }
 
-        void IsDead(BasePlayer tmpPlayer)
+        void IsDead(BasePlayer killer)
         {
 
             if (CommonData.GameMode == 1)
             {
 
                 UiPlayPanel.ObjResurrection.SetActive(true);
-                string name = string.Format("{0}<color=#{1}><size=48>{2}</size></color>{3}",
+                string killedText = string.Format("{0}<color=#{1}><size=48>{2}</size></color>{3}",
                     MultiLanguageMgr.GetText(20010),
-                    tmpPlayer.HoleColor.Trim(), tmpPlayer.PlayerName,
+                    killer.HoleColor.Trim(), killer.PlayerName,
                     MultiLanguageMgr.GetText(20011));
 
-                UiPlayPanel.ObjResurrection.GetTextByName("KilledLabel").text = name;
+                UiPlayPanel.ObjResurrection.GetTextByName("KilledLabel").text = killedText;
 
                 if (AdManager.Instance.IsReady("Insert"))
                 {
@@ -245,13 +245,13 @@ namespace BlackHole
                 {
                     Panel.NewChildPanel<UiResurrectPanel>("UI/UiPlay/UiResurrectPanel").Set(5f, MultiLanguageMgr.GetText(20019), delegate
                     {
-                        EndGame(tmpPlayer);
+                        EndGame(killer);
                     });
                     return;
                 }
                 else
                 {
-                    EndGame(tmpPlayer);
+                    EndGame(killer);
                 }
             }
             _deadCount++;

@@ -39,9 +39,6 @@ namespace BlackHole
         public Text Lab_Progress;
 
 
-        public UiPlayPanel() { }
-
-
         protected override void Awake()
         {
             base.Awake();
@@ -116,19 +113,19 @@ namespace BlackHole
             if (CommonData.GameMode == 3)
             {
                 // Progress is score over total building value. With score 450 and Sum 600,
-                // tmpPercent is 0.75.
-                var tmpPercent = SoulEngine.UnitySingleton<SceneMgr>.Instance.Player.Score * 1f / BuildingPool.Sum;
+                // progress is 0.75.
+                var progress = SoulEngine.UnitySingleton<SceneMgr>.Instance.Player.Score * 1f / BuildingPool.Sum;
                 // If the score reaches or passes Sum, Sum is raised to the score so later frames
                 // read exactly 100%. This frame can still show above 1 in the label, while the
                 // slider clamps to its own range.
-                if (tmpPercent >= 1)
+                if (progress >= 1)
                 {
                     BuildingPool.Sum = SoulEngine.UnitySingleton<SceneMgr>.Instance.Player.Score;
                 }
 
-                Slider_Progress.value = tmpPercent;
+                Slider_Progress.value = progress;
                 // The label is floored to two decimals, e.g. 0.123456 becomes 12.34%.
-                Lab_Progress.text = (System.Math.Floor(tmpPercent * 10000) / 100) + "%";
+                Lab_Progress.text = (System.Math.Floor(progress * 10000) / 100) + "%";
             }
             else
             {
@@ -160,12 +157,12 @@ namespace BlackHole
             // fill the three fixed rows.
             for (int i = 0; i < list.Count; i++)
             {
-                var tmpPlayer = list[i];
-                tmpPlayer.ActiveHuangguan(i == 0);
+                var player = list[i];
+                player.ActiveHuangguan(i == 0);
                 if (i < 3)
                 {
-                    UpdateItemInfo(i, TrPlayers.GetChild(i), tmpPlayer);
-                    if (tmpPlayer.PlayerName == HoleDataMgr.UserData.UserName)
+                    UpdateItemInfo(i, TrPlayers.GetChild(i), player);
+                    if (player.PlayerName == HoleDataMgr.UserData.UserName)
                     {
                         // Child 3 is the player's own row. It is hidden while the player ranks in
                         // the top three and shown again once the player drops below, using the
@@ -180,10 +177,10 @@ namespace BlackHole
                 }
                 else
                 {
-                    if (tmpPlayer.PlayerName == HoleDataMgr.UserData.UserName)
+                    if (player.PlayerName == HoleDataMgr.UserData.UserName)
                     {
                         TrPlayers.GetChild(3).gameObject.SetActive(true);
-                        UpdateItemInfo(i, TrPlayers.GetChild(3), tmpPlayer);
+                        UpdateItemInfo(i, TrPlayers.GetChild(3), player);
                     }
                 }
             }
@@ -192,38 +189,38 @@ namespace BlackHole
         /// <summary>
         /// 更新排行榜Item信息
         /// </summary>
-        /// <param name="cnt">第几位</param>
+        /// <param name="index">第几位</param>
         /// <param name="tr">Item对应T</param>
-        /// <param name="tmpPlayer">Player实例</param>
-        private void UpdateItemInfo(int cnt, Transform tr, BasePlayer tmpPlayer)
+        /// <param name="player">Player实例</param>
+        private void UpdateItemInfo(int index, Transform tr, BasePlayer player)
         {
-            var tmpLab = tr.GetTextByName("LabScore");
+            var scoreLabel = tr.GetTextByName("LabScore");
             // Mode 1 shows score and mode 2 shows hole level. In any other mode the label text is
             // left unchanged.
             if (CommonData.GameMode == 1)
             {
-                string hightest = MultiLanguageMgr.GetText(20015);
-                tmpLab.text = string.Format("{0} - {1}{2}  {3}", cnt + 1, tmpPlayer.Score, hightest, tmpPlayer.PlayerName);
+                string scoreUnit = MultiLanguageMgr.GetText(20015);
+                scoreLabel.text = string.Format("{0} - {1}{2}  {3}", index + 1, player.Score, scoreUnit, player.PlayerName);
             }
 
             if (CommonData.GameMode == 2)
             {
-                string endName = MultiLanguageMgr.GetText(20016);
-                tmpLab.text = string.Format("{0}:{1} - {2}", endName, tmpPlayer.HoleLevel, tmpPlayer.PlayerName);
+                string levelText = MultiLanguageMgr.GetText(20016);
+                scoreLabel.text = string.Format("{0}:{1} - {2}", levelText, player.HoleLevel, player.PlayerName);
             }
 
             //如果是玩家一方的 红点显示 
-            if (tmpPlayer.PlayerName == HoleDataMgr.UserData.UserName)
+            if (player.PlayerName == HoleDataMgr.UserData.UserName)
             {
                 tr.GetChildByName("ColorImage").gameObject.SetActive(true);
                 tr.GetImageByName("ColorImage").color =
-                    new Color(tmpPlayer.SkinColor.r, tmpPlayer.SkinColor.g, tmpPlayer.SkinColor.b, 180 / 255f);
-                tmpLab.color = Color.white;
+                    new Color(player.SkinColor.r, player.SkinColor.g, player.SkinColor.b, 180 / 255f);
+                scoreLabel.color = Color.white;
             }
             else
             {
                 tr.GetChildByName("ColorImage").gameObject.SetActive(false);
-                tmpLab.color = tmpPlayer.SkinColor;
+                scoreLabel.color = player.SkinColor;
             }
         }
     }

@@ -61,14 +61,14 @@ namespace BlackHole
         }
 
 
-        public void Set(float time, string str, Action callback)
+        public void Set(float time, string content, Action callback)
         {
             // Show resets _curTime before the new duration and callback are stored, so each Set
             // restarts the countdown from zero.
             Show();
             _maxTime = time;
             _finishAction = callback;
-            ((Text) UIComponents["Lab_Content"]).text = str;
+            ((Text) UIComponents["Lab_Content"]).text = content;
         }
 
         protected override void Update()

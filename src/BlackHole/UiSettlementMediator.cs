@@ -52,23 +52,23 @@ namespace BlackHole
         /// </summary>
         public void ClassicRank()
         {
-            var eachGrid = transform.GetChildByName("Tr_ItemGrid");
+            var itemGrid = transform.GetChildByName("Tr_ItemGrid");
             for (int i = 0; i < PlayerPool.GetPlayers().Count; i++)
             {
                 // At most seven rows are filled, matching grid children named "0" to "6".
                 if (i >= 7) break;
                 //获取父节点
-                var tmpTr = eachGrid.Find(i + string.Empty);
-                var tmpPlayer = PlayerPool.GetPlayers()[i];
-                tmpTr.GetTextByName("LabName").text = tmpPlayer.PlayerName;
-                tmpTr.GetTextByName("LabName").color = tmpPlayer.SkinColor;
-                tmpTr.GetTextByName("LabScore").text = tmpPlayer.Score + "分";
-                tmpTr.GetTextByName("LabScore").color = tmpPlayer.SkinColor;
-                if (tmpPlayer.PlayerName == HoleDataMgr.UserData.UserName)
+                var itemTr = itemGrid.Find(i + string.Empty);
+                var player = PlayerPool.GetPlayers()[i];
+                itemTr.GetTextByName("LabName").text = player.PlayerName;
+                itemTr.GetTextByName("LabName").color = player.SkinColor;
+                itemTr.GetTextByName("LabScore").text = player.Score + "分";
+                itemTr.GetTextByName("LabScore").color = player.SkinColor;
+                if (player.PlayerName == HoleDataMgr.UserData.UserName)
                 {
                     // Title text IDs run from 50001 by rank index, so seventh place uses 50007.
                     TitleLab.text = MultiLanguageMgr.GetText(50001 + i);
-                    HoleDataMgr.UserData.SetMaxScore(tmpPlayer.Score, HoleDataMgr.UserData.CurMapId);
+                    HoleDataMgr.UserData.SetMaxScore(player.Score, HoleDataMgr.UserData.CurMapId);
                     HoleDataMgr.UserData.LastRank = i+1;
                     //计算胜利场次
                     if (i > 0)
@@ -88,27 +88,27 @@ namespace BlackHole
                     // finishing lower grants no reward.
                     SetData();
 
-                    if(tmpPlayer.Score >= 1000)
+                    if(player.Score >= 1000)
                     {
                         XXEngine.UnitySingleton<UMManager>.Instance.Event("score_1000");
                     }
-                    else if (tmpPlayer.Score >= 900 && tmpPlayer.Score < 1000)
+                    else if (player.Score >= 900 && player.Score < 1000)
                     {
                         XXEngine.UnitySingleton<UMManager>.Instance.Event("score_900");
                     }
-                    else if (tmpPlayer.Score >= 800 && tmpPlayer.Score < 900)
+                    else if (player.Score >= 800 && player.Score < 900)
                     {
                         XXEngine.UnitySingleton<UMManager>.Instance.Event("score_800");
                     }
-                    else if (tmpPlayer.Score >= 600 && tmpPlayer.Score < 800)
+                    else if (player.Score >= 600 && player.Score < 800)
                     {
                         XXEngine.UnitySingleton<UMManager>.Instance.Event("score_600");
                     }
-                    else if (tmpPlayer.Score >= 300 && tmpPlayer.Score < 600)
+                    else if (player.Score >= 300 && player.Score < 600)
                     {
                         XXEngine.UnitySingleton<UMManager>.Instance.Event("score_300");
                     }
-                    else if (tmpPlayer.Score >= 100 && tmpPlayer.Score < 300)
+                    else if (player.Score >= 100 && player.Score < 300)
                     {
                         XXEngine.UnitySingleton<UMManager>.Instance.Event("score_100");
                     }
@@ -139,8 +139,7 @@ namespace BlackHole
                 {
                     // This assumes AttackPlayer is set whenever the player is dead, and HoleColor
                     // is inserted into the color tag as hex digits after trimming.
-                    var tmpStr = string.Format("{0}<color=#{1}><size=36>{2}</size></color>{3}",MultiLanguageMgr.GetText(20010), killer.HoleColor.Trim(), killer.PlayerName, MultiLanguageMgr.GetText(20011));
-                    KilledLab.text = tmpStr;
+                    KilledLab.text = string.Format("{0}<color=#{1}><size=36>{2}</size></color>{3}",MultiLanguageMgr.GetText(20010), killer.HoleColor.Trim(), killer.PlayerName, MultiLanguageMgr.GetText(20011));
                 }
                 else
                 {
@@ -154,14 +153,14 @@ namespace BlackHole
                 KilledLab.gameObject.SetActive(false);
             }
 
-            var tmpStrId = playerRank + "";
-            if (ConfigMgr.SurvivalReward.ContainsKey(tmpStrId))
+            var rankKey = playerRank + "";
+            if (ConfigMgr.SurvivalReward.ContainsKey(rankKey))
             {
                 // Survival rewards are multiplied by 1.5 before SetData. A config of 10 stars
                 // becomes 15. If the rank has no config row, nothing is granted.
-                CurXing = (int)(1.5f * (int.Parse(ConfigMgr.SurvivalReward[tmpStrId][1])));
+                CurXing = (int)(1.5f * (int.Parse(ConfigMgr.SurvivalReward[rankKey][1])));
 
-                CurGlod = (int)(1.5f * (int.Parse(ConfigMgr.SurvivalReward[tmpStrId][2])));
+                CurGlod = (int)(1.5f * (int.Parse(ConfigMgr.SurvivalReward[rankKey][2])));
                 SetData();
             }
 
@@ -186,18 +185,18 @@ namespace BlackHole
 
             // Progress is measured against the same BuildingPool.Sum used by the HUD. 0.95 or more
             // counts as finishing the map.
-            var tmpProgress = _mPlayer.Score * 1f / BuildingPool.Sum;
-            if (tmpProgress >= 0.95f)
+            var progress = _mPlayer.Score * 1f / BuildingPool.Sum;
+            if (progress >= 0.95f)
             {
                 HoleDataMgr.UserData.FinishSingleModel += 1;
             }
-            ProgressSlider.value = tmpProgress;
+            ProgressSlider.value = progress;
 
-            ProgressLab.text = (Math.Floor(tmpProgress * 10000) / 100) + "%";
+            ProgressLab.text = (Math.Floor(progress * 10000) / 100) + "%";
 
 
             // The stored maximum progress is a floored percentage, e.g. 0.98765 is saved as 98.76.
-            HoleDataMgr.UserData.SetMaxProgress((float) Math.Floor(tmpProgress * 10000) / 100);
+            HoleDataMgr.UserData.SetMaxProgress((float) Math.Floor(progress * 10000) / 100);
 
             int personRank = 1;
             //计算进度
@@ -214,7 +213,7 @@ namespace BlackHole
                 if (i == 4) CountProgress = 0.9f;
                 if (i == 5) CountProgress = 0.95f;
                 if (i == 6) CountProgress = 1f;
-                if (tmpProgress < CountProgress)
+                if (progress < CountProgress)
                 {
                     break;
                 }
@@ -222,23 +221,23 @@ namespace BlackHole
                 personRank = i + 1;
             }
 
-            if (tmpProgress >= 1)
+            if (progress >= 1)
             {
                 XXEngine.UnitySingleton<UMManager>.Instance.Event("single_100");
             }
-            else if (tmpProgress >= 0.9 && tmpProgress < 1)
+            else if (progress >= 0.9 && progress < 1)
             {
                 XXEngine.UnitySingleton<UMManager>.Instance.Event("single_90");
             }
-            else if (tmpProgress >= 0.7 && tmpProgress < 0.9)
+            else if (progress >= 0.7 && progress < 0.9)
             {
                 XXEngine.UnitySingleton<UMManager>.Instance.Event("single_70");
             }
-            else if (tmpProgress >= 0.5 && tmpProgress < 0.7)
+            else if (progress >= 0.5 && progress < 0.7)
             {
                 XXEngine.UnitySingleton<UMManager>.Instance.Event("single_50");
             }
-            else if (tmpProgress >= 0.3 && tmpProgress < 0.5)
+            else if (progress >= 0.3 && progress < 0.5)
             {
                 XXEngine.UnitySingleton<UMManager>.Instance.Event("single_30");
             }
@@ -269,15 +268,15 @@ namespace BlackHole
         /// </summary>
         private void SetData()
         {
-            int tmpId = HoleDataMgr.UserData.CurSkin;
-            if (CommonData.IsTryUsingSkin) tmpId = CommonData.tryUsingSkinId;
+            int skinId = HoleDataMgr.UserData.CurSkin;
+            if (CommonData.IsTryUsingSkin) skinId = CommonData.tryUsingSkinId;
             // Skins 23 and 25 boost coins by 1.5 and skin 24 boosts stars by 1.5. A trial skin
             // takes the place of the owned skin for this check.
-            if (tmpId == 23 || tmpId == 25)
+            if (skinId == 23 || skinId == 25)
             {
                 CurGlod = (int) (1.5f * CurGlod);
             }
-            else if (tmpId == 24)
+            else if (skinId == 24)
             {
                 CurXing = (int) (1.5f * CurXing);
             }

@@ -373,11 +373,10 @@ namespace BlackHole
 
         #region 广告及层级关闭
 
-        private void es()
+        private void BackToMenu()
         {
             PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>().Show();
-            int num = Random.Range(0, 10);
-            if (num % 3 == 0 && AdManager.Instance.IsReady("FullScreenVideo"))
+            if (Random.Range(0, 10) % 3 == 0 && AdManager.Instance.IsReady("FullScreenVideo"))
             {
                 AdManager.Instance.ShowAd("FullScreenVideo");
             }

@@ -41,39 +41,39 @@ public class UiSkinTipsPanel : UiPanel
 
         if (!ConfigMgr.SkinConfig.ContainsKey(key)) { return; }
 
-        string[] SkinConfig = ConfigMgr.SkinConfig[key];
+        string[] skinInfo = ConfigMgr.SkinConfig[key];
         UserData UserData = HoleDataMgr.UserData;
-        LabContent.text = SkinConfig[3];
+        LabContent.text = skinInfo[3];
 
 
         string curProgress = string.Empty;
         switch (int.Parse(key))
         {
             case 8:
-                curProgress = string.Format("<color=#{0}>{1}</color>", SkinConfig[2].Trim(), "连续登陆：" + UserData.LoignCount +" 天");
+                curProgress = string.Format("<color=#{0}>{1}</color>", skinInfo[2].Trim(), "连续登陆：" + UserData.LoignCount +" 天");
                 break;
             case 9:
             case 10:
-                curProgress = string.Format("<color=#{0}>{1}</color>", SkinConfig[2].Trim(), "当前段位：" + ConfigMgr.UserLevelConfig[UserData.Level.ToString()].LT_Icon);
+                curProgress = string.Format("<color=#{0}>{1}</color>", skinInfo[2].Trim(), "当前段位：" + ConfigMgr.UserLevelConfig[UserData.Level.ToString()].LT_Icon);
                 break;
             case 11:
                 break;
             case 12:
-                curProgress = string.Format("<color=#{0}>{1}</color>", SkinConfig[2].Trim(), "最高分：" + UserData.EateLouMaxCount);
+                curProgress = string.Format("<color=#{0}>{1}</color>", skinInfo[2].Trim(), "最高分：" + UserData.EateLouMaxCount);
                 break;
             case 13:
-                curProgress = string.Format("<color=#{0}>{1}</color>", SkinConfig[2].Trim(), "最高分：" + UserData.EateCarMaxCount);
+                curProgress = string.Format("<color=#{0}>{1}</color>", skinInfo[2].Trim(), "最高分：" + UserData.EateCarMaxCount);
                 break;
             case 14:
-                curProgress = string.Format("<color=#{0}>{1}</color>", SkinConfig[2].Trim(), "最高分：" + UserData.EatePeopleMaxCount);
+                curProgress = string.Format("<color=#{0}>{1}</color>", skinInfo[2].Trim(), "最高分：" + UserData.EatePeopleMaxCount);
 
                 break;
             case 15:
-                curProgress = string.Format("<color=#{0}>{1}</color>", SkinConfig[2].Trim(), "最高分：" + UserData.EatePoliceMaxCount);
+                curProgress = string.Format("<color=#{0}>{1}</color>", skinInfo[2].Trim(), "最高分：" + UserData.EatePoliceMaxCount);
 
                 break;
             case 16:
-                curProgress = string.Format("<color=#{0}>{1}</color>", SkinConfig[2].Trim(), "最高分：" + UserData.KillMaxCount);
+                curProgress = string.Format("<color=#{0}>{1}</color>", skinInfo[2].Trim(), "最高分：" + UserData.KillMaxCount);
                 break;
         }
         LabCurProgress.text = curProgress;

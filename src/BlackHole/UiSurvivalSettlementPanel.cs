@@ -187,9 +187,8 @@ namespace BlackHole
                     // The killer's name is coloured with their hole colour as a hex string, which
                     // must be given without the leading '#'. Surrounding whitespace is trimmed so
                     // the rich-text tag parses.
-                    string badeStr = string.Format("{0}<color=#{1}><size=60>{2}</size></color>{3}",
+                    BeEatLab.text = string.Format("{0}<color=#{1}><size=60>{2}</size></color>{3}",
                         MultiLanguageMgr.GetText(20010), player.HoleColor.Trim(), player.PlayerName, MultiLanguageMgr.GetText(20011));
-                    BeEatLab.text = badeStr;
                 }
                 else
                 {
@@ -209,15 +208,14 @@ namespace BlackHole
             EventControl.RemoveListener(this);
         }
 
-        private void ez()
+        private void BackToMenu()
         {
             Close(false);
             CommonData.ResultBackToMain = true;
             PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>().Show();
             // This gives roughly a 4-in-10 chance of an interstitial: values 0, 3, 6 and 9 out of
             // 0 to 9.
-            int num = Random.Range(0, 10);
-            if (num % 3 == 0 && AdManager.Instance.IsReady("FullScreenVideo"))
+            if (Random.Range(0, 10) % 3 == 0 && AdManager.Instance.IsReady("FullScreenVideo"))
             {
                 AdManager.Instance.ShowAd("FullScreenVideo");
             }

@@ -18,11 +18,9 @@ namespace BlackHole
             base.Awake();
             isCanPlay = true;
 
-            var panel = NewChildPanel<UiSkinUnlockTipsPanel>("UI/UiTips/UiSkinUnlockTipsPanel");
-            panel.Hide();
+            NewChildPanel<UiSkinUnlockTipsPanel>("UI/UiTips/UiSkinUnlockTipsPanel").Hide();
 
-            var panel2 = NewChildPanel<UiUnlockMapPanel>("UI/UiTips/UiUnlockMapPanel");
-            panel2.Hide();
+            NewChildPanel<UiUnlockMapPanel>("UI/UiTips/UiUnlockMapPanel").Hide();
 
             EventControl.AddListener<int>(this, "Skin_Unlock", SkinUnlock);
             EventControl.AddListener<int>(this, "Map_Unlock", MapUnlock);
