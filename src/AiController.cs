@@ -55,39 +55,39 @@ public class AiController : MonoBehaviour, IController
     {
         // Search, range check and attack are tried first. MoveAction runs only when that branch
         // fails, walking toward the target the search just set.
-        ActiveSelector attractSelector = new ActiveSelector();
-        var tmpNode = new Sequence();
-        tmpNode.AddChild(new SearchEnemyAction(this));
-        tmpNode.AddChild(new CndRoleInRange(this));
-        tmpNode.AddChild(new AttackAction(this));
-        attractSelector.AddChild(tmpNode);
-        attractSelector.AddChild(new MoveAction(this));
-        return attractSelector;
+        ActiveSelector selector = new ActiveSelector();
+        var sequence = new Sequence();
+        sequence.AddChild(new SearchEnemyAction(this));
+        sequence.AddChild(new CndRoleInRange(this));
+        sequence.AddChild(new AttackAction(this));
+        selector.AddChild(sequence);
+        selector.AddChild(new MoveAction(this));
+        return selector;
     }
 
 
     public Behavior ReceiveTask()
     {
-        ActiveSelector attractSelector = new ActiveSelector();
-        var tmpNode = new Sequence();
-        tmpNode.AddChild(new CndRoleInRange(this));
-        tmpNode.AddChild(new TaskAction(this));
-        attractSelector.AddChild(tmpNode);
-        attractSelector.AddChild(new MoveAction(this));
-        return attractSelector;
+        ActiveSelector selector = new ActiveSelector();
+        var sequence = new Sequence();
+        sequence.AddChild(new CndRoleInRange(this));
+        sequence.AddChild(new TaskAction(this));
+        selector.AddChild(sequence);
+        selector.AddChild(new MoveAction(this));
+        return selector;
     }
 
     public Behavior FinishTask()
     {
-        ActiveSelector attractSelector = new ActiveSelector();
-        var tmpNode = new Sequence();
+        ActiveSelector selector = new ActiveSelector();
+        var sequence = new Sequence();
         // FinishTaskAction goes first so the range check and movement use the NPC, not the last
         // enemy.
-        tmpNode.AddChild(new FinishTaskAction(this));
-        tmpNode.AddChild(new CndRoleInRange(this));
-        tmpNode.AddChild(new TaskAction(this));
-        attractSelector.AddChild(tmpNode);
-        attractSelector.AddChild(new MoveAction(this));
-        return attractSelector;
+        sequence.AddChild(new FinishTaskAction(this));
+        sequence.AddChild(new CndRoleInRange(this));
+        sequence.AddChild(new TaskAction(this));
+        selector.AddChild(sequence);
+        selector.AddChild(new MoveAction(this));
+        return selector;
     }
 }

@@ -27,8 +27,8 @@ public class Player : MonoBehaviour
     /// </summary>
     public void Move()
     {
-        var vt3 = TrTarget.position - transform.position;
-        transform.Translate(vt3.normalized * 1f * Time.deltaTime * 10, Space.World);
+        var dir = TrTarget.position - transform.position;
+        transform.Translate(dir.normalized * 1f * Time.deltaTime * 10, Space.World);
     }
 
     public bool IsInAttackRange()
@@ -53,25 +53,25 @@ public class Player : MonoBehaviour
     /// </summary>
     public Transform GetNearestEnemy()
     {
-        Transform goTarget = null;
+        Transform nearest = null;
         float nearestDis = 9999999;
         for (int i = 0; i < TrEnemys.childCount; i++)
         {
-            var go = TrEnemys.GetChild(i);
-            if (!go.gameObject.activeInHierarchy)
+            var enemy = TrEnemys.GetChild(i);
+            if (!enemy.gameObject.activeInHierarchy)
             {
                 continue;
             }
 
-            var dis = Vector3.Distance(go.position, transform.position);
+            var dis = Vector3.Distance(enemy.position, transform.position);
             if (dis < nearestDis)
             {
                 nearestDis = dis;
-                goTarget = go;
+                nearest = enemy;
             }
         }
-        TrTarget = goTarget;
-        return goTarget;
+        TrTarget = nearest;
+        return nearest;
     }
 
     public void GetTask1()

@@ -329,8 +329,7 @@ public class UiAwardPanel : UiPanel
             Hide();
             base.CancelInvoke();
              
-            UiMenuPanel ume = PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>();
-            ume.Show();
+            PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>().Show();
             isResult = false;
         }
 
@@ -404,7 +403,7 @@ public class UiAwardPanel : UiPanel
                 AdManager.Instance.ShowAd("RewardVideo", FreeAward);
                 return;
             }
-            else if ((Obj_cost.activeInHierarchy))
+            else if (Obj_cost.activeInHierarchy)
             {
                 // Must match the price shown by RefreshUI, since the button state was decided from
                 // that value.
@@ -562,14 +561,14 @@ public class UiAwardPanel : UiPanel
             }
             else if (Obj_wuown.activeInHierarchy)
             {
-                int num = 0;
+                int newSkinCount = 0;
                 // Counts skins not yet owned before unlocking, so already owned ones do not add to
                 // the unlock total.
                 for (int i = 0; i < skinIds.Length; i++)  //有已拥有皮肤 碎片是否获得
                 {
                     if (!HoleDataMgr.UserData.IsGetSkin(skinIds[i]))
                     {
-                        num++;
+                        newSkinCount++;
                     }
                     HoleDataMgr.UserData.UpdateSkin(skinIds[i], true);
 
@@ -586,7 +585,7 @@ public class UiAwardPanel : UiPanel
                         UMManager.Instance.Event("unlock_skin25");
                     }
                 }
-                HoleDataMgr.UserData.UnlockSkinCount += num;
+                HoleDataMgr.UserData.UnlockSkinCount += newSkinCount;
 
                 Btn_wuGet.gameObject.SetActive(false);
                 // fiveFenjie was summed from the duplicates when the pull was rolled.
@@ -622,8 +621,7 @@ public class UiAwardPanel : UiPanel
         {
             HoleDataMgr.UserData.CurSkin = skinId;
         }
-        UiMenuPanel um = UiPanel.PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>();
-        um.Show();
+        UiPanel.PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>().Show();
     }
     //皮肤fly 结束
     void CoinEffectInvoke()
@@ -777,27 +775,25 @@ public class UiAwardPanel : UiPanel
     {
         int rand = UnityEngine.Random.Range(1, 101);
 
-        List<int> attr = null;
+        List<int> ids = null;
         if (rand < 5)
         {
-            attr = SkinAttr(4);
+            ids = SkinAttr(4);
         }
         else if (rand < 30)
         {
-            attr = SkinAttr(3);
+            ids = SkinAttr(3);
         }
         else if (rand < 60)
         {
-            attr = SkinAttr(2);
+            ids = SkinAttr(2);
         }
         else if (rand < 101)
         {
-            attr = SkinAttr(1);
+            ids = SkinAttr(1);
         }
 
-        int id = attr[UnityEngine.Random.Range(0, attr.Count)];
-
-        return id;
+        return ids[UnityEngine.Random.Range(0, ids.Count)];
     }
 
     /// <param name="_attr">1,普通2,稀有3,史诗4,神皮</param>
@@ -805,18 +801,18 @@ public class UiAwardPanel : UiPanel
     {
         // Walks config keys "0" up to Count-1, so skin ids must be contiguous from zero. Column 9
         // holds the rarity tier.
-        List<int> skinId = new List<int>();
+        List<int> ids = new List<int>();
 
         for (int i = 0; i < ConfigMgr.SkinConfig.Count; i++)
         {
             int attr = int.Parse(ConfigMgr.SkinConfig[i.ToString()][9]);
             if (_attr == attr)
             {
-                skinId.Add(i);
+                ids.Add(i);
             }
         }
 
-        return skinId;
+        return ids;
     }
 
     void SkinAward()
@@ -870,12 +866,12 @@ public class UiAwardPanel : UiPanel
     /// </summary>
     public void CoinFlyEffect(int addNum)
     {
-        FlyMove lm = Tr_FlyCoinIcon.GetComponent<FlyMove>();
+        FlyMove flyMove = Tr_FlyCoinIcon.GetComponent<FlyMove>();
         int startCoin = HoleDataMgr.UserData.CurCoin;
         int resultCoin = HoleDataMgr.UserData.CurCoin + addNum;
         HoleDataMgr.UserData.CurCoin += addNum;
         // Half of the time the target is mirrored horizontally, so coins fly to either side.
-        lm.pos2.localPosition = UnityEngine.Random.Range(0, 2) != 0 ? new Vector3( -lm.pos2.localPosition.x,lm.pos2.localPosition.y,lm.pos2.localPosition.z) : lm.pos2.localPosition;
+        flyMove.pos2.localPosition = UnityEngine.Random.Range(0, 2) != 0 ? new Vector3( -flyMove.pos2.localPosition.x,flyMove.pos2.localPosition.y,flyMove.pos2.localPosition.z) : flyMove.pos2.localPosition;
         UiTipsCoinPanel ucp = PanelRoot.TipsPanel.NewChildPanel<UiTipsCoinPanel>("UI/UiTips/UiTipsCoinPanel");
         ucp.Init("+" + addNum, false,
             () =>
@@ -883,8 +879,8 @@ public class UiAwardPanel : UiPanel
                 Vector3 iconPos = Tr_FlyCoinIcon.localPosition;
                 Tr_FlyCoinIcon.gameObject.SetActive(true);
 
-                lm.isFly = true;
-                lm.callBack = () =>
+                flyMove.isFly = true;
+                flyMove.callBack = () =>
                 {
                     // Auto-kill is off, so the roll sequence kills itself once it completes.
                     Sequence seq = DOTween.Sequence();

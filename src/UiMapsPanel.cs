@@ -48,7 +48,6 @@ public class UiMapsPanel : UiPanel
 
     private int RandomUnlockMap()
     {
-        int randomMap = 1;
         var unLockList = new System.Collections.Generic.List<int>();
         // Ids 1 to 5 only; map 0 is never a trial candidate. If all are unlocked, the list is
         // empty and indexing throws, which the CityList.Count < 6 guard is meant to prevent.
@@ -59,8 +58,7 @@ public class UiMapsPanel : UiPanel
                 unLockList.Add(i);
             }
         }
-        randomMap = unLockList[Random.Range(0, unLockList.Count)];
-        return randomMap;
+        return unLockList[Random.Range(0, unLockList.Count)];
 
     }
     

@@ -48,9 +48,6 @@ public class UiOlineAwardPanel : UiPanel
     /// 灰色材质
     /// </summary>
     public Material greyMat;
-    public UiOlineAwardPanel()
-    {
-    }
 
     protected override void Awake()
     {
@@ -454,25 +451,25 @@ public class UiOlineAwardPanel : UiPanel
     /// </summary>
     public void CoinFlyEffect(int addNum)
     {
-        FlyMove lm = Tr_FlyCoinIcon.GetComponent<FlyMove>();
+        FlyMove flyMove = Tr_FlyCoinIcon.GetComponent<FlyMove>();
         int startCoin = HoleDataMgr.UserData.CurCoin;
         int resultCoin = HoleDataMgr.UserData.CurCoin + addNum;
         HoleDataMgr.UserData.CurCoin += addNum;
         // Randomly mirrors the fly target on x, so coins fly left or right with equal chance.
-        lm.pos2.localPosition = UnityEngine.Random.Range(0, 2) != 0 ? new Vector3(-lm.pos2.localPosition.x, lm.pos2.localPosition.y,
-                    lm.pos2.localPosition.z) : lm.pos2.localPosition;
+        flyMove.pos2.localPosition = UnityEngine.Random.Range(0, 2) != 0 ? new Vector3(-flyMove.pos2.localPosition.x, flyMove.pos2.localPosition.y,
+                    flyMove.pos2.localPosition.z) : flyMove.pos2.localPosition;
         PanelRoot.TipsPanel.NewChildPanel<UiTipsCoinPanel>("UI/UiTips/UiTipsCoinPanel").Init("+" + addNum, false, () =>
         {
             Vector3 localPos = Tr_FlyCoinIcon.localPosition;
             Tr_FlyCoinIcon.gameObject.SetActive(true);
-            lm.isFly = true;
-            lm.callBack = () =>
+            flyMove.isFly = true;
+            flyMove.callBack = () =>
             {
-                var flySEquence = DOTween.Sequence();
-                flySEquence.SetAutoKill(false);
+                var flySequence = DOTween.Sequence();
+                flySequence.SetAutoKill(false);
                 // The roll argument is addNum / 20 in integer division. Example: 50 becomes 2 and
                 // 80 becomes 4.
-                AnimMgr.ChangeRollNum(flySEquence, Lab_Coin, startCoin, resultCoin, addNum / 20);
+                AnimMgr.ChangeRollNum(flySequence, Lab_Coin, startCoin, resultCoin, addNum / 20);
                 Tr_FlyCoinIcon.gameObject.SetActive(false);
                 // The icon goes back to its start position so the next fly starts from the same
                 // place.
@@ -575,13 +572,12 @@ public class UiOlineAwardPanel : UiPanel
     /// </summary>
     private string FormatTime(int s)
     {
-        int hour = Mathf.FloorToInt(s / 60);
+        int minute = Mathf.FloorToInt(s / 60);
         s = Mathf.FloorToInt(s % 60);
 
-        string hourStr = hour >= 10 ? hour + "" : "0" + hour;
+        string minuteStr = minute >= 10 ? minute + "" : "0" + minute;
         string sStr = s >= 10 ? s + "" : "0" + s;
 
-        string total = hourStr + ":" + sStr + "";
-        return total;
+        return minuteStr + ":" + sStr;
     }
 }

@@ -164,15 +164,15 @@ public class UiSkinItem : MonoBehaviour
         Obj_Vip.SetActive(false);
         Btn_buyIt.gameObject.SetActive(id == 25 && !HoleDataMgr.UserData.IsGetSkin(id));
 
-        string text1 = MultiLanguageMgr.GetText(51001);
-        string text2 = MultiLanguageMgr.GetText(51002);
+        string starText = MultiLanguageMgr.GetText(51001);
+        string coinText = MultiLanguageMgr.GetText(51002);
         if (id == 23 || id == 25)
         {
-            Lab_Tips.text = MultiLanguageMgr.GetText(70024) +  text2 + " +50%";
+            Lab_Tips.text = MultiLanguageMgr.GetText(70024) +  coinText + " +50%";
         }
         else if(id==24)
         {
-            Lab_Tips.text = MultiLanguageMgr.GetText(70024) + text1 + " +50%";
+            Lab_Tips.text = MultiLanguageMgr.GetText(70024) + starText + " +50%";
         }
         
     }
@@ -361,7 +361,7 @@ public class UiSkinItem : MonoBehaviour
         }
         Active.SetActive(false);
         Gray.SetActive(false);
-        Img_skin.material = null; ;
+        Img_skin.material = null;
     }
 
     #endregion

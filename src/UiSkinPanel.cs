@@ -150,7 +150,6 @@ public class UiSkinPanel : UiPanel
     /// <returns></returns>
     public UiSkinItem TrySkinList(int id)
     {
-        UiSkinItem item = null;
         if (trySkinList != null && trySkinList.Count > 0)
         {
             for (int i = 0; i < trySkinList.Count; i++)
@@ -162,7 +161,7 @@ public class UiSkinPanel : UiPanel
             }
         }
 
-        return item;
+        return null;
     }
 
     public void SwitchSkin()
@@ -248,12 +247,12 @@ public class UiSkinPanel : UiPanel
     {
         UMManager.Instance.Event("use_freeskin");
 
-        UiSkinItem trySkinItem1 = null;
+        UiSkinItem tryUsingItem = null;
         foreach (var item in skinItemList)
         {
             if (item.id == CommonData.tryUsingSkinId)
             {
-                trySkinItem1 = item;
+                tryUsingItem = item;
                 break;
             }
         }
@@ -267,11 +266,11 @@ public class UiSkinPanel : UiPanel
         }
 
 
-        trySkinList.Add(trySkinItem1);
+        trySkinList.Add(tryUsingItem);
 
         CommonData.IsTryUsingSkin = true;
 
-        trySkinItem1.TryUsingCallBack_Click();
+        tryUsingItem.TryUsingCallBack_Click();
 
         watchSkinAds = true;
 
